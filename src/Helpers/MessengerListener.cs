@@ -1,0 +1,12 @@
+namespace DaltaLio.Helpers
+{
+    /// <summary>
+    /// Holds no state or behaviour.
+    /// </summary>
+    public class MessengerListener
+    {
+        public MessengerListener()
+        {
+        }
+    }
+}

@@ -1,0 +1,20 @@
+namespace DaltaLio.ListItems.Sales.BusinessPartner.Create
+{
+    using Xamarin.Forms;
+    using Xamarin.Forms.Xaml;
+
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("ListItems/Sales/BusinessPartner/Create/BusinessPartnerNewAddressCell.xaml")]
+    public partial class BusinessPartnerNewAddressCell : Frame
+    {
+        /// <summary>
+        /// Code-behind for an address card; bindings and edit/delete taps are declared in the XAML,
+        /// with no logic here.
+        /// </summary>
+        public BusinessPartnerNewAddressCell()
+        {
+            // Builds the XAML tree; the card has no content until this runs.
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+using DaltaLio.Models.Sales.SalesOrder;
+using DaltaLio.Settings;
+using DaltaLio.Views.Sales;
+using DaltaLio.Views.Base;
+using DaltaLio.Enums;
+using DaltaLio.Models;
+using DaltaLio.Helpers.Amount;
+using DaltaLio.Constant;
+using Plugin.LocalNotification;
+
+namespace DaltaLio.ListItems.Sales
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SalesSubmissionCell : ViewCell
+    {
+        public SalesSubmissionCell(bool HasItemCount)
+        {
+            InitializeComponent();
+            // Both views occupy row 1 of column 1, so only one stays visible: item count when
+            // true, customer otherwise.
+            ItemCountLabel.IsVisible = HasItemCount;
+            CustomerStack.IsVisible = !HasItemCount;
+        }
+    }
+}

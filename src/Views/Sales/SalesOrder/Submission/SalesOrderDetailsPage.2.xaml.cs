@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace DaltaLio.Views.Sales.SalesOrder.Submission
+{
+    public partial class SalesOrderDetailsPage : ContentPage
+    {
+    }  
+}
