@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using DaltaLio.Models.Common;
 using System.Collections.Generic;
-using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Shapes;
 

@@ -1,6 +1,6 @@
 using DaltaLio.Helpers.Constants;
 using DaltaLio.Helpers.Utilities;
-using DaltaLio.Models.Auth.AuthDtos;
+using static DaltaLio.Models.Auth.AuthDtos;
 using DaltaLio.Models.Auth.ChangePassword;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.Dtos;

@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using DaltaLio.Helpers;
-using DaltaLio.Helpers.BackgroundLocationTracking;
 using DaltaLio.Helpers.Constants;
-using DaltaLio.Models.Auth.AuthDtos;
+using static DaltaLio.Models.Auth.AuthDtos;
 using DaltaLio.Models.Auth.ChangePassword;
 using DaltaLio.Models.Dtos;
 

@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using static DaltaLio.Helpers.Constants.Constants;
-using DaltaLio.Models.Auth.AuthDtos;
+using static DaltaLio.Models.Auth.AuthDtos;
 using DaltaLio.Helpers;
 
 namespace DaltaLio.ViewModels

@@ -5,14 +5,14 @@ namespace DaltaLio.Helpers.Amount
     /// <summary>
     /// Formats numeric amounts for display, with an optional currency prefix followed by a space.
     /// </summary>
-    public class AmountHelpers
+    public static class AmountHelpers
     {
         /// <summary>
         /// Thousands separators and exactly two decimals, e.g. 1234.5 becomes "1,234.50";
         /// separators follow the current culture.
         /// </summary>
         static string formatting = "{0:#,0.00}";
-        public static string FormatAmountWithCurrency(decimal value, bool withCurrency = true, string currency = "")
+        public static string FormatAmountWithCurrency(this decimal value, bool withCurrency = true, string currency = "")
         {
             // Built before the zero check because both the zero and non-zero branches may need the
             // prefix.

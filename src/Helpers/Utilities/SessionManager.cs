@@ -1,5 +1,5 @@
 using System;
-using DaltaLio.Models.Auth.AuthDtos;
+using static DaltaLio.Models.Auth.AuthDtos;
 using DaltaLio.Models.Common;
 using System.Threading.Tasks;
 using Xamarin.Essentials;

@@ -25,10 +25,11 @@ namespace DaltaLio.Models.Dashboard
 
         public decimal MonthlySales { get; set; }
 
-        /// <summary>
-        /// The color backing fields are not in this part; the class is partial, so they come from
-        /// another declaration of it.
-        /// </summary>
+        private Color _monthlyColor;
+        private Color _monthlyTextColor;
+        private Color _yearlyColor;
+        private Color _yearlyTextColor;
+
         public Xamarin.Forms.Color MonthlyColor
         {
             get { return _monthlyColor; }

@@ -1,7 +1,7 @@
 using DaltaLio.Helpers.Constants;
 using DaltaLio.Models.Dtos;
 using DaltaLio.Models.General.Calendar;
-using DaltaLio.Models.General.Calendar.CalendarActivityDtos;
+using static DaltaLio.Models.General.Calendar.CalendarActivityDtos;
 using DaltaLio.RestApiClient.General;
 using System;
 using System.Collections.Generic;

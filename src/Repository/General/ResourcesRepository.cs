@@ -1,7 +1,7 @@
 using DaltaLio.Helpers.Constants;
 using DaltaLio.Models.Dtos;
 using DaltaLio.Models.Filter;
-using DaltaLio.Models.General.Calendar.CalendarActivityDtos;
+using static DaltaLio.Models.General.Calendar.CalendarActivityDtos;
 using DaltaLio.Models.General.Resources;
 using DaltaLio.RestApiClient.General;
 using System.Collections.Generic;

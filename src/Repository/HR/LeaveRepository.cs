@@ -6,7 +6,7 @@ using DaltaLio.Models.Common;
 using DaltaLio.Models.Dtos;
 using DaltaLio.Models.HR.Claim;
 using DaltaLio.Models.HR.Leave;
-using DaltaLio.Models.HR.Leave.LeaveApplicationDtos;
+using static DaltaLio.Models.HR.Leave.LeaveApplicationDtos;
 using DaltaLio.RestApiClient.HR;
 
 namespace DaltaLio.Repository.HR

@@ -4,12 +4,10 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using DaltaLio.Models.Sales.BusinessPartner.Create;
-using DaltaLio.Models.BusinessPartner.ViewBusinessPartners;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.Sales.BusinessPartner;
 using DaltaLio.RestApiClient.Sales;
 using DaltaLio.Helpers.Constants;
-using DaltaLio.Models.Database.Sales;
 using DaltaLio.Helpers.Query;
 
 namespace DaltaLio.Repository.Sales

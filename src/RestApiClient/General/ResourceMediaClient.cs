@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.Dtos;
-using DaltaLio.Models.Auth.AuthDtos;
+using static DaltaLio.Models.Auth.AuthDtos;
 using DaltaLio.Models.General.Resources;
 using DaltaLio.Helpers;
 using DaltaLio.RestApiClient.General;

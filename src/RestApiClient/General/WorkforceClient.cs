@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
 using DaltaLio.Helpers;
-using DaltaLio.Models.Auth.AuthDtos;
+using static DaltaLio.Models.Auth.AuthDtos;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.Dtos;
 using DaltaLio.Models.General.MyProfile;

@@ -3,7 +3,7 @@ using DaltaLio.Models.Common;
 using DaltaLio.Models.Dtos;
 using DaltaLio.Models.HR.Claim;
 using DaltaLio.Models.HR.Leave;
-using DaltaLio.Models.HR.Leave.LeaveApplicationDtos;
+using static DaltaLio.Models.HR.Leave.LeaveApplicationDtos;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

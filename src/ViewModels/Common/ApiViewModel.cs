@@ -1,4 +1,4 @@
-using DaltaLio.Helpers.Extensions;
+using static DaltaLio.Helpers.Extensions;
 using DaltaLio.RestApiClient;
 using System;
 using System.Threading.Tasks;

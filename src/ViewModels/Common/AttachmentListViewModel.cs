@@ -1,4 +1,4 @@
-using DaltaLio.Helpers.Extensions;
+using static DaltaLio.Helpers.Extensions;
 using DaltaLio.Models.Common;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

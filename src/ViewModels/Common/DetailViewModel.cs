@@ -1,5 +1,5 @@
 using DaltaLio.Helpers.Enums;
-using DaltaLio.Helpers.Extensions;
+using static DaltaLio.Helpers.Extensions;
 using DaltaLio.Helpers.Utilities;
 using DaltaLio.Models.Common;
 using DaltaLio.RestApiClient;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using DaltaLio.Models.Common;
+using DaltaLio.Views;
 using DaltaLio.Views.Common;
 using Xamarin.Forms;
 

@@ -1,5 +1,6 @@
 using DaltaLio.Helpers.Utilities;
 using DaltaLio.Models.Common;
+using DaltaLio.Helpers;
 
 namespace DaltaLio.ViewModels.Common
 {

@@ -7,7 +7,6 @@ using DaltaLio.Models.Dashboard;
 using DaltaLio.Models.HR.Attendance;
 using DaltaLio.Models.Main;
 using DaltaLio.Repository;
-using DaltaLio.Repository.Common;
 using DaltaLio.Repository.General;
 using DaltaLio.Repository.HR;
 using DaltaLio.RestApiClient;

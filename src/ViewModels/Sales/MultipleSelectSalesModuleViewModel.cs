@@ -10,6 +10,7 @@ using DaltaLio.Models.Sales;
 using Xamarin.Forms;
 using DaltaLio.Repository.Sales;
 using DaltaLio.ViewModels.Common;
+using BaseViewModel = DaltaLio.ViewModels.Common.BaseViewModel;
 using DaltaLio.Models.Common.Query;
 using DaltaLio.RestApiClient;
 using DaltaLio.Helpers.Enums;

@@ -1,6 +1,7 @@
 using System;
 using DaltaLio.Helpers.Utilities;
 using DaltaLio.Models.BusinessPartner;
+using BusinessPartnerModel = DaltaLio.Models.BusinessPartner.BusinessPartnerModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using System;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 
 namespace DaltaLio.Models.General.Resources

@@ -1,5 +1,4 @@
 using DaltaLio.Models.Common;
-using DaltaLio.Models.Leave;
 
 namespace DaltaLio.Models.HR.Attendance
 {

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DaltaLio.Attendance.DtoRequest;
 using DaltaLio.Helpers.Enums;
 using DaltaLio.Models.Common;
-using DaltaLio.Models.Control;
-using DaltaLio.Models.HR.Employee;
-using DaltaLio.Models.Project;
 using Newtonsoft.Json;
 
 using ApprovalStatusEnum = DaltaLio.Helpers.Enums.StatusEnum.ApprovalStatusEnum;

@@ -1,7 +1,4 @@
-using DaltaLio.Activities.Filters;
-using DaltaLio.DtoRequest;
 using DaltaLio.Helpers.Enums;
-using DaltaLio.Helpers.TextInput;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.Filter;
 using System.Collections.Generic;

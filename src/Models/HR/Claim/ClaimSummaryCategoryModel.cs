@@ -1,4 +1,3 @@
-using DaltaLio.Activities.Filters;
 using DaltaLio.Models.Filter;
 
 namespace DaltaLio.Models.HR.Claim

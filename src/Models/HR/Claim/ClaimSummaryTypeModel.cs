@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DaltaLio.Activities.Filters;
 using DaltaLio.Helpers;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.Filter;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DaltaLio.Models.Claim.Medical;
 using DaltaLio.Models.Common;
 
 namespace DaltaLio.Models.HR.Claim

@@ -1,6 +1,7 @@
 using DaltaLio.Helpers;
 using DaltaLio.Helpers.Constants;
 using DaltaLio.Models.BusinessPartner;
+using BusinessPartnerModel = DaltaLio.Models.BusinessPartner.BusinessPartnerModel;
 using Newtonsoft.Json;
 using System;
 using System.Collections.ObjectModel;

@@ -473,8 +473,8 @@ namespace DaltaLio.Models.Sales.SalesOrder
         #region DocChild
         public SalesOrderRequesterModel RequesterDetails { get; set; }
         public List<SalesOrderItemModel> DocItems { get; set; }
-        public BusinessPartner.BusinessPartnerModel.BusinessPartnerModel BpDetails { get; set; }
-        public BusinessPartner.BusinessPartnerModel.BusinessPartnerContactModel BpContact { get; set; }
+        public Models.BusinessPartner.BusinessPartnerModel.BusinessPartnerModel BpDetails { get; set; }
+        public Models.BusinessPartner.BusinessPartnerModel.BusinessPartnerContactModel BpContact { get; set; }
         /// <summary>
         /// These are public fields, not properties, but Newtonsoft.Json still maps them, and they
         /// may be null after deserialization.

@@ -6,7 +6,7 @@ using DaltaLio.Helpers;
 using DaltaLio.Helpers.Utilities;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.General.Calendar;
-using DaltaLio.Models.General.Calendar.CalendarActivityDtos;
+using static DaltaLio.Models.General.Calendar.CalendarActivityDtos;
 using DaltaLio.Repository;
 using DaltaLio.Repository.General;
 using DaltaLio.RestApiClient;

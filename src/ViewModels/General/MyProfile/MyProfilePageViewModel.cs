@@ -1,6 +1,5 @@
 using DaltaLio.Helpers;
 using DaltaLio.Models.General.MyProfile;
-using DaltaLio.Models.General.ShiftsSchedule;
 using DaltaLio.Models.General.Workforce;
 using DaltaLio.Repository;
 using DaltaLio.Repository.General;

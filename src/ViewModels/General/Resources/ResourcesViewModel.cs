@@ -1,4 +1,5 @@
 using System;
+using DaltaLio.Helpers;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;

@@ -9,9 +9,7 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using Xamarin.Forms;
 using DaltaLio.Helpers;
-using DaltaLio.Models.HR.Absence;
 using Newtonsoft.Json;
-using DaltaLio.ViewModels.HR.Absence;
 using DaltaLio.Helpers.Enums;
 using Xamarin.CommunityToolkit.Extensions;
 

@@ -11,7 +11,6 @@ using MvvmHelpers;
 using DaltaLio.RestApiClient;
 using DaltaLio.Models.Common.Query;
 using DaltaLio.Models.Filter;
-using DaltaLio.Models.General.Notification;
 
 namespace DaltaLio.ViewModels.General.Workforce
 {

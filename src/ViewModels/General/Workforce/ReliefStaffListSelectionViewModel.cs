@@ -9,6 +9,7 @@ using Xamarin.Forms;
 using System.Windows.Input;
 using MvvmHelpers;
 using DaltaLio.ViewModels.Common;
+using BaseViewModel = DaltaLio.ViewModels.Common.BaseViewModel;
 using DaltaLio.Repository.HR;
 
 namespace DaltaLio.ViewModels.General.Workforce

@@ -1,6 +1,7 @@
 using Xamarin.Forms.Internals;
 using DaltaLio.Helpers.Constants;
 using DaltaLio.Models.BusinessPartner;
+using BusinessPartnerModel = DaltaLio.Models.BusinessPartner.BusinessPartnerModel;
 using Xamarin.Forms;
 using DaltaLio.Models.Sales;
 using DaltaLio.Models.Common;

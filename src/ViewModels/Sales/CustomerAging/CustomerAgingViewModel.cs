@@ -3,7 +3,6 @@ using DaltaLio.Models.Sales.CustomerAging;
 using DaltaLio.Repository.Sales;
 using System.Threading.Tasks;
 using DaltaLio.Helpers.Enums;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 
 namespace DaltaLio.ViewModels.Sales.CustomerAging

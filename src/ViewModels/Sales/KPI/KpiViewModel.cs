@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 
-using DaltaLio.Constants;
 using DaltaLio.Helpers;
 using DaltaLio.Helpers.Utilities;
 using DaltaLio.Models.Common;

@@ -3,7 +3,6 @@ using System.Runtime.CompilerServices;
 using DaltaLio.Helpers.Utilities;
 using DaltaLio.Models.Sales.SalesOrder;
 using DaltaLio.ViewModels.Common;
-using DaltaLio.ViewModels.Inventory.Catalog;
 
 namespace DaltaLio.ViewModels.Sales.SalesOrder
 {

@@ -4,8 +4,6 @@ using DaltaLio.Models.Dtos;
 using DaltaLio.Models.Sales;
 using DaltaLio.Models.Sales.StockAlert;
 using DaltaLio.Repository.Sales;
-using DaltaLio.RestApiSchema;
-using DaltaLio.Styles.Resources.Constant;
 using DaltaLio.ViewModels.Common;
 using DaltaLio.Views.Sales.StockAlert;
 using System.Threading.Tasks;

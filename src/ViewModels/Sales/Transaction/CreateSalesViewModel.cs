@@ -21,7 +21,6 @@ using System.Windows.Input;
 using Xamarin.Forms;
 using static DaltaLio.Helpers.Enums.NavigationMenuEnum;
 using static DaltaLio.Helpers.Enums.SalesModuleEnum;
-using static DaltaLio.Services.ApiClientService;
 
 namespace DaltaLio.ViewModels.Sales.Transaction
 {

@@ -1,7 +1,7 @@
 using DaltaLio.Controls;
 using DaltaLio.Helpers.Constants;
 using DaltaLio.Helpers.Enums;
-using DaltaLio.Helpers.Extensions;
+using static DaltaLio.Helpers.Extensions;
 using DaltaLio.Helpers.Extensions.DynamicSubView;
 using DaltaLio.Models;
 using DaltaLio.Models.Common;

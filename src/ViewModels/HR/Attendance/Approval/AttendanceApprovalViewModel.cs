@@ -1,4 +1,5 @@
 using DaltaLio.Helpers;
+using DaltaLio.Helpers.Enums;
 using DaltaLio.Models.Common.Query;
 using DaltaLio.Models.Dtos;
 using DaltaLio.Models.Filter;
@@ -69,27 +70,27 @@ namespace DaltaLio.ViewModels.HR.Attendance.Approval
         {
             // SubmitRunner receives the running task; an exception from the repository skips
             // DeleteItem, so the row stays.
-            await SubmitRunner(ProcessRequest(Enums.DetailActionEnum.REJECT, approvalId, remarks), true);
+            await SubmitRunner(ProcessRequest(DetailActionEnum.REJECT, approvalId, remarks), true);
         }
 
         public async void OnApproveApplicationCommand(string approvalId, string remarks)
         {
-            await SubmitRunner(ProcessRequest(Enums.DetailActionEnum.APPROVE, approvalId, remarks), true);
+            await SubmitRunner(ProcessRequest(DetailActionEnum.APPROVE, approvalId, remarks), true);
         }
 
 
-        protected async Task<string> ProcessRequest(Enums.DetailActionEnum action, string approvalId, string remarks)
+        protected async Task<string> ProcessRequest(DetailActionEnum action, string approvalId, string remarks)
         {
             string message = "";
 
             switch (action)
             {
-                case Enums.DetailActionEnum.REJECT:
+                case DetailActionEnum.REJECT:
                     var rr = await _attendanceRepository.RejectApplication(approvalId, remarks);
                     DeleteItem(approvalId);
                     message = rr.Message;
                     break;
-                case Enums.DetailActionEnum.APPROVE:
+                case DetailActionEnum.APPROVE:
                     var ra = await _attendanceRepository.ApproveApplication(approvalId, remarks);
                     DeleteItem(approvalId);
                     message = ra.Message;

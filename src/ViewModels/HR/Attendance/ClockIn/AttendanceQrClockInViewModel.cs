@@ -1,5 +1,6 @@
 using DaltaLio.Helpers;
 using DaltaLio.Models.HR.Attendance;
+using DaltaLio.Models.Dtos;
 using DaltaLio.RestApiClient;
 using DaltaLio.Repository.HR;
 using System;

@@ -5,7 +5,6 @@ using DaltaLio.Models.HR.EmpProjectTimesheet;
 using DaltaLio.Repository.HR;
 using DaltaLio.RestApiClient;
 using DaltaLio.ViewModels.Common;
-using DaltaLio.ViewModels.HR.Attendance.Detail;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -2,6 +2,7 @@ using DaltaLio.Models.Dtos;
 using DaltaLio.Models.HR.Attendance;
 using DaltaLio.Repository.HR;
 using System;
+using DaltaLio.Helpers;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
@@ -85,7 +86,7 @@ namespace DaltaLio.ViewModels.HR.Attendance.TimeSheet
             {
                 // The date is sent as yyyy-MM-dd; for example, 5 March 2024 becomes
                 // date=2024-03-05.
-                var response = await _attendanceRepository.GetTimeSheet(query: $"date={string.Format("{0:yyyy-MM-dd}", AttendanceSummaryModel.ShiftDate)}");
+                var response = await _attendanceRepository.GetTimeSheet(queryParams: $"date={string.Format("{0:yyyy-MM-dd}", AttendanceSummaryModel.ShiftDate)}");
 
                 // page is never increased here, so every load clears the list and adds the header
                 // again.

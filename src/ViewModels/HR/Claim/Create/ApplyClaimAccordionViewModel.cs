@@ -12,7 +12,6 @@ using DaltaLio.Models.HR.Leave;
 using DaltaLio.Services;
 using System.Web;
 using DaltaLio.Helpers.Constants;
-using DaltaLio.LS;
 using DaltaLio.Models.HR.Claim;
 using DaltaLio.Models.HR.EmpProjectTimesheet;
 using DaltaLio.Models.Common;

@@ -10,8 +10,6 @@ using DaltaLio.Models.Dtos;
 using Xamarin.Forms;
 using DaltaLio.Models.HR.Leave;
 using DaltaLio.Models.Common;
-using Xamarin.CommunityToolkit.UI.Views;
-using DaltaLio.Helpers.Common;
 using DaltaLio.Helpers.Constants;
 using DaltaLio.Helpers.Enums;
 using DaltaLio.RestApiClient;

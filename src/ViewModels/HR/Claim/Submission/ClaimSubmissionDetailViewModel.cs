@@ -9,7 +9,7 @@ using DaltaLio.ViewModels.Common;
 using DaltaLio.Models.Dtos;
 using DaltaLio.Helpers.Constants;
 using DaltaLio.Helpers.Enums;
-using DaltaLio.Helpers.Enums.StatusEnum;
+using static DaltaLio.Helpers.Enums.StatusEnum;
 using DaltaLio.RestApiClient;
 using DaltaLio.Views.HR.Claim.Create;
 using DaltaLio.ViewModels.HR.Claim.Create;

@@ -14,7 +14,6 @@ using DaltaLio.RestApiClient;
 using Xamarin.Forms;
 using DaltaLio.Views.HR.Claim.Create;
 using System.Windows.Input;
-using DaltaLio.Helpers.Common;
 
 namespace DaltaLio.ViewModels.HR.Claim.Submission
 {

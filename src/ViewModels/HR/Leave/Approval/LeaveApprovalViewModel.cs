@@ -2,7 +2,6 @@ using DaltaLio.Models.Dtos;
 using DaltaLio.Models.HR.Leave;
 using DaltaLio.Repository.HR;
 using DaltaLio.ViewModels.Common;
-using DaltaLio.Helpers.Common;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

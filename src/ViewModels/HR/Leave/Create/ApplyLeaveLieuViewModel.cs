@@ -8,8 +8,7 @@ using DaltaLio.Models;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.Dtos;
 using DaltaLio.Models.HR.Leave;
-using DaltaLio.Models.HR.Leave.Dtos;
-using DaltaLio.Models.HR.Leave.LeaveApplicationDtos;
+using static DaltaLio.Models.HR.Leave.LeaveApplicationDtos;
 using DaltaLio.Repository.HR;
 using DaltaLio.RestApiClient;
 using DaltaLio.ViewModels.Common;
@@ -98,7 +97,7 @@ namespace DaltaLio.ViewModels.HR.Leave.Create
             {
                 // The finally block always runs GetLeaveDetails, so a failed balance fetch still
                 // loads the draft; a balance error alone never reports failure.
-                BaseResponse<LeaveLiueBalance> response = await _leaveRepository.GetLieuBalance();
+                BaseResponse<LeaveLieuBalanceModel> response = await _leaveRepository.GetLieuBalance();
                 balance = response.Data.LeaveInLieuBalance;
                 if (balance < 0)
                 {

@@ -3,7 +3,7 @@ using DaltaLio.Helpers.Enums;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.Dtos;
 using DaltaLio.Models.HR.Leave;
-using DaltaLio.Models.HR.Leave.LeaveApplicationDtos;
+using static DaltaLio.Models.HR.Leave.LeaveApplicationDtos;
 using DaltaLio.Repository.HR;
 using DaltaLio.RestApiClient;
 using DaltaLio.ViewModels.Common;
@@ -166,12 +166,12 @@ namespace DaltaLio.ViewModels.HR.Leave.Submission
                     break;
 
                 case DetailActionEnum.APPROVE:
-                    BaseResponse<LeaveModel> approveResponse = await _leaveRepository.ApproveApplication(_routeModel.ApprovalId, Remarks);
+                    BaseResponse<LeaveLiueModel> approveResponse = await _leaveRepository.ApproveApplication(_routeModel.ApprovalId, Remarks);
                     message = approveResponse.Message;
                     break;
 
                 case DetailActionEnum.REJECT:
-                    BaseResponse<LeaveModel> rejectResponse = await _leaveRepository.RejectApplication(_routeModel.ApprovalId, Remarks);
+                    BaseResponse<LeaveLiueModel> rejectResponse = await _leaveRepository.RejectApplication(_routeModel.ApprovalId, Remarks);
                     message = rejectResponse.Message;
                     break;
             }

@@ -3,7 +3,7 @@ using DaltaLio.Helpers.Enums;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.Dtos;
 using DaltaLio.Models.HR.Leave;
-using DaltaLio.Models.HR.Leave.LeaveApplicationDtos;
+using static DaltaLio.Models.HR.Leave.LeaveApplicationDtos;
 using DaltaLio.RestApiClient;
 using DaltaLio.ViewModels.Common;
 using System;

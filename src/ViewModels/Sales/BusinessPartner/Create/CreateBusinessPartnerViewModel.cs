@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
@@ -10,10 +9,6 @@ using DaltaLio.Models.BusinessPartner.BusinessPartnerModel;
 using DaltaLio.Models.Sales.BusinessPartner.Create;
 using DaltaLio.Models.Filter;
 using DaltaLio.Repository.Sales;
-using DaltaLio.Resources.Colors;
-using DaltaLio.Views.Common.SearchFields;
-using DaltaLio.Views.Common.Notifications;
-using DaltaLio.Views.Sales.BusinessPartner.Get;
 using DaltaLio.ViewModels.Common;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
@@ -21,7 +16,6 @@ using Xamarin.Forms;
 using DaltaLio.RestApiClient;
 using DaltaLio.Views.Sales.BusinessPartner.Create;
 using DaltaLio.Models.Dtos;
-using Key = DaltaLio.Helpers.Key;
 
 namespace DaltaLio.ViewModels.Sales.BusinessPartner.Create
 {

@@ -3,7 +3,6 @@ using DaltaLio.Models.BusinessPartner.BusinessPartnerModel;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using DaltaLio.Helpers.Enums;
-using DaltaLio.Helpers.Extension;
 using System.Windows.Input;
 using System.Linq;
 using System;

@@ -247,7 +247,7 @@ namespace DaltaLio.ViewModels.Sales.CreditNote.Create
                 ShipToCode = SelectedAddress?.AddressCode ?? "",
                 Contact = SelectedContactPerson?.ContactCode ?? 0,
 
-                DocItems = OrderManager.SalesItems.ToList(),
+                DocItems = OrderManager.SalesItems.ToList<SalesOrderItemModel>(),
                 PostingDate = ApplicationModel.PostingDate,
             };
         }

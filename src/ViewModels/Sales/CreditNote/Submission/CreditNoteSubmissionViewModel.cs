@@ -1,5 +1,4 @@
 using System;
-using DaltaLio.Helpers.Common;
 using DaltaLio.Helpers.Enums;
 using DaltaLio.Models.Common.Query;
 using DaltaLio.Models.Dtos;

@@ -1,7 +1,6 @@
 using DaltaLio.Helpers;
 using DaltaLio.Helpers.Enums;
 using DaltaLio.Models.Dtos;
-using DaltaLio.Models.Inventory.Item;
 using DaltaLio.Models.Sales.DeliveryOrder.Create;
 using DaltaLio.RestApiClient;
 using DaltaLio.ViewModels.Common;

@@ -2,19 +2,15 @@ using DaltaLio.Helpers;
 using DaltaLio.Helpers.Enums;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.Dtos;
-using DaltaLio.Models.Inventory.Item;
 using DaltaLio.Models.Sales;
 using DaltaLio.Models.Sales.DeliveryOrder;
 using DaltaLio.Models.Sales.DeliveryOrder.Create;
 using DaltaLio.Models.Sales.SalesOrder;
 using DaltaLio.Models.Sales.SalesOrder.CreateSalesOrder;
 using DaltaLio.RestApiClient;
-using DaltaLio.Services.Sales;
 using DaltaLio.ViewModels.Common;
-using DaltaLio.ViewModels.Inventory.Item;
 using DaltaLio.ViewModels.Sales.Transaction;
 using DaltaLio.Views.Common;
-using DaltaLio.Views.Inventory;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -22,10 +18,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using static DaltaLio.Helpers.Enums.BottomsheetEnum;
-using static DaltaLio.Helpers.Enums.CreateSalesModalPageEnum;
 using static DaltaLio.Helpers.Enums.NavigationMenuEnum;
-using static DaltaLio.Helpers.Enums.StringResourceEnum;
 
 namespace DaltaLio.ViewModels.Sales.DeliveryOrder.Create
 {

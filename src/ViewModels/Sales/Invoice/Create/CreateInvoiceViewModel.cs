@@ -1,10 +1,8 @@
-using DaltaLio.Global;
 using DaltaLio.Helpers;
 using DaltaLio.Helpers.Enums;
 using DaltaLio.Models.Sales.DeliveryOrder;
 using DaltaLio.Models.Sales.DeliveryOrder.Create;
 using DaltaLio.Models.Sales.Invoice;
-using DaltaLio.Models.Sales.Invoice.Create;
 using DaltaLio.Models.Sales.ProfomaInvoice;
 using DaltaLio.Models.Sales.SalesOrder;
 using DaltaLio.Models.Sales.SalesOrder.CreateSalesOrder;

@@ -187,10 +187,10 @@ namespace DaltaLio.ViewModels.Sales.Invoice.Submission
                     MessagingCenter.Send<BaseViewModel, InvoiceModel>(this, "UpdateInvoiceDetailChanges", new InvoiceModel(submitted.Data));
                     message = submitted.Message; break;
                 case DetailActionEnum.APPROVE:
-                    BaseResponse<string> data = await _invoiceRepository.ApproveApplication(_routeModel.ApprovalId!, Remarks);
+                    BaseResponse<InvoiceApprovalModel> data = await _invoiceRepository.ApproveApplication(_routeModel.ApprovalId!, Remarks);
                     message = data.Message; break;
                 case DetailActionEnum.REJECT:
-                    BaseResponse<string> rejected = await _invoiceRepository.RejectApplication(_routeModel.ApprovalId!, Remarks);
+                    BaseResponse<InvoiceApprovalModel> rejected = await _invoiceRepository.RejectApplication(_routeModel.ApprovalId!, Remarks);
                     message = rejected.Message; break;
             }
 

@@ -1,10 +1,7 @@
-using DaltaLio.Constanst;
-using DaltaLio.Global;
 using DaltaLio.Helpers;
 using DaltaLio.Helpers.Enums;
 using DaltaLio.Models.Common.Query;
 using DaltaLio.Models.Sales.Invoice;
-using DaltaLio.Models.Sales.Invoice.Create;
 using DaltaLio.Models.Sales.SalesOrder;
 using DaltaLio.Repository.Sales;
 using DaltaLio.RestApiClient;

@@ -6,7 +6,6 @@ using DaltaLio.Models.Dtos;
 using DaltaLio.Models.Sales.ProfomaInvoice;
 using DaltaLio.Repository.Sales;
 using DaltaLio.RestApiClient;
-using DaltaLio.ViewModels.Sales.Invoice.ARInvoice.Approval;
 using System.Linq;
 
 namespace DaltaLio.ViewModels.Sales.ProfomaInvoice.Approval

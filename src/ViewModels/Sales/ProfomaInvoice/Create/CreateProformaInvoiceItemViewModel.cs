@@ -1,6 +1,5 @@
 using DaltaLio.Models.Sales.Invoice;
 using DaltaLio.Models.Sales.SalesOrder;
-using DaltaLio.ViewModels.Sales.Order.Create;
 using DaltaLio.ViewModels.Sales.Transaction;
 using Xamarin.Forms;
 

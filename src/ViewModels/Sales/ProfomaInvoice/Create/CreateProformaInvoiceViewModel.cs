@@ -10,14 +10,9 @@ using DaltaLio.Models.Sales.Invoice;
 using DaltaLio.Models.Sales.ProfomaInvoice;
 using DaltaLio.Models.Sales.SalesOrder;
 using DaltaLio.Models.Sales.SalesOrder.CreateSalesOrder;
-using DaltaLio.Repository.Approval;
-using DaltaLio.Repository.BusinessPartner;
 using DaltaLio.Repository.Sales;
-using DaltaLio.Repository.Sales.CreateSalesOrder;
-using DaltaLio.Resources.Translation;
 using DaltaLio.RestApiClient;
 using DaltaLio.ViewModels.Common;
-using DaltaLio.ViewModels.Sales.Order.Create;
 using DaltaLio.ViewModels.Sales.Transaction;
 using Xamarin.Forms;
 

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using DaltaLio.Helpers;
 using DaltaLio.Helpers.Enums;
-using DaltaLio.Models.Approval;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.Dtos;
 using DaltaLio.Models.Sales;
@@ -107,7 +106,7 @@ namespace DaltaLio.ViewModels.Sales.ProfomaInvoice.Submission
             
             // The approval progress is hidden only for drafts.
             IsApprovalProgressShown = InvoiceModel.Status != StatusEnum.GetApprovalStatusCode(StatusEnum.ApprovalStatusEnum.DRAFT);
-            ApprovalDetailsModel = InvoiceModel.GetApprovalDetails();
+            ApprovalDetailsModel = InvoiceModel.GetApprovalDetails(false);
 
             OrderedItems.Clear();
             // Items come from the same response as the model, so the list and the totals always

@@ -1,15 +1,10 @@
 using System.Linq;
 using System.Threading.Tasks;
 using DaltaLio.Repository.Sales;
-using DaltaLio.Models.Master.Customer;
-using DaltaLio.Models.Common.Sync;
 using DaltaLio.Models.Dtos;
-using DaltaLio.Models.Sales.Master;
 using DaltaLio.Models.Sales.Quotation;
 using DaltaLio.Models.Sales.SalesOrder;
-using DaltaLio.Helpers.Common;
 using DaltaLio.Helpers.Enums;
-using DaltaLio.Helpers.Validations;
 
 namespace DaltaLio.ViewModels.Sales.Quotation.Approval
 {

@@ -1,10 +1,7 @@
 using System;
 using DaltaLio.Helpers.Constants;
 using DaltaLio.Helpers.Enums;
-using DaltaLio.Models.Common.Customer;
 using DaltaLio.Models.Sales.SalesOrder.CreateSalesOrder;
-using DaltaLio.Models.Master.Common;
-using DaltaLio.Models.Sales.Transaction;
 using DaltaLio.RestApiClient;
 using DaltaLio.Services;
 using DaltaLio.ViewModels.Sales.Transaction;

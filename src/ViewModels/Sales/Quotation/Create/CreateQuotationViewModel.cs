@@ -6,22 +6,16 @@ using DaltaLio.Helpers;
 using DaltaLio.Helpers.Constants;
 using DaltaLio.Helpers.Enums;
 using DaltaLio.Helpers.Sales;
-using DaltaLio.Helpers.Validations;
 using DaltaLio.Models.Dtos;
-using DaltaLio.Models.Common.Attachments;
-using DaltaLio.Models.Common.Utilities;
 using DaltaLio.Models.Sales.Quotation;
 using DaltaLio.Models.Sales.SalesOrder.CreateSalesOrder;
 using DaltaLio.Models.Sales.SalesOrder;
-using DaltaLio.Models.Sales.Transaction;
-using DaltaLio.Repository.Masters;
 using DaltaLio.Repository.Sales;
 using DaltaLio.RestApiClient;
 using DaltaLio.Services;
 using DaltaLio.ViewModels.Common;
 using DaltaLio.ViewModels.Sales.Transaction;
 using Xamarin.Forms;
-using DaltaLio.Helpers.Common;
 
 namespace DaltaLio.ViewModels.Sales.Quotation.Create
 {

@@ -3,17 +3,12 @@ using DaltaLio.Helpers;
 using DaltaLio.Models.Dtos;
 using DaltaLio.Models.Sales.SalesOrder;
 using DaltaLio.Repository.Sales;
-using DaltaLio.Styles.Resources.Constant;
-using DaltaLio.Views.Sales.Transaction.CreateSalesOrder.SalesOrderDetail;
-using DaltaLio.Views.Sales.Transaction.CreateSalesOrder;
 using System.Collections.ObjectModel;
 using System;
 using System.Threading.Tasks;
 using DaltaLio.Models.Sales.Quotation;
 using DaltaLio.Models.Common;
 using DaltaLio.ViewModels.Sales.SalesOrder;
-using DaltaLio.Repository.Common;
-using DaltaLio.Models.Settings;
 
 namespace DaltaLio.ViewModels.Sales.Quotation.Submission
 {

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Threading.Tasks;
-using DaltaLio.Helpers.Common;
 using DaltaLio.Helpers.Constants;
 using DaltaLio.Helpers.Enums;
 using DaltaLio.Models.Common.Query;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using DaltaLio.Helpers.Common;
 using DaltaLio.Helpers.Sales;
 using DaltaLio.Models.Sales.Quotation;
 using DaltaLio.Models.Sales.SalesOrder;

@@ -7,7 +7,7 @@ using DaltaLio.Models.Sales.SalesOrder;
 using DaltaLio.Models.Sales.SalesOrder.CreateSalesOrder;
 using DaltaLio.Repository.Sales;
 using System.Linq;
-using DaltaLio.Helpers.Enums.NavigationMenuEnum;
+using static DaltaLio.Helpers.Enums.NavigationMenuEnum;
 using DaltaLio.Models.Sales;
 using DaltaLio.Models.Sales.Quotation;
 using DaltaLio.RestApiClient;

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 
 
-using DaltaLio.Constants;
 using DaltaLio.Helpers.Enums;
 using DaltaLio.Helpers.Utilities;
 using DaltaLio.Models.Common;

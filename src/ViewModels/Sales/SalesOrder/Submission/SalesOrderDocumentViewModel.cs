@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 
-using DaltaLio.Constants;
 using DaltaLio.Helpers.Enums;
 using DaltaLio.Helpers.Utilities;
 using DaltaLio.Models.Common;

@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 
-using DaltaLio.Constants;
 using DaltaLio.Helpers.Enums;
 using DaltaLio.Helpers.Utilities;
 using DaltaLio.Models.Common;

@@ -5,7 +5,7 @@ using DaltaLio.Models.HR.Claim;
 using DaltaLio.ViewModels.HR.Claim.Create;
 using DaltaLio.Views.Common;
 using ProgressRingControl.Forms.Plugin;
-using LoadingIndicatorPage = DaltaLio.Views.Common.Popup.LoadingIndicatorPage;
+using LoadingIndicatorPage = DaltaLio.Views.LoadingIndicatorPage;
 using DaltaLio.RestApiClient;
 using DaltaLio.Templates;
 using Xamarin;

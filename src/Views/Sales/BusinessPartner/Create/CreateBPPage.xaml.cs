@@ -3,6 +3,7 @@ using DaltaLio.Helpers;
 using DaltaLio.Helpers.Constants;
 using DaltaLio.ListItems.Sales.BusinessPartner.Create;
 using DaltaLio.Models.BusinessPartner;
+using BusinessPartnerModel = DaltaLio.Models.BusinessPartner.BusinessPartnerModel;
 using DaltaLio.Models.Sales.BusinessPartner.Create;
 using DaltaLio.RestApiClient;
 using DaltaLio.ViewModels.Sales.BusinessPartner.Create;

@@ -5,6 +5,7 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using DaltaLio.Models;
 using DaltaLio.Models.BusinessPartner;
+using BusinessPartnerModel = DaltaLio.Models.BusinessPartner.BusinessPartnerModel;
 using DaltaLio.Pages;
 using DaltaLio.Controls;
 using DaltaLio.Controls.Template;

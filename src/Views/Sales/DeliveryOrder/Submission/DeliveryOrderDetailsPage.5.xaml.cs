@@ -10,7 +10,7 @@ using DaltaLio.Helpers.Constants;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using DaltaLio.Views.Common;
 using DaltaLio.ViewModels.Sales.DeliveryOrder.Submission;
-using DaltaLio.Helpers.Enums.NavigationMenuEnum;
+using static DaltaLio.Helpers.Enums.NavigationMenuEnum;
 using DaltaLio.Models.Sales.DeliveryOrder.Create;
 using DaltaLio.Models.Sales.SalesOrder;
 using DaltaLio.Helpers.Enums;

@@ -1,6 +1,6 @@
 using DaltaLio.Helpers;
 using DaltaLio.Helpers.Constants;
-using DaltaLio.Helpers.Extensions;
+using static DaltaLio.Helpers.Extensions;
 using DaltaLio.Models.Sales.Invoice;
 using DaltaLio.ViewModels.Sales.ProfomaInvoice.Submission;
 using DaltaLio.Views.Common;

@@ -12,7 +12,7 @@ using DaltaLio.Views.Common;
 using DaltaLio.Helpers.Constants;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.Sales.Invoice;
-using DaltaLio.Helpers.Enums.NavigationMenuEnum;
+using static DaltaLio.Helpers.Enums.NavigationMenuEnum;
 
 namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
 {

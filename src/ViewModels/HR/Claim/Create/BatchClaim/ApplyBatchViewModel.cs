@@ -141,7 +141,7 @@ namespace DaltaLio.ViewModels.HR.Claim.Create.BatchClaim
                 // Update sends the same model with Id set; see GetRequestDto.
                 if (_batchApplicationId != -1)
                 {
-                    var response = await _claimRepository.UpdateBatch(batchClaimModel: batchClaimModel);
+                    var response = await _claimRepository.UpdateBatch(requestDto: batchClaimModel);
 
                     if (response.Success == true)
                     {

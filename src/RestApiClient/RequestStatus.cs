@@ -1,0 +1,9 @@
+namespace DaltaLio.RestApiClient
+{
+    public enum RequestStatus
+    {
+        Loading,
+        Success,
+        Error
+    }
+}
