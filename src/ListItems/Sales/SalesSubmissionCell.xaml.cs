@@ -2,13 +2,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using DaltaLio.Models.Sales.SalesOrder;
-using DaltaLio.Settings;
 using DaltaLio.Views.Sales;
-using DaltaLio.Views.Base;
-using DaltaLio.Enums;
 using DaltaLio.Models;
 using DaltaLio.Helpers.Amount;
-using DaltaLio.Constant;
 using Plugin.LocalNotification;
 
 namespace DaltaLio.ListItems.Sales

@@ -113,7 +113,7 @@ namespace DaltaLio.Views.Auth
 
             switch (result.RequestStatus)
             {
-                case RequestStatus.Completed:
+                case RequestStatus.Success:
                     // Replacing MainPage discards this page and its navigation stack before
                     // session tracking starts.
                     Application.Current.MainPage = new MainPage();

@@ -7,6 +7,9 @@ namespace DaltaLio.Views.Common
 {
     public abstract class BaseListViewPage<T> : BaseViewPage<T> where T : BaseViewModel
     {
+        protected bool IsTapped = true;
+        protected bool _filterShown;
+
         #region Constructors
 
         /// <summary>
@@ -37,6 +40,10 @@ namespace DaltaLio.Views.Common
         #endregion
 
         #region Protected Method
+
+        public abstract DataTemplate GetDataTemplate();
+
+        public abstract void ActionOnTapped(object sender, ItemTappedEventArgs e);
 
         protected virtual void Handle_ItemTapped(object sender, ItemTappedEventArgs e)
         {

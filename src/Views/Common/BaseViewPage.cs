@@ -76,7 +76,7 @@ namespace DaltaLio.Views.Common
 
         /// <summary>
         /// Like GetDataResult but stays on the page after an error; runner is invoked only for
-        /// Completed, and any other status shows the indicator.
+        /// Success, and any other status shows the indicator.
         /// </summary>
         protected void SubmitResult(ResourceClient<object> result, Action<ResourceClient<object>> runner)
         {
@@ -88,7 +88,7 @@ namespace DaltaLio.Views.Common
             if (result.RequestStatus == RequestStatus.Error)
             {
                 DisplayAlert("Error", result.Message, "OK");
-            } else if(result.RequestStatus == RequestStatus.Completed)
+            } else if(result.RequestStatus == RequestStatus.Success)
             {
                 runner.Invoke(result);
             } else

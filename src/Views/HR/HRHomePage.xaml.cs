@@ -6,7 +6,6 @@ using DaltaLio.Models.Common;
 using DaltaLio.CustomRenderer.Fab;
 using DaltaLio.ViewModels.HR;
 using DaltaLio.ViewModels.Common;
-using DaltaLio.UserControls;
 using DaltaLio.Helpers;
 using System.Collections.ObjectModel;
 using DaltaLio.Helpers.Enums;

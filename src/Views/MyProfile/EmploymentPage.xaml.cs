@@ -6,10 +6,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DaltaLio.Models.General.MyProfile;
 using Xamarin.Essentials;
-using System.Web.Services.Description;
 using FFImageLoading.Forms;
-using DaltaLio.Models.General.Configuration;
-using DaltaLio.Models.General.Common;
 
 namespace DaltaLio.Views.MyProfile
 {

@@ -9,9 +9,7 @@ using Xamarin.Forms.Xaml;
 using DaltaLio.Services;
 using Xamarin.Essentials;
 using System.IO;
-using DaltaLio.Models.SettingsModel;
 using DaltaLio.Helpers.Enums;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Plugin.Messaging;
 
 namespace DaltaLio.Views.MyProfile

@@ -2,9 +2,7 @@
 
 using System;
 using System.Threading.Tasks;
-using DaltaLio.Extensions;
 using DaltaLio.Helpers;
-using DaltaLio.Helpers.Configs;
 using DaltaLio.Helpers.Constants;
 using DaltaLio.Helpers.Enums;
 using DaltaLio.Models.Common;

@@ -4,7 +4,6 @@ using Xamarin.Forms;
 using DaltaLio.ViewModels.Filter;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Shapes;
-using DaltaLio.Model.HR;
 
 namespace DaltaLio.Controls.HR.Attendance
 {

@@ -2,7 +2,6 @@ using DaltaLio.CustomRenderer;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.HR.Claim;
 using DaltaLio.ViewModels.HR.Claim;
-using DaltaLio.ViewModels.HR.Claim.Reporting;
 using DaltaLio.ViewModels.HR.Claim.Submission;
 using System;
 using Xamarin.Forms;

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DaltaLio.Models.Sales.DeliveryOrder;
-using DaltaLio.APIs;
 
 namespace DaltaLio.ListItems.Sales.DeliveryOrder
 {

@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DaltaLio.Models.Sales.Invoice;
 using DaltaLio.Models;
-using DaltaLio.Converters;
 
 namespace DaltaLio.ListItems.Sales.Invoice
 {

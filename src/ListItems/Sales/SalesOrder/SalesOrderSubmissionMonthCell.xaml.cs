@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using DaltaLio.Enumerations;
 using DaltaLio.Models.Sales.SalesOrder;
 
 namespace DaltaLio.ListItems.Sales.SalesOrder

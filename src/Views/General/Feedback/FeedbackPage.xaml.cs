@@ -83,7 +83,7 @@ namespace DaltaLio.Views.General.Feedback
                 OnDismissLoadingAsync();
             }
 
-            if (result.RequestStatus == RequestStatus.OK)
+            if (result.RequestStatus == RequestStatus.Success)
             {
                 bool sendMore = await DisplayAlert("Success", result.Message + " Send more feedback?", "Ok", "Cancel");
 

@@ -1,6 +1,5 @@
 using System;
 using DaltaLio.Models;
-using DaltaLio.Services.IO;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -272,10 +272,10 @@ namespace DaltaLio.Views.General.Messages
                 OnDismissLoadingAsync();
             }
 
-            // Finish and Error end the request, so the overlay is closed before the alert shows
+            // Success and Error end the request, so the overlay is closed before the alert shows
             // the result message. Any other status, including Loading, opens the overlay;
             // OnShowLoadingAsync ignores repeats.
-            if (result.RequestStatus == RequestStatus.Finish || result.RequestStatus == RequestStatus.Error)
+            if (result.RequestStatus == RequestStatus.Success || result.RequestStatus == RequestStatus.Error)
             {
                 // May run right after the dismiss above. A second pop with no modal on the stack
                 // throws, and that exception is swallowed in OnDismissLoadingAsync.

@@ -1,5 +1,4 @@
 using DaltaLio.Helpers;
-using DaltaLio.Helpers.General.Resources;
 using DaltaLio.ViewModels.General.Resources;
 using DaltaLio.Services;
 using System;

@@ -5,7 +5,6 @@ using DaltaLio.Helpers.Constants;
 using DaltaLio.Helpers.Enums;
 using DaltaLio.Helpers.Utilities;
 using DaltaLio.Models.Common;
-using DaltaLio.Services.MyProfile;
 using DaltaLio.ViewModels.General.Workforce;
 using DaltaLio.Views.MyProfile;
 using Xamarin.Forms;

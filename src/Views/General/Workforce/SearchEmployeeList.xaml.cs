@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
-using static DaltaLio.Common.Constants.Enums;
 
 namespace DaltaLio.Views.General.Workforce
 {

@@ -5,7 +5,6 @@ using static DaltaLio.Helpers.Extensions;
 using DaltaLio.Helpers.Extensions.DynamicSubView;
 using DaltaLio.Models;
 using DaltaLio.Models.Common;
-using DaltaLio.Models.Form;
 using DaltaLio.Models.Sales.CustomerAging;
 using DaltaLio.Repository;
 using DaltaLio.ViewModels.Sales.BusinessPartner;

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 
-using DaltaLio.Extensions;
 using DaltaLio.Models.Sales;
-using DaltaLio.Models.Account;
-using DaltaLio.Services.API;
 using DaltaLio.ViewModels.Common;
-using DaltaLio.Services.Exceptions;
 using DaltaLio.ViewModels.Sales.Quotation;
 using DaltaLio.ListItems.Sales.SalesOrder;
 

@@ -2,7 +2,6 @@ using DaltaLio.ListItems.Sales.CustomerAging;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.Sales.CustomerAging;
 using DaltaLio.Models.Sales.Invoice;
-using DaltaLio.Resource;
 using DaltaLio.ViewModels.Sales.CustomerAging;
 using DaltaLio.Views.Sales.Invoice.Submission;
 using System;

@@ -3,9 +3,7 @@ using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using DaltaLio.Components.Bases;
 using DaltaLio.CustomRenderer.Fab;
-using DaltaLio.DynamicResources;
 using DaltaLio.Helpers.Enums;
 using DaltaLio.Models.Common;
 using DaltaLio.ViewModels;

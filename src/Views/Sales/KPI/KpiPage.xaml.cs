@@ -1,4 +1,3 @@
-using DaltaLio.Helpers.FFImage;
 using DaltaLio.Models.Sales.KPI;
 using DaltaLio.ViewModels.Sales.KPI;
 using DaltaLio.Views.Filter;

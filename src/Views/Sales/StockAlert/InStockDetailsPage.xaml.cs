@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DaltaLio.Controls;
 using DaltaLio.ViewModels.Sales.StockAlert;
-using DaltaLio.ViewModels.Settings;
 using DaltaLio.Models.Sales.StockAlert;
 using DaltaLio.ListItems.Sales.StockAlert;
 

@@ -173,9 +173,9 @@ namespace DaltaLio.Views.General.Dashboard.melranix
                 OnDismissLoadingAsync();
             }
 
-            // None means nothing to show; Error shows the message, and any other status pushes the
+            // Success means nothing to show; Error shows the message, and any other status pushes the
             // loading page.
-            if (result.RequestStatus != RequestStatus.None)
+            if (result.RequestStatus != RequestStatus.Success)
             {
                 if (result.RequestStatus == RequestStatus.Error)
                 {

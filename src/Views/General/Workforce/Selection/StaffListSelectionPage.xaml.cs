@@ -1,8 +1,6 @@
 using DaltaLio.Controls;
 using DaltaLio.Helpers;
 using DaltaLio.Models.Common;
-using DaltaLio.Popups.Alerts;
-using DaltaLio.Services.Data;
 using DaltaLio.ViewModels.General.Workforce;
 using System;
 using Xamarin.Forms;

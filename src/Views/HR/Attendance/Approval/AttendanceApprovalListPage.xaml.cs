@@ -1,6 +1,4 @@
-using DaltaLio.AppStates;
 using DaltaLio.RestApiClient;
-using DaltaLio.Services.Authentication;
 using DaltaLio.ViewModels.HR.Attendance.Approval;
 using DaltaLio.Views.HR.Attendance.Submission;
 using System;

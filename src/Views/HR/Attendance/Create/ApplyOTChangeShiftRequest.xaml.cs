@@ -1,11 +1,8 @@
 using DaltaLio.Controls.Create.HR;
-using DaltaLio.Controls.List.HR;
 using DaltaLio.Models.HR.Attendance;
 using DaltaLio.Models.General;
 using DaltaLio.RestApiClient;
 using DaltaLio.ViewModels.HR.Attendance.Create;
-using DaltaLio.ViewModels.HR.Requests;
-using DaltaLio.Views.HR.Attendance.Requests;
 using System;
 using System.Collections.ObjectModel;
 using Xamarin.CommunityToolkit.Extensions;

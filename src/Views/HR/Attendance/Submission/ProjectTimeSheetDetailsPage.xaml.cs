@@ -75,7 +75,7 @@ namespace DaltaLio.Views.HR.Attendance.Submission
 				OnDismissLoadingAsync();
 			}
 
-			if (result.RequestStatus == RequestStatus.Completed)
+			if (result.RequestStatus == RequestStatus.Success)
 			{
 				await DisplayAlert("Success", result.Message, "OK");
 

@@ -7,7 +7,6 @@ using DaltaLio.Views.Common;
 using ProgressRingControl.Forms.Plugin;
 using LoadingIndicatorPage = DaltaLio.Views.LoadingIndicatorPage;
 using DaltaLio.RestApiClient;
-using DaltaLio.Templates;
 using Xamarin;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;

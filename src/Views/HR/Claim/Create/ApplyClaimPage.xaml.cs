@@ -3,7 +3,6 @@ using DaltaLio.Helpers.Constants;
 using DaltaLio.Models.HR.Claim;
 using DaltaLio.RestApiClient;
 using DaltaLio.ViewModels.HR.Claim.Create;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -136,7 +135,7 @@ namespace DaltaLio.Views.HR.Claim.Create
             {
                 OnDismissLoadingAsync();
             }
-            if (result.RequestStatus == RequestStatus.Done)
+            if (result.RequestStatus == RequestStatus.Success)
             {
                 // "SendApplyAccordion" signals that lookup data is ready. It dismisses the overlay
                 // and builds the first claim entry, so entries always get the loaded category,

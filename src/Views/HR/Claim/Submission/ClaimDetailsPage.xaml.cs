@@ -11,7 +11,6 @@ using DaltaLio.Views.HR.Claim.Create;
 using System;
 using DaltaLio.ListItems.Attachment;
 using DaltaLio.CustomRenderer;
-using DaltaLio.Views.Sales.SalesCall.History;
 
 namespace DaltaLio.Views.HR.Claim.Submission
 {
@@ -57,7 +56,7 @@ namespace DaltaLio.Views.HR.Claim.Submission
 
             switch (result.RequestStatus)
             {
-                case RequestStatus.Successful:
+                case RequestStatus.Success:
                     await DisplayAlert("Success", result.Message, "OK");
 
                     // A successful result closes this page only when its data is a string; other

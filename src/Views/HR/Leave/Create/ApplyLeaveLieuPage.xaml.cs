@@ -127,7 +127,7 @@ namespace DaltaLio.Views.HR.Leave.Create
                 OnDismissLoadingAsync();
             }
 
-            if (result.RequestStatus == RequestStatus.Done)
+            if (result.RequestStatus == RequestStatus.Success)
             {
                 // If the page came from details or the data is a string, there is no View Details
                 // choice. Otherwise the data is read as a LeaveModel.
@@ -168,7 +168,7 @@ namespace DaltaLio.Views.HR.Leave.Create
             }
             else
             {
-                // Any status other than Done or Error is shown as loading.
+                // Any status other than Success or Error is shown as loading.
                 OnShowLoadingAsync();
             }
         }

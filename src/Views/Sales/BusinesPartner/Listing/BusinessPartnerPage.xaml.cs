@@ -6,8 +6,6 @@ using DaltaLio.Models.Common;
 using DaltaLio.Views.Sales.BusinessPartner;
 using DaltaLio.Views.Sales.BusinessPartner.Listing;
 using DaltaLio.Views.Sales.BusinessPartner.Create;
-using DaltaLio.Views.Sales.BusinessPartner.ForAccept;
-using DaltaLio.Views.Sales.BusinessPartner.ForEdit.Listing;
 
 namespace DaltaLio.Views.Sales.BusinesPartner.Listing
 {

@@ -6,11 +6,7 @@ using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using DaltaLio.Models;
 using DaltaLio.Models.BusinessPartner;
 using BusinessPartnerModel = DaltaLio.Models.BusinessPartner.BusinessPartnerModel;
-using DaltaLio.Pages;
 using DaltaLio.Controls;
-using DaltaLio.Controls.Template;
-using DaltaLio.Models.MobileService;
-using DaltaLio.Models.MobileService.Common;
 
 
 namespace DaltaLio.Views.Sales.BusinessPartner.Create {

@@ -1,5 +1,4 @@
 using System;
-using DaltaLio.Popups;
 using DaltaLio.ViewModels.Common;
 using DaltaLio.ViewModels.Sales.BusinessPartner.Listing;
 using Xamarin.Forms;

@@ -5,7 +5,6 @@ using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
-using DaltaLio.Common.Extension;
 using DaltaLio.CustomRenderer;
 using DaltaLio.Helpers;
 using DaltaLio.Views.Common;

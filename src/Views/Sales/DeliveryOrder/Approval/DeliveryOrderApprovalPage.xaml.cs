@@ -1,4 +1,3 @@
-using DaltaLio.ListItems.Common.CTAs;
 using DaltaLio.Models.Sales.DeliveryOrder;
 using DaltaLio.RestApiClient;
 using DaltaLio.ViewModels.Filter;

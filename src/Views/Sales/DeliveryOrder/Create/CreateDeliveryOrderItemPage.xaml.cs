@@ -4,13 +4,9 @@ using Xamarin.Forms.Xaml;
 using DaltaLio.ViewModels.Sales.Transaction;
 using DaltaLio.Models.Sales.DeliveryOrder.Create;
 using DaltaLio.ViewModels.Sales.DeliveryOrder.Create;
-using DaltaLio.Models.Settings.Transaction;
 using DaltaLio.Models.Sales.SalesOrder;
 using DaltaLio.Views.Sales.SalesItems;
 using DaltaLio.Models.Filter;
-using DaltaLio.Views.Settings.Filter;
-using DaltaLio.Models.Account;
-using DaltaLio.Views.Products.Products;
 using DaltaLio.Helpers.Enums;
 
 namespace DaltaLio.Views.Sales.DeliveryOrder.Create

@@ -7,7 +7,6 @@ using DaltaLio.ViewModels.Sales.DeliveryOrder.Submission;
 using DaltaLio.Views.Common;
 using DaltaLio.Helpers;
 using DaltaLio.Models.Sales.DeliveryOrder.Create;
-using DaltaLio.Views.Promoter.Calendar.Submission;
 
 namespace DaltaLio.Views.Sales.DeliveryOrder.Submission
 {

@@ -13,7 +13,6 @@ using DaltaLio.Views.Filter.SalesOrder;
 using DaltaLio.Views.Sales.DeliveryOrder.Create;
 using DaltaLio.Helpers.Enums;
 using DaltaLio.Views.Common;
-using DaltaLio.Views.Transfer;
 using DaltaLio.ViewModels.Common;
 
 namespace DaltaLio.Views.Sales.DeliveryOrder.Submission

@@ -6,7 +6,6 @@ using DaltaLio.Models.Common;
 using DaltaLio.Views.Sales.Invoice.Submission;
 using Xamarin.Forms;
 using Message = Xamarin.Forms.MessagingCenter;
-using DaltaLio.Controls.DataGrid;
 using System;
 using DaltaLio.ViewModels.Filter;
 using DaltaLio.Models.Sales.Invoice;

@@ -9,7 +9,6 @@ using DaltaLio.Models.Sales.SalesOrder;
 using DaltaLio.RestApiClient;
 using DaltaLio.ViewModels.Sales.Transaction;
 using DaltaLio.Views.Sales.SalesItems;
-using ProgressRing.Forms.Plugin;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;

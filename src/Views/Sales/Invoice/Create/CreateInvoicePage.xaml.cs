@@ -1,14 +1,8 @@
 using DaltaLio.Models.Common;
-using DaltaLio.Models.Common.Constants;
 using DaltaLio.Models.Sales.Invoice;
 using DaltaLio.RestApiClient;
-using DaltaLio.Theme;
 using DaltaLio.ViewModels.Sales.Invoice.Create;
-using DaltaLio.ViewModels.Sales.ProfomaInvoice.List;
-using DaltaLio.Views.Common.Customers;
-using DaltaLio.Views.Generic;
 using DaltaLio.Views.Sales.Invoice.Submission;
-using DaltaLio.Views.Sales.ProfomaInvoice.Details;
 using DaltaLio.Views.Sales.ProfomaInvoice.Selection;
 using Newtonsoft.Json;
 using System;

@@ -1,5 +1,3 @@
-using DaltaLio.Constants.Common;
-using DaltaLio.Constants.Masters;
 using DaltaLio.Controls;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.Sales.Invoice;
@@ -9,9 +7,6 @@ using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using DaltaLio.Services.Common;
-using DaltaLio.Constants.Values;
-using DaltaLio.Constants.Menu;
 using DaltaLio.Views.Common;
 
 namespace DaltaLio.Views.Sales.Invoice.Submission

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using Xamarin.Forms;
 using DaltaLio.Views.Common;
 using DaltaLio.Helpers.Enums;
-using DaltaLio.Helpers.Services;
 using DaltaLio.Controls.Search;
 using DaltaLio.Controls.List;
 using DaltaLio.ListItems.Sales.SalesOrder;

@@ -5,7 +5,6 @@ using DaltaLio.Helpers;
 using DaltaLio.ListItems.Sales;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.Filter;
-using DaltaLio.Models.Request;
 using DaltaLio.Models.Sales.Invoice;
 using DaltaLio.Models.Sales.SalesOrder;
 using DaltaLio.ViewModels.Common;

@@ -1,19 +1,13 @@
 using System;
 using DaltaLio.Models.Common;
 using DaltaLio.ViewModels.Sales;
-using DaltaLio.Views.Approvals;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DaltaLio.ViewModels.Sales.ProfomaInvoice.Submission;
 using DaltaLio.Services;
-using DaltaLio.Services.Http;
-using DaltaLio.Models.Sales.Return;
-using DaltaLio.Models.Sales.Order;
 using DaltaLio.Models.Sales.ProfomaInvoice;
-using DaltaLio.Models.Sales.Transfer;
 using DaltaLio.ViewModels.Common;
-using DaltaLio.Models.Approval;
 
 namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
 {

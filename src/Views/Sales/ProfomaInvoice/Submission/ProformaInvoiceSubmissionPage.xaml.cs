@@ -8,8 +8,6 @@ using DaltaLio.Models.Filter;
 using DaltaLio.Models.Sales.Invoice;
 using DaltaLio.Models.Sales.ProfomaInvoice;
 using DaltaLio.Models.Sales.SalesOrder;
-using DaltaLio.ServicesManager.AzureSchema.Sales.ProfomaInvoice;
-using DaltaLio.ServicesManager.AzureSchema.Sales.SalesOrder;
 using DaltaLio.ViewModels.Common;
 using DaltaLio.ViewModels.Sales.ProfomaInvoice.Submission;
 using DaltaLio.Views.Common;

@@ -88,7 +88,7 @@ namespace DaltaLio.Views.Sales.PurchaseRequisition.Approval
             }
             switch (result.RequestStatus)
             {
-                case RequestStatus.OK:
+                case RequestStatus.Success:
                     await DisplayAlert("Success", result.Message, "OK");
                     break;
                 case RequestStatus.Error:

@@ -7,7 +7,6 @@ using DaltaLio.Models.Sales.PurchaseRequisition;
 using DaltaLio.RestApiClient;
 using DaltaLio.ViewModels.Sales.PurchaseRequisiton.Create;
 using DaltaLio.Views.Common;
-using DaltaLio.Views.PimaryData.Accounts.View;
 using DaltaLio.Views.Sales.PurchaseRequisition.Submission;
 using DaltaLio.Views.Sales.SalesItems;
 using System;

@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using DaltaLio.Controls.Search;
 using DaltaLio.Models.Filter;
 using DaltaLio.Models.Sales.PurchaseRequisition;
-using DaltaLio.Models.Sales.QuotationPage;
 using DaltaLio.ViewModels.Common;
 using DaltaLio.ViewModels.Sales.PurchaseRequisition.Submission;
 using DaltaLio.Views.Filter;

@@ -6,10 +6,8 @@ using DaltaLio.Models.Sales.Quotation;
 using DaltaLio.RestApiClient;
 using DaltaLio.ViewModels;
 using DaltaLio.ViewModels.Sales.Quotation.Create;
-using DaltaLio.Models.Customers;
 using DaltaLio.Models.Sales.SalesOrder;
 using DaltaLio.Models.Common;
-using DaltaLio.Views.Customer.Search;
 using DaltaLio.Views.Common;
 using DaltaLio.Views.Sales.Quotation.Submission;
 

@@ -1,7 +1,4 @@
-using DaltaLio.Common.Helpers;
-using DaltaLio.Common.Localization;
 using DaltaLio.Controls;
-using DaltaLio.Enums;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.Sales.Quotation;
 using DaltaLio.ViewModels.Common;

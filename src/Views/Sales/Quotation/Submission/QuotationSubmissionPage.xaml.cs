@@ -10,7 +10,6 @@ using DaltaLio.ListItems.Sales;
 using DaltaLio.Views.Sales.Quotation.Create;
 using DaltaLio.Views.Filter.SalesOrder;
 using DaltaLio.Models.Filter;
-using DaltaLio.Views.Filter.SalesInvoice;
 using DaltaLio.Controls.Search;
 using System.Collections.ObjectModel;
 using DaltaLio.ViewModels.Common;

@@ -1,4 +1,3 @@
-using DaltaLio.DataServices.v1;
 using DaltaLio.Helpers.Constants;
 using DaltaLio.Helpers.Enums;
 using DaltaLio.ListItems.Sales.SalesOrder;

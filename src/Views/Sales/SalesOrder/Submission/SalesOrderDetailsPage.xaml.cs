@@ -1,12 +1,10 @@
 using FFImageLoading;
-using DaltaLio.Constants;
 using DaltaLio.Controls;
 using DaltaLio.CustomRenderer;
 using DaltaLio.Helpers;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.Sales.SalesOrder;
 using DaltaLio.RestApiClient;
-using DaltaLio.ViewModels.Approval;
 using DaltaLio.ViewModels.Common;
 using DaltaLio.ViewModels.Sales.SalesOrder.Submission;
 using DaltaLio.Views.Common;
