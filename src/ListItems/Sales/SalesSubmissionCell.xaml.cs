@@ -12,7 +12,7 @@ namespace DaltaLio.ListItems.Sales
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SalesSubmissionCell : ViewCell
     {
-        public SalesSubmissionCell(bool HasItemCount)
+        public SalesSubmissionCell(bool HasItemCount = false)
         {
             InitializeComponent();
             // Both views occupy row 1 of column 1, so only one stays visible: item count when

@@ -31,6 +31,8 @@ namespace DaltaLio.Views.Sales
         where I : SalesOrderItemModel, new()
 
     {
+        protected bool _isFromDetails;
+
         public CreateSalesViewPage(T viewModel) : base(viewModel)
         {
         }

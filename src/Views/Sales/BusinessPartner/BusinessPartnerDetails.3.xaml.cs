@@ -1,7 +1,6 @@
 using System;
 using DaltaLio.Controls;
 using DaltaLio.Models.Sales;
-using DaltaLio.Services.Navigation;
 using DaltaLio.ViewModels.Common;
 using DaltaLio.ViewModels.Sales.BusinessPartner;
 using DaltaLio.Views.Common;
@@ -18,7 +17,6 @@ using DaltaLio.Models.BusinessPartner.BusinessPartnerModel;
 
 namespace DaltaLio.Views.Sales.BusinessPartner
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BusinessPartnerDetails : BaseViewPage<BusinessPartnerDetailsViewModel>
     {
         private void OnSubmitResult(ResourceClient<object> result)

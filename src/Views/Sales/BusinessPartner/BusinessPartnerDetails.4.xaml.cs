@@ -13,7 +13,7 @@ namespace DaltaLio.Views.Sales.BusinessPartner {
         
         private static readonly global::Xamarin.Forms.DataTemplate TelephoneTemplate = new global::Xamarin.Forms.DataTemplate(typeof(global::DaltaLio.ListItems.Sales.BusinessPartner.BusinessPartnerTelephoneCell));
         
-        private static readonly global::Xamarin.Forms.DataTemplate ContactPersonTemplate = new global::Xamarin.Forms.DataTemplate(typeof(global::DaltaLio.ListItems.Sales.BusinessPartner.BusinessPartnerContactPersonCell));
+        private static readonly global::Xamarin.Forms.DataTemplate ContactPersonTemplate = new global::Xamarin.Forms.DataTemplate(typeof(global::DaltaLio.ListItems.Sales.BusinessPartner.BusinessPartnerContactCell));
         
         private static readonly global::Xamarin.Forms.DataTemplate EmailTemplate = new global::Xamarin.Forms.DataTemplate(typeof(global::DaltaLio.ListItems.Sales.BusinessPartner.BusinessPartnerEmailCell));
         

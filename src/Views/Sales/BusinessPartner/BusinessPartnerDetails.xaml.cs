@@ -2,11 +2,11 @@ using DaltaLio.Controls;
 using DaltaLio.Helpers.Constants;
 using DaltaLio.Helpers.Enums;
 using static DaltaLio.Helpers.Extensions;
-using DaltaLio.Helpers.Extensions.DynamicSubView;
 using DaltaLio.Models;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.Sales.CustomerAging;
 using DaltaLio.Repository;
+using DaltaLio.ViewModels.Common;
 using DaltaLio.ViewModels.Sales.BusinessPartner;
 using DaltaLio.Views.Common;
 using DaltaLio.Views.Sales.BusinessPartner.Create;
@@ -24,6 +24,16 @@ namespace DaltaLio.Views.Sales.BusinessPartner
     {
         public ObservableCollection<CustomerAgingModel> CustomerAgingDetailList { get; private set; }
         private readonly DetailApprovalRouteModel _routeModel;
+
+        public BusinessPartnerDetails(DetailApprovalRouteModel routeModel) : base(new BusinessPartnerDetailsViewModel(routeModel))
+        {
+            InitializeComponent();
+            _routeModel = routeModel;
+            ViewModel.SubmitActions += OnSubmitResult;
+            MenuItems.MenuSelected += NavigationMenu_onMenuTapped;
+            HeaderView.HeaderButtonClicked += CustomerAgingIcon_OnTapped;
+            MessagingCenter.Subscribe<BaseViewModel, Models.BusinessPartner.BusinessPartnerModel.BusinessPartnerModel>(this, "UpdateBPDetailChanges", ViewModel_RefreshStatusUpdated);
+        }
 
         public void OnTabChanged(object sender, EventArgs e)
         {

@@ -12,6 +12,12 @@ namespace DaltaLio.Views.Sales.StockAlert
 	[XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StockAlertPage : BaseListViewPage<StockAlertViewModel>
     {
+        public StockAlertPage() : base(new StockAlertViewModel())
+        {
+            InitializeComponent();
+            SetupInfiniteListview(CustomInfiniteListRefreshView);
+        }
+
 		
 		public override DataTemplate GetDataTemplate()
 		{

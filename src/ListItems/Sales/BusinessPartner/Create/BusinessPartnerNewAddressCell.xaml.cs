@@ -4,7 +4,6 @@ namespace DaltaLio.ListItems.Sales.BusinessPartner.Create
     using Xamarin.Forms.Xaml;
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [global::Xamarin.Forms.Xaml.XamlFilePathAttribute("ListItems/Sales/BusinessPartner/Create/BusinessPartnerNewAddressCell.xaml")]
     public partial class BusinessPartnerNewAddressCell : Frame
     {
         /// <summary>

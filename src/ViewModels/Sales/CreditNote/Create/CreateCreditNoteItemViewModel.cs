@@ -16,7 +16,7 @@ namespace DaltaLio.ViewModels.Sales.CreditNote.Create
         /// <summary>
         /// Copies the item in first, then recomputes amounts from the given price and quantity.
         /// </summary>
-        public void UpdateSalesOrderItem(CreditNoteItemModel salesOrderItemModel, decimal? price, decimal? quantity)
+        public void UpdateSalesOrderItem(CreditNoteItemModel salesOrderItemModel, decimal? price, decimal? quantity = null)
         {
             UpdateSalesOrderItem(salesOrderItemModel);
             InitializeItemAmounts(salesOrderItemModel, price, quantity);

@@ -24,7 +24,7 @@ namespace DaltaLio.ViewModels.Sales.DeliveryOrder.Create
             InitializeItemAmounts(itemModel, itemModel.UnitPrice, itemModel.Qty);
         }
 
-        public void UpdateSalesOrderItem(DeliveryOrderItemModel salesOrderItemModel, decimal? price, decimal? quantity)
+        public void UpdateSalesOrderItem(DeliveryOrderItemModel salesOrderItemModel, decimal? price, decimal? quantity = null)
         {
             UpdateSalesOrderItem(salesOrderItemModel);
             InitializeItemAmounts(salesOrderItemModel, price, quantity);

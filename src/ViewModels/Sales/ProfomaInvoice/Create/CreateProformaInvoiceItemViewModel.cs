@@ -16,7 +16,7 @@ namespace DaltaLio.ViewModels.Sales.ProfomaInvoice.Create
             InitializeItemAmounts(itemModel, itemModel.UnitPrice, itemModel.Qty);
         }
 
-        public void UpdateSalesOrderItem(InvoiceItemModel salesOrderItemModel, decimal? price, decimal? quantity)
+        public void UpdateSalesOrderItem(InvoiceItemModel salesOrderItemModel, decimal? price, decimal? quantity = null)
         {
             base.UpdateSalesOrderItem(salesOrderItemModel);
             // Runs after the base update so the amounts use the explicit price and quantity, not

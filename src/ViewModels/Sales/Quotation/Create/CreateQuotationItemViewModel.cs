@@ -31,7 +31,7 @@ namespace DaltaLio.ViewModels.Sales.Quotation.Create
             // created.
             InitializeItemAmounts(itemModel, itemModel.UnitPrice, itemModel.Qty);
         }
-        public void UpdateSalesOrderItem(SalesOrderItemModel salesOrderItemModel, decimal? price, decimal? quantity)
+        public void UpdateSalesOrderItem(SalesOrderItemModel salesOrderItemModel, decimal? price, decimal? quantity = null)
         {
             // The line is swapped in first, so the amounts are then computed against the new line
             // with the price and quantity passed in.

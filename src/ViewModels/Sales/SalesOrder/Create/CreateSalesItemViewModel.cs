@@ -21,7 +21,7 @@ namespace DaltaLio.ViewModels.Sales.SalesOrder.Create
         /// rather than the model's own values.
         /// </summary>
         public void UpdateSalesOrderItem(InvoiceItemModel salesOrderItemModel,
-            decimal? price, decimal? quantity)
+            decimal? price, decimal? quantity = null)
         {
             UpdateSalesOrderItem(salesOrderItemModel);
             InitializeItemAmounts(salesOrderItemModel, price, quantity);
@@ -41,7 +41,7 @@ namespace DaltaLio.ViewModels.Sales.SalesOrder.Create
         /// amounts apply to the old item.
         /// </summary>
         public void UpdateSalesOrderItem(SalesOrderItemModel salesOrderItemModel, 
-            decimal? price, decimal? quantity)
+            decimal? price, decimal? quantity = null)
         {
             UpdateSalesOrderItem(salesOrderItemModel);
             InitializeItemAmounts(salesOrderItemModel, price, quantity);

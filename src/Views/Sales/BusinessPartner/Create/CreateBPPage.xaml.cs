@@ -19,6 +19,18 @@ namespace DaltaLio.Views.Sales.BusinessPartner.Create
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CreateBPPage : BaseViewPage<CreateBusinessPartnerViewModel>
     {
+        public CreateBPPage(string applicationId) : base(new CreateBusinessPartnerViewModel(applicationId))
+        {
+            InitializeComponent();
+            HeaderView.CustomFrame.BindingContext = ViewModel;
+            ViewModel.SubmitActions += SubmitCBPResult;
+            ViewModel.GetDataActions += GetTotalsResult;
+            ViewModel.EditAddressAction += OnEditAddressRequested;
+            ViewModel.EditContactAction += OnEditContactRequested;
+            HeaderView.HeaderEntryTextChanged += OnHeaderSearchTextChanged;
+            CTABtns.SecondaryBtn.Clicked += OnCancelRequested;
+        }
+
         private async void OnAddAddress(object sender, EventArgs eventArgs)
         {
             // A null item opens the popup in add mode. A new popup is built on every tap, so the

@@ -2,7 +2,7 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
-using static DaltaLio.Models.BusinessPartner.BusinessPartnerModel;
+using DaltaLio.Models.BusinessPartner.BusinessPartnerModel;
 
 namespace DaltaLio.Views.Sales.BusinessPartner.Create
 {

@@ -15,6 +15,14 @@ namespace DaltaLio.Views.Sales.CreditNote.Approval
 {
     public partial class CreditNoteApprovalPage : BaseListViewPage<CreditNoteApprovalViewModel>
     {
+        public CreditNoteApprovalPage(DateTime? startFilterDate) : base(new CreditNoteApprovalViewModel(startFilterDate))
+        {
+            InitializeComponent();
+            SetupInfiniteListview(CustomInfiniteListRefreshView);
+            ViewModel.SubmitActions += result => SubmitResult(result, async a => await DisplayAlert("Success", a.Message, "OK"));
+            InitializeSubscriber();
+        }
+
         #region Overriden Methods
 
         protected override void OnAppearing()
@@ -40,10 +48,10 @@ namespace DaltaLio.Views.Sales.CreditNote.Approval
             if (isFromAppearing)
             {
                 MessagingCenter.Subscribe<DateRangeFilterViewModel, DateTime>(this, "FromDateFilterChanged", (sender, arg) => {
-                    ViewModel.OnFilterChange(fromDate: arg);
+                    ViewModel.OnFilterChange(arg, null);
                 });
                 MessagingCenter.Subscribe<DateRangeFilterViewModel, DateTime>(this, "ToDateFilterChanged", (sender, arg) => {
-                    ViewModel.OnFilterChange(toDate: arg);
+                    ViewModel.OnFilterChange(null, arg);
                 });
             }
             else

@@ -39,7 +39,7 @@ namespace DaltaLio.Views.Sales.CreditNote.Submission
         /// </summary>
         private void InitializeComponent()
         {
-            Title = "Credit Note Details";
+            SetValue(TitleProperty, "Credit Note Details");
 
             var nullConverter = new NullConverter();
             var isNotNullOrEmptyConverter = new IsNotNullOrEmptyConverter();
@@ -308,7 +308,7 @@ namespace DaltaLio.Views.Sales.CreditNote.Submission
 
             var itemsList = new StackLayout();
             itemsList.SetBinding(BindableLayout.ItemsSourceProperty, new Binding("CreditNoteModel.DocItems"));
-            BindableLayout.SetItemTemplate(itemsList, new DataTemplate(CreateDocItemTemplate));
+            BindableLayout.SetItemTemplate(itemsList, CreditNoteItemTemplate);
 
             var emptyView = new StackLayout
             {

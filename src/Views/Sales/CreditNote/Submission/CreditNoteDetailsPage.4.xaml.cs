@@ -23,82 +23,49 @@ namespace DaltaLio.Views.Sales.CreditNote.Submission
             var cell = new CreditNoteItemCell();
             var tapGesture = new TapGestureRecognizer();
             tapGesture.Tapped += OnItemTapped;
-            // Binds the command parameter to the cell's own item. The handler still reads the item
-            // from the cell's BindingContext, not from this parameter.
+            // Binds the command parameter to the cell's own item, which OnItemTapped reads.
             tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
             cell.GestureRecognizers.Add(tapGesture);
             return cell;
         });
 
-        protected override async Task OnPageLoadAsync()
+        async void OnMoreOptionMenuTapped(NavigationMenuModel menu)
         {
-            await base.OnPageLoadAsync();
-
-            ViewModel.OnLoadApplication();
-        }
-
-        async void OnItemTapped(object sender, EventArgs e)
-        {
-            if ((sender as CreditNoteItemCell)?.BindingContext is CreditNoteItemModel model)
+            switch (menu.MenuKey)
             {
-                // Item taps go through the view model of the shared detail page held by
-                // CreditNoteViewListPage, not through this page's view model. If that page is not
-                // set, the user sees an alert and nothing else happens.
-                if (CreditNoteViewListPage.CN_DETAIL_CONTENT_PAGE == null)
-                {
-                    await DisplayAlert("Prompt", "Details page is null", "OK");
-                    return;
-                }
+                case NavigationMenuEnum.MoreOptionsKeyEnum.DELETE:
+                    var isContinue = await DisplayAlert(StringConstants.DELETE_APPLICATION_POPUP_TITLE, StringConstants.DELETE_APPLICATION_CONFIRMATION, "OK", "CANCEL");
+                    if (isContinue) ViewModel.OnDeleteApplication();
+                    break;
 
-                // If the shared page's BindingContext is not a CreditNoteViewListDetailViewModel,
-                // the tap is ignored silently.
-                if (CreditNoteViewListPage.CN_DETAIL_CONTENT_PAGE.BindingContext is DaltaLio.ViewModels.Sales.CreditNote.CreditNoteViewListDetailViewModel viewModel)
-                {
-                    await viewModel.OnItemTappedCommand(model);
-                }
+                case NavigationMenuEnum.MoreOptionsKeyEnum.CANCEL_DELIVERY_ORDER:
+                    var isCanceled = await DisplayAlert("Cancel Application", "Are you sure to cancel this application?", "OK", "CANCEL");
+                    if (isCanceled) ViewModel.OnCancelApplication();
+                    break;
+
+                case NavigationMenuEnum.MoreOptionsKeyEnum.DUPLICATE:
+                case NavigationMenuEnum.MoreOptionsKeyEnum.EDIT:
+                    // The short delay gives the loading indicator time to render before the
+                    // create page is built and pushed.
+                    OnShowLoadingAsync();
+
+                    await Task.Delay(100);
+
+                    // EDIT and DUPLICATE open the same page. The two booleans tell it which
+                    // mode to use, and the current credit note model is passed to it.
+                    await Navigation.PushAsync(new CreateCreditNotePage(_routeModel.DetailId, menu.MenuKey == NavigationMenuEnum.MoreOptionsKeyEnum.EDIT, menu.MenuKey == NavigationMenuEnum.MoreOptionsKeyEnum.DUPLICATE, ViewModel.CreditNoteModel));
+
+                    OnDismissLoadingAsync();
+                    break;
+
+                case NavigationMenuEnum.MoreOptionsKeyEnum.COPY_TO_SALES_INVOICE:
+                    await DisplayAlert("Copy To Sales Invoice", "Feature On-going", "OK");
+                    break;
             }
-        }
 
-        async void OnMoreOptionMenuTapped(object sender, EventArgs e)
-        {
-            if ((sender as Xamarin.Forms.Button)?.BindingContext is NavigationMenuModel menu)
-            {
-                switch (menu.MenuKey)
-                {
-                    case NavigationMenuEnum.MoreOptionsKeyEnum.DELETE:
-                        var isContinue = await DisplayAlert(StringConstants.DELETE_APPLICATION_POPUP_TITLE, StringConstants.DELETE_APPLICATION_CONFIRMATION, "OK", "CANCEL");
-                        if (isContinue) ViewModel.OnDeleteApplication();
-                        break;
-
-                    case NavigationMenuEnum.MoreOptionsKeyEnum.CANCEL_DELIVERY_ORDER:
-                        var isCanceled = await DisplayAlert("Cancel Application", "Are you sure to cancel this application?", "OK", "CANCEL");
-                        if (isCanceled) ViewModel.OnCancelApplication();
-                        break;
-
-                    case NavigationMenuEnum.MoreOptionsKeyEnum.DUPLICATE:
-                    case NavigationMenuEnum.MoreOptionsKeyEnum.EDIT:
-                        // The short delay gives the loading indicator time to render before the
-                        // create page is built and pushed.
-                        OnShowLoadingAsync();
-
-                        await Task.Delay(100);
-
-                        // EDIT and DUPLICATE open the same page. The two booleans tell it which
-                        // mode to use, and the current credit note model is passed to it.
-                        await Navigation.PushAsync(new CreateCreditNotePage(_routeModel.DetailId, menu.MenuKey == NavigationMenuEnum.MoreOptionsKeyEnum.EDIT, menu.MenuKey == NavigationMenuEnum.MoreOptionsKeyEnum.DUPLICATE, ViewModel.CreditNoteModel));
-
-                        OnDismissLoadingAsync();
-                        break;
-
-                    case NavigationMenuEnum.MoreOptionsKeyEnum.COPY_TO_SALES_INVOICE:
-                        await DisplayAlert("Copy To Sales Invoice", "Feature On-going", "OK");
-                        break;
-                }
-
-                // The menu is closed after every handled key, including when a confirmation is
-                // declined.
-                ViewModel.IsMoreOptionsShown = false;
-            }
+            // The menu is closed after every handled key, including when a confirmation is
+            // declined.
+            ViewModel.IsMoreOptionsShown = false;
         }
     }
 }

@@ -18,9 +18,23 @@ namespace DaltaLio.Views.Sales.CreditNote.Submission
     public partial class CreditNoteDetailsPage : BaseViewPage<CreditNoteDetailsViewModel>
     {
         private readonly DetailApprovalRouteModel _routeModel;
-        public CreditNoteDetailsPage()
+        private bool uti = true;
+
+        public CreditNoteDetailsPage(DetailApprovalRouteModel routeModel) : base(new CreditNoteDetailsViewModel(routeModel))
         {
             InitializeComponent();
+            _routeModel = routeModel;
+            ViewModel.SubmitActions += result => SubmitResult(result, async a =>
+            {
+                await DisplayAlert("Success", a.Message, "OK");
+                if (a.Data is string)
+                {
+                    await Navigation.PopAsync();
+                }
+            });
+            ApprovalContainer.ShowApprovalDetails += NavigateToApprovalDetails;
+            MenuItems.MenuSelected += OnMoreOptionMenuTapped;
+            LoadDetails();
         }
         private async void LoadDetails()
         {

@@ -19,6 +19,12 @@ namespace DaltaLio.Views.Sales.CreditNote.Submission
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CreditNoteSubmissionMonthPage : BaseListViewPage<CreditNoteSubmissionMonthViewModel>
     {
+        public CreditNoteSubmissionMonthPage() : base(new CreditNoteSubmissionMonthViewModel())
+        {
+            InitializeComponent();
+            SetupInfiniteListview(CustomInfiniteListRefreshView);
+        }
+
         /// <summary>
         /// Subscriptions are added on every appearance, but only the search-filter one is removed
         /// on disappearing, so the three credit-note subscriptions stay active while another page

@@ -6,6 +6,7 @@ using DaltaLio.Models.Common;
 using DaltaLio.Models.Filter;
 using DaltaLio.Models.Sales.CreditNote.Create;
 using DaltaLio.Models.Sales.SalesOrder;
+using DaltaLio.Models.Common.Query;
 using DaltaLio.Views.Common;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -20,6 +21,14 @@ namespace DaltaLio.Views.Sales.CreditNote.Submission
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CreditNoteSubmissionPage : BaseListViewPage<CreditNoteSubmissionViewModel>
     {
+        public CreditNoteSubmissionPage(SalesOrderMonthModel salesOrderMonthModel, QueryModel queryModel)
+            : base(new CreditNoteSubmissionViewModel(salesOrderMonthModel, queryModel))
+        {
+            InitializeComponent();
+            SetupInfiniteListview(CustomInfiniteListRefreshView);
+            InitializeSubscriber();
+        }
+
         protected override void OnAppearing()
         {
             base.OnAppearing();

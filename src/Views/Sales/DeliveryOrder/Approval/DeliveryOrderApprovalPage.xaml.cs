@@ -17,6 +17,14 @@ namespace DaltaLio.Views.Sales.DeliveryOrder.Approval
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DeliveryOrderApprovalPage : BaseListViewPage<DeliveryOrderApprovalViewModel>
     {
+        public DeliveryOrderApprovalPage(DateTime? startFilterDate) : base(new DeliveryOrderApprovalViewModel(startFilterDate))
+        {
+            InitializeComponent();
+            SetupInfiniteListview(CustomInfiniteListRefreshView);
+            ViewModel.SubmitActions += SubmitResult;
+            InitializeSubscriber();
+        }
+
         protected override void OnAppearing ()
         {
             base.OnAppearing ();
@@ -45,10 +53,10 @@ namespace DaltaLio.Views.Sales.DeliveryOrder.Approval
                 MessagingCenter.Subscribe<DateRangeFilterViewModel, DateTime> (this, "FromDateFilterChanged", (sender, arg) => {
                     // Each message sets only one end of the range, and the other end is left as it
                     // is.
-                    this.ViewModel.OnFilterChange (fromDate: (DateTime?)arg);
+                    this.ViewModel.OnFilterChange(arg, null);
                 });
                 MessagingCenter.Subscribe<DateRangeFilterViewModel, DateTime> (this, "ToDateFilterChanged", (sender, arg) => {
-                    this.ViewModel.OnFilterChange (toDate: (DateTime?)arg);
+                    this.ViewModel.OnFilterChange(null, arg);
                 });
             } else {
                 MessagingCenter.Subscribe<BaseViewModel, string> (this, "UpdateDOApprovalDetailChanges", (sender, arg) => {

@@ -33,7 +33,7 @@ namespace DaltaLio.Views.Sales.DeliveryOrder.Create
         #region Load Click Events
         async void OnSearchItemTapped(object sender, EventArgs eventArgs)
         {
-            var itemsPage = new SalesItemsListPage();
+            var itemsPage = new SalesItemsListPage(false, null);
             itemsPage.SalesItemSelected += (item) =>
             {
                 // A newly picked product starts at quantity 1 for both delivered and ordered.

@@ -48,7 +48,7 @@ namespace DaltaLio.Views.Sales.DeliveryOrder.Create
         /// Builds a new delivery order prefilled from a sales order, so no applicationId is passed
         /// and no item load runs.
         /// </summary>
-        public CreateDeliveryOrderPage(SalesOrderModel orderModel) : base(new CreateDeliveryOrderViewModel(""))
+        public CreateDeliveryOrderPage(SalesOrderModel orderModel) : base(new CreateDeliveryOrderViewModel("", false))
         {
             InitializeComponent();
             Initialize();

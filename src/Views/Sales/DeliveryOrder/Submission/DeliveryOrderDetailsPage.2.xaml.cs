@@ -13,9 +13,13 @@ using DaltaLio.CustomRenderer;
 
 namespace DaltaLio.Views.Sales.DeliveryOrder.Submission
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DeliveryOrderDetailsPage : BaseViewPage<DeliveryOrderDetailsViewModel>
     {
+        private SalesHeaderView HeaderView;
+        private Grid SODetails;
+        private ApprovalLayoutGenerator ApprovalContainer;
+        private NavigationMenu MenuItems;
+
         /// <summary>
         /// Builds the whole page in code. Row 0 holds the pull-to-refresh scroll content; row 1
         /// holds either the approve/reject or the submit buttons, each shown by its own view-model
@@ -28,7 +32,7 @@ namespace DaltaLio.Views.Sales.DeliveryOrder.Submission
             ApprovalContainer = new ApprovalLayoutGenerator { StyleId = "ApprovalContainer" };
             MenuItems = new NavigationMenu { StyleId = "MenuItems" };
 
-            Title = "Delivery Order Details";
+            SetValue(TitleProperty, "Delivery Order Details");
 
             var nullConverter = new NullConverter();
             var isNotNullOrEmptyConverter = new IsNotNullOrEmptyConverter();
@@ -241,12 +245,7 @@ namespace DaltaLio.Views.Sales.DeliveryOrder.Submission
 
             var docItemsLayout = new StackLayout();
             docItemsLayout.SetBinding(BindableLayout.ItemsSourceProperty, "DeliveryOrderModel.DocItems");
-            var docItemTemplateLoader = new DocItemTemplateLoader
-            {
-                parentValues = new object[] { docItemsLayout, itemsContainer, itemsFrame, contentStack, scrollView, refreshView, mainGrid, this },
-                root = this
-            };
-            BindableLayout.SetItemTemplate(docItemsLayout, new DataTemplate(docItemTemplateLoader.LoadDataTemplate));
+            BindableLayout.SetItemTemplate(docItemsLayout, CreateItemTemplate());
 
             var emptyItemsView = new StackLayout
             {
@@ -280,7 +279,7 @@ namespace DaltaLio.Views.Sales.DeliveryOrder.Submission
             ApprovalContainer.SetBinding(ApprovalLayoutGenerator.ItemsSourceProperty, "ApprovalDetailsModel");
             ApprovalContainer.SetValue(ApprovalLayoutGenerator.BgColorProperty, Color.Transparent);
             ApprovalContainer.SetValue(View.VerticalOptionsProperty, LayoutOptions.FillAndExpand);
-            ApprovalContainer.SetValue(Layout.IsClippedToBoundsProperty, true);
+            ApprovalContainer.SetValue(Xamarin.Forms.Layout.IsClippedToBoundsProperty, true);
             approvalFrame.Content = ApprovalContainer;
             contentStack.Children.Add(approvalFrame);
 

@@ -2,7 +2,6 @@ using DaltaLio.Helpers;
 using DaltaLio.Helpers.Enums;
 using DaltaLio.Models.Sales;
 using DaltaLio.Models.Sales.DeliveryOrder;
-using DaltaLio.Models.SalesOrder;
 using DaltaLio.ViewModels.Sales.DeliveryOrder.Submission;
 using System;
 using Xamarin.Forms;
@@ -10,17 +9,11 @@ using Xamarin.Forms.Xaml;
 using DaltaLio.CustomRenderer;
 using Newtonsoft.Json;
 using System.Net.Http;
-using DaltaLio.ViewModels.BusinessPartner;
-using DaltaLio.Views.BusinessPartner;
-using DaltaLio.Views.Item;
-using DaltaLio.CustomRenderer.AdvanceCarouselView;
 using Xamarin.Essentials;
-using DaltaLio.Helpers.Alert;
 using FFImageLoading;
 
 namespace DaltaLio.Views.Sales.DeliveryOrder.Submission
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DeliveryOrderDetailsPage : Views.Common.BaseViewPage<DeliveryOrderDetailsViewModel>
     {
         #region Events
@@ -34,7 +27,7 @@ namespace DaltaLio.Views.Sales.DeliveryOrder.Submission
                 await Navigation.PopAsync();
             }
         });
-        private void MenuItems_MenuTapped(Models.Common.NavigationMenuModel menu) => MenuItemTapped(menu);
+        private void MenuItems_MenuTapped(Models.Common.NavigationMenuModel menu) => OnMoreOptionsClicked(menu);
         private void ViewModel_RefreshStateChanged(ViewModels.Common.BaseViewModel sender, DeliveryOrderModel arg)
         {
             // Any refresh-state change sets refreshing; the passed order itself is not read.

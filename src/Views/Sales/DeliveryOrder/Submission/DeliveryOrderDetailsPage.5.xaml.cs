@@ -4,7 +4,6 @@ using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using DaltaLio.Helpers.Utils.Common;
 using DaltaLio.Models.Common;
 using DaltaLio.Helpers.Constants;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
@@ -14,7 +13,6 @@ using static DaltaLio.Helpers.Enums.NavigationMenuEnum;
 using DaltaLio.Models.Sales.DeliveryOrder.Create;
 using DaltaLio.Models.Sales.SalesOrder;
 using DaltaLio.Helpers.Enums;
-using DaltaLio.Helpers.Utils.SalesOrder;
 using Xamarin.CommunityToolkit.UI.Views.Options;
 using DaltaLio.Views.Sales.Invoice.Create;
 using DaltaLio.Views.Sales.DeliveryOrder.Create;
@@ -65,14 +63,14 @@ namespace DaltaLio.Views.Sales.DeliveryOrder.Submission
                     // the mode flags.
                     if (menu.MenuKey == NavigationMenuEnum.MoreOptionsKeyEnum.COPY_TO_SALES_INVOICE)
                         await Navigation.PushAsync(new CreateInvoicePage(
-                            salesOrderModel: (SalesOrderModel)ViewModel.DeliveryOrderModel
+                            orderModel: (SalesOrderModel)ViewModel.DeliveryOrderModel
                             ));
                     else
                         await Navigation.PushAsync(new CreateDeliveryOrderPage(
                             applicationId: _routeModel.DetailId,
-                            isEditMode: menu.MenuKey == NavigationMenuEnum.MoreOptionsKeyEnum.EDIT,
-                            isDuplicateMode: menu.MenuKey == NavigationMenuEnum.MoreOptionsKeyEnum.DUPLICATE,
-                            deliveryOrderModel: ViewModel.DeliveryOrderModel
+                            isFromDetails: menu.MenuKey == NavigationMenuEnum.MoreOptionsKeyEnum.EDIT,
+                            forDuplicate: menu.MenuKey == NavigationMenuEnum.MoreOptionsKeyEnum.DUPLICATE,
+                            orderModel: ViewModel.DeliveryOrderModel
                             ));
                     // Runs only after PushAsync completes, so the indicator stays up while the
                     // next page is constructed.

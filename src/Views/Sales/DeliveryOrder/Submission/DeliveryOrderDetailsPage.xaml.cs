@@ -14,6 +14,17 @@ namespace DaltaLio.Views.Sales.DeliveryOrder.Submission
     public partial class DeliveryOrderDetailsPage : BaseViewPage<DeliveryOrderDetailsViewModel>
     {
         private readonly Models.Common.DetailApprovalRouteModel _routeModel;
+        private bool CanTapItem = true;
+
+        public DeliveryOrderDetailsPage(Models.Common.DetailApprovalRouteModel routeModel) : base(new DeliveryOrderDetailsViewModel(routeModel))
+        {
+            InitializeComponent();
+            _routeModel = routeModel;
+            ViewModel.SubmitActions += ApprovalContainer_SubmitApproval;
+            ApprovalContainer.ShowApprovalDetails += ApprovalContainer_ApprovalTapped;
+            MenuItems.MenuSelected += MenuItems_MenuTapped;
+            MessagingCenter.Subscribe<BaseViewModel, Models.Sales.DeliveryOrder.DeliveryOrderModel>(this, "UpdateDODetailChanges", ViewModel_RefreshStateChanged);
+        }
 
         protected override bool OnBackButtonPressed()
         {
@@ -49,36 +60,6 @@ namespace DaltaLio.Views.Sales.DeliveryOrder.Submission
         private async void NavigateToApprovalDetails(bool isForCancellation)
         {
             await Navigation.PushAsync(new ApprovalProgressDetailPage(ViewModel.DeliveryOrderModel.ApprovalStatusList, false));
-        }
-
-        private async void MenuItemTapped(Models.Common.NavigationMenuModel menu)
-        {
-            // Any route not listed here is ignored.
-            switch(menu.Route)
-            {
-                case "contact":
-                    // A missing DOCode is shown as "-".
-                    await Navigation.PushAsync(new Inventory.Submission.WarehouseContactPage(ViewModel.DeliveryOrderModel.Warehouse, ViewModel.DeliveryOrderModel.DOCode ?? "-"));
-                    break;
-                case "location":
-                    await Navigation.PushAsync(new Inventory.Submission.WarehouseLocationPage(ViewModel.DeliveryOrderModel.Warehouse, ViewModel.DeliveryOrderModel.DOCode ?? "-"));
-                    break;
-                case "activity":
-                    await Navigation.PushAsync(new Profile.Submission.ActivityDetailsPage(ViewModel.DeliveryOrderModel.Company, ViewModel.DeliveryOrderModel.Merchant, ViewModel.DeliveryOrderModel.JobDetailActivity, ViewModel.DeliveryOrderModel.DOCode));
-                    break;
-                case "material_request":
-                    // With no material request, this route does nothing.
-                    if (ViewModel.DeliveryOrderModel.MaterialRequest != null)
-                    {
-                        await Navigation.PushAsync(new Inventory.Submission.MaterialRequestDetailsPage(ViewModel.DeliveryOrderModel.MaterialRequest.MRCode));
-                    }
-                    break;
-                case "sales_order":
-                    // The ?? turns a null FormRowGuid into Guid.Empty, so a Guid, never null, is
-                    // passed.
-                    await Navigation.PushAsync(new SalesOrderDetailsPage(ViewModel.DeliveryOrderModel.FormRowGuid ?? new Guid()));
-                    break;
-            }
         }
     }
 }

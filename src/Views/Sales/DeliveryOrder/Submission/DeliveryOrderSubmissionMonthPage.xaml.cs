@@ -18,6 +18,12 @@ namespace DaltaLio.Views.Sales.DeliveryOrder.Submission
 {
     public partial class DeliveryOrderSubmissionMonthPage : BaseListViewPage<DeliveryOrderSubmissionMonthViewModel>
     {
+        public DeliveryOrderSubmissionMonthPage() : base(new DeliveryOrderSubmissionMonthViewModel())
+        {
+            InitializeComponent();
+            SetupInfiniteListview(CustomInfiniteListRefreshView);
+        }
+
         protected override void OnAppearing()
         {
             base.OnAppearing();

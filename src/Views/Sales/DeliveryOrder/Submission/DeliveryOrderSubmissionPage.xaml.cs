@@ -9,6 +9,7 @@ using DaltaLio.Models.Sales.SalesOrder;
 using DaltaLio.ViewModels.Sales.DeliveryOrder.Submission;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.Filter;
+using DaltaLio.Models.Common.Query;
 using DaltaLio.Views.Filter.SalesOrder;
 using DaltaLio.Views.Sales.DeliveryOrder.Create;
 using DaltaLio.Helpers.Enums;
@@ -19,6 +20,14 @@ namespace DaltaLio.Views.Sales.DeliveryOrder.Submission
 {
     public partial class DeliveryOrderSubmissionPage : BaseListViewPage<DeliveryOrderSubmissionViewModel>
     {
+        public DeliveryOrderSubmissionPage(SalesOrderMonthModel salesOrderMonthModel, QueryModel queryModel)
+            : base(new DeliveryOrderSubmissionViewModel(salesOrderMonthModel, queryModel))
+        {
+            InitializeComponent();
+            SetupInfiniteListview(CustomInfiniteListRefreshView);
+            InitializeSubscriber();
+        }
+
         protected override void OnAppearing()
         {
             base.OnAppearing();

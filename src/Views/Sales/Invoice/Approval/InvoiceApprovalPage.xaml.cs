@@ -18,6 +18,13 @@ namespace DaltaLio.Views.Sales.Invoice.Approval
     // InvoiceApprovalPage
     public partial class InvoiceApprovalPage : BaseListViewPage<InvoiceApprovalViewModel>
     {
+        public InvoiceApprovalPage(DateTime? startFilterDate) : base(new InvoiceApprovalViewModel(startFilterDate))
+        {
+            InitializeComponent();
+            SetupInfiniteListview(CustomInfiniteListRefreshView);
+            ViewModel.SubmitActions += result => SubmitResult(result, async a => await DisplayAlert("Success", a.Message, "OK"));
+        }
+
         // when navigate from other views
         protected override void OnAppearing()
         {

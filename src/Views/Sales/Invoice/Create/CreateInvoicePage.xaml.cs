@@ -37,7 +37,7 @@ namespace DaltaLio.Views.Sales.Invoice.Create
         /// <summary>
         /// copy
         /// </summary>
-        public CreateInvoicePage(Models.Sales.SalesOrder.SalesOrderModel orderModel) : base(new CreateInvoiceViewModel())
+        public CreateInvoicePage(Models.Sales.SalesOrder.SalesOrderModel orderModel) : base(new CreateInvoiceViewModel("", false))
         {
             InitializeComponent();
             Initialize();

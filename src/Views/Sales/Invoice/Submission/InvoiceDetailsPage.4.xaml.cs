@@ -1,17 +1,12 @@
-using Inspire.BusinessEntities;
 using DaltaLio;
 using DaltaLio.Helpers.Constants;
 using DaltaLio.Helpers.Enums;
-using DaltaLio.Helpers.Enums.MoreOption;
-using DaltaLio.Helpers.Utils;
 using DaltaLio.ListItems.Sales.Invoice;
 using DaltaLio.Models;
 using DaltaLio.Models.Common;
-using DaltaLio.Models.Route;
 using DaltaLio.Models.Sales.Invoice;
 using DaltaLio.ViewModels.Sales.Invoice.Submission;
 using DaltaLio.Views.Common;
-using DaltaLio.Views.Helpers;
 using DaltaLio.Views.Sales.Invoice.Create;
 using Plugin.Messaging;
 using System;

@@ -16,6 +16,24 @@ namespace DaltaLio.Views.Sales.Invoice.Submission
     {
 
         private readonly DetailApprovalRouteModel _routeModel;
+        private bool uti = true;
+
+        public InvoiceDetailsPage(DetailApprovalRouteModel routeModel) : base(new InvoiceDetailsViewModel(routeModel))
+        {
+            InitializeComponent();
+            _routeModel = routeModel;
+            ViewModel.SubmitActions += result => SubmitResult(result, async a =>
+            {
+                await DisplayAlert("Success", a.Message, "OK");
+                if (a.Data is string)
+                {
+                    await Navigation.PopAsync();
+                }
+            });
+            ApprovalContainer.ShowApprovalDetails += NavigateToApprovalDetails;
+            MenuItems.MenuSelected += OnMenuOptionItemTapped;
+            MessagingCenter.Subscribe<BaseViewModel, InvoiceModel>(this, "UpdateInvoiceDetailChanges", (sender, arg) => ViewModel.IsRefreshing = true);
+        }
 
         protected override bool OnBackButtonPressed()
         {
@@ -55,50 +73,6 @@ namespace DaltaLio.Views.Sales.Invoice.Submission
                 false);
             await Navigation.PushAsync(stack);
         }       
-
-        #endregion
-
-        #region Menu actions
-
-        /// <summary>
-        /// Only the four titles below act; any other menu title does nothing.
-        /// </summary>
-        private async void MenuItemTapped(NavigationMenuModel menu)
-        {
-            switch(menu.Title)
-            {
-                case TitleValues.Accounting:
-                    {
-                        // With no fiscal assignment details the Accounting item does nothing.
-                        if (ViewModel?.InvoiceModel?.FiscalAssignmentDetailsModel == null)
-                            return;
-                        await Navigation.PushAsync(new AccountingPage(ViewModel.InvoiceModel.FiscalAssignmentDetailsModel,
-                            null, null, DaltaLio.Constants.Masters.HeaderConstants.SalesInvoice));
-                        break;
-                    }
-                case TitleValues.ViewLink:
-                    {
-                        LinkHandler.GoToPage(typeof(SalesOrderViewLinksPage));
-                        break;
-                    }
-                case TitleValues.AuditTrail:
-                    {
-                        var page = new AuditTrailListPage();
-                        // The Id is null when no invoice is loaded; that null is passed on as it
-                        // is.
-                        page.LoadData("SALES_INVOICE", ViewModel.InvoiceModel?.Id);
-                        await Navigation.PushAsync(page);
-                        break;
-                    }
-                case TitleValues.Attachments:
-                    {
-                        var page = new AttachmentListPage();
-                        page.LoadData("SALES_INVOICE", ViewModel.InvoiceModel?.Id);
-                        await Navigation.PushAsync(page);
-                        break;
-                    }
-            }
-        }
 
         #endregion
     }

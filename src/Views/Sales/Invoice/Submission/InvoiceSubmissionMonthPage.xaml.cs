@@ -18,6 +18,12 @@ namespace DaltaLio.Views.Sales.Invoice.Submission
 {
     public partial class InvoiceSubmissionMonthPage : BaseListViewPage<InvoiceSubmissionMonthViewModel>
     {
+        public InvoiceSubmissionMonthPage() : base(new InvoiceSubmissionMonthViewModel())
+        {
+            InitializeComponent();
+            SetupInfiniteListview(CustomInfiniteListRefreshView);
+        }
+
         protected override void OnAppearing()
         {
             base.OnAppearing();
@@ -79,7 +85,7 @@ namespace DaltaLio.Views.Sales.Invoice.Submission
         async void OnAddBtnTapped(Object sender, EventArgs e)
         {
             // The empty id and isEdit false open the page in create mode.
-            await Navigation.PushAsync(new CreateInvoicePage("", isEdit: false, fromReorder: false, null));
+            await Navigation.PushAsync(new CreateInvoicePage("", IsFromDetails: false, forDuplicate: false, null));
         }
 
         public override DataTemplate GetDataTemplate()

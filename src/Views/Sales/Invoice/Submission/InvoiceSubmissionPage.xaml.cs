@@ -7,6 +7,7 @@ using DaltaLio.Models.Common;
 using DaltaLio.Models.Filter;
 using DaltaLio.Models.Sales.Invoice;
 using DaltaLio.Models.Sales.SalesOrder;
+using DaltaLio.Models.Common.Query;
 using DaltaLio.ViewModels.Common;
 using DaltaLio.ViewModels.Sales.Invoice;
 using DaltaLio.ViewModels.Sales.Invoice.Submission;
@@ -26,6 +27,14 @@ namespace DaltaLio.Views.Sales.Invoice.Submission
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class InvoiceSubmissionPage : BaseListViewPage<InvoiceSubmissionViewModel>
     {
+        public InvoiceSubmissionPage(SalesOrderMonthModel salesOrderMonthModel, QueryModel queryModel)
+            : base(new InvoiceSubmissionViewModel(salesOrderMonthModel, queryModel))
+        {
+            InitializeComponent();
+            SetupInfiniteListview(CustomInfiniteListRefreshView);
+            InitializeSubscriber();
+        }
+
 
         protected override void OnAppearing()
         {

@@ -16,6 +16,14 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Approval
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProformaInvoiceApprovalPage : BaseListViewPage<ProfomaInvoiceApprovalViewModel>
     {
+        public ProformaInvoiceApprovalPage(DateTime? startFilterDate) : base(new ProfomaInvoiceApprovalViewModel(startFilterDate))
+        {
+            InitializeComponent();
+            SetupInfiniteListview(CustomInfiniteListRefreshView);
+            ViewModel.SubmitActions += CashCollectionReversal_SubmissionResult;
+            InitializeSubscriber();
+        }
+
         protected override void OnAppearing()
         {
             base.OnAppearing();
@@ -39,12 +47,12 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Approval
             {
                 MessagingCenter.Subscribe<DateRangeFilterViewModel, DateTime>(this, "FromDateFilterChanged", (sender, arg) =>
                 {
-                    ViewModel.OnFilterChange(fromDate: arg);
+                    ViewModel.OnFilterChange(arg, null);
                 });
 
                 MessagingCenter.Subscribe<DateRangeFilterViewModel, DateTime>(this, "ToDateFilterChanged", (sender, arg) =>
                 {
-                    ViewModel.OnFilterChange(toDate: arg);
+                    ViewModel.OnFilterChange(null, arg);
                 });
             }
             else

@@ -11,7 +11,15 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Selection
 {
     public partial class ProformaInvoiceSelectPage : BaseListViewPage<ProformaInvoiceSelectionViewModel>
     {
-       
+        public Action<List<ProformaInvoiceModel>> MultipleItemSelected;
+
+        public ProformaInvoiceSelectPage(string bpCode) : base(new ProformaInvoiceSelectionViewModel(bpCode))
+        {
+            InitializeComponent();
+            SetupInfiniteListview(CustomInfiniteListRefreshView);
+            ViewModel.MultipleItemSelected += SubmitSelectedItems;
+        }
+
         public override DataTemplate GetDataTemplate()
         {
             return new DataTemplate(() =>

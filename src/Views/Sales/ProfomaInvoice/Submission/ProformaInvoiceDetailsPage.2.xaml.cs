@@ -14,21 +14,31 @@ using DaltaLio.Controls.Create.Sales;
 using DaltaLio.Controls.Sales;
 using DaltaLio.CustomRenderer;
 using DaltaLio.Helpers.Amount;
+using DaltaLio.Models.Common;
 using Xamarin.CommunityToolkit.Converters;
 
 namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
 {
-    [QueryProperty(propertyName, parameterName), QueryProperty(invoiceIdPropertyName, invoiceIdParameterName), QueryProperty(statusCodePropertyName, statusCodeParameterName), QueryProperty(createdByPropertyName, createdByParameterName)]
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProformaInvoiceDetailsPage : BaseViewPage<ProformaInvoiceDetailsViewModel>
     {
-        public ProformaInvoiceDetailsPage()
+        private SalesHeaderView HeaderView;
+        private Grid SODetails;
+        private ApprovalLayoutGenerator ApprovalContainer;
+        private NavigationMenu MenuItems;
+
+        public ProformaInvoiceDetailsPage(DetailApprovalRouteModel routeModel) : base(new ProformaInvoiceDetailsViewModel(routeModel))
         {
             InitializeComponent();
 
-            Title = "Proforma Invoice Details";
+            SetValue(TitleProperty, "Proforma Invoice Details");
             // Assigned after the tree is built, so every binding above resolves at this point.
-            BindingContext = InvoiceVM;
+            BindingContext = ViewModel;
+
+            _routeModel = routeModel;
+            ViewModel.SubmitActions += onItemAdded;
+            ApprovalContainer.ShowApprovalDetails += OnRejected;
+            MenuItems.MenuSelected += OnMenuItemTapped;
         }
 
         /// <summary>
@@ -38,7 +48,7 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
         /// </summary>
         private void InitializeComponent()
         {
-            Title = "Proforma Invoice Details";
+            SetValue(TitleProperty, "Proforma Invoice Details");
 
             Resources.Add("AmountWithCurrencyConverter", new AmountWithCurrencyConverter());
             Resources.Add("AmountConverter", new AmountConverter());
@@ -259,8 +269,8 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
 
             var itemsLayout = new StackLayout();
             itemsLayout.SetBinding(BindableLayout.ItemsSourceProperty, "InvoiceModel.DocItems");
-            BindableLayout.SetItemTemplate(itemsLayout, new DataTemplate(new DocItemTemplate { root = this }.LoadDataTemplate));
-            itemEmpty = new Label
+            BindableLayout.SetItemTemplate(itemsLayout, CreateInvoiceItemTemplate());
+            var itemEmpty = new Label
             {
                 Text = "No item(s) found.",
                 HorizontalOptions = LayoutOptions.Center,

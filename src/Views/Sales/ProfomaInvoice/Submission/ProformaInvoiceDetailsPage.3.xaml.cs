@@ -2,11 +2,9 @@ using DaltaLio.Controls;
 using DaltaLio.CustomRenderer;
 using DaltaLio.Helpers;
 using DaltaLio.Helpers.Enums;
-using DaltaLio.Models.Account;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.Sales;
 using DaltaLio.Models.Sales.SalesOrder;
-using DaltaLio.Popup.DuplicateApprovalPopup;
 using DaltaLio.RestApiClient;
 using DaltaLio.ViewModels.Sales.ProfomaInvoice.Submission;
 using DaltaLio.Views.Common;
@@ -35,11 +33,6 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
                 await Navigation.PopAsync();
         });
 
-        void OnMenuItemTapped(NavigationMenuModel menu) => MenuItemTapped(menu);
-
-        public ProformaInvoiceDetailsPage()
-        {
-            InitializeComponent();
-        }
+        void OnMenuItemTapped(NavigationMenuModel menu) => OnMoreOptionClicked(menu);
     }
 }

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using DaltaLio.ListItems.Common.Menu;
 using DaltaLio.ListItems.Sales.Invoice;
 using DaltaLio.ViewModels.Sales.ProfomaInvoice.Submission;
 using DaltaLio.Helpers;
@@ -89,10 +88,6 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
                 cell.GestureRecognizers.Add(tapGesture);
                 return cell;
             });
-        }
-
-        private void OnItemTapped(object sender, EventArgs e)
-        {
         }
     }
 }

@@ -15,6 +15,7 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
     public partial class ProformaInvoiceDetailsPage : DaltaLio.Views.Common.BaseViewPage<ProformaInvoiceDetailsViewModel>
     {
         readonly DetailApprovalRouteModel _routeModel;
+        bool uti = true;
 
         protected override void OnAppearing()
         {

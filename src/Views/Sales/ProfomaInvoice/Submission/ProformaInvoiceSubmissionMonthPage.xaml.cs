@@ -18,6 +18,12 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProformaInvoiceSubmissionMonthPage : BaseListViewPage<ProfomaInvoiceSubmissionMonthViewModel>
     {
+        public ProformaInvoiceSubmissionMonthPage() : base(new ProfomaInvoiceSubmissionMonthViewModel())
+        {
+            InitializeComponent();
+            SetupInfiniteListview(CustomInfiniteListRefreshView);
+        }
+
         protected override void OnAppearing()
         {
             base.OnAppearing();

@@ -8,6 +8,7 @@ using DaltaLio.Models.Filter;
 using DaltaLio.Models.Sales.Invoice;
 using DaltaLio.Models.Sales.ProfomaInvoice;
 using DaltaLio.Models.Sales.SalesOrder;
+using DaltaLio.Models.Common.Query;
 using DaltaLio.ViewModels.Common;
 using DaltaLio.ViewModels.Sales.ProfomaInvoice.Submission;
 using DaltaLio.Views.Common;
@@ -27,6 +28,14 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
  [XamlCompilation(XamlCompilationOptions.Compile)]
  public partial class ProformaInvoiceSubmissionPage : BaseListViewPage<ProfomaInvoiceSubmissionViewModel>
  {
+  public ProformaInvoiceSubmissionPage(SalesOrderMonthModel salesOrderMonthModel, QueryModel queryModel)
+   : base(new ProfomaInvoiceSubmissionViewModel(salesOrderMonthModel, queryModel))
+  {
+   InitializeComponent();
+   SetupInfiniteListview(CustomInfiniteListRefreshView);
+   InitializeSubscriber();
+  }
+
   /// <summary>
   /// Subscriptions are re-registered on every appearance; _filterShown is reset so the filter page
   /// can open again after returning from it.

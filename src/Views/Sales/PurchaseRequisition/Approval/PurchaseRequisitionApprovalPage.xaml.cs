@@ -1,5 +1,6 @@
 using DaltaLio.ListItems.Sales.PurchaseRequisition;
 using DaltaLio.Models.Common;
+using DaltaLio.ViewModels.Sales.PurchaseRequisition.Approval;
 using DaltaLio.Views.Sales.PurchaseRequisition.Submission;
 using System;
 using Xamarin.Forms;
@@ -10,6 +11,14 @@ namespace DaltaLio.Views.Sales.PurchaseRequisition.Approval
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PurchaseRequisitionApprovalPage
     {
+        public PurchaseRequisitionApprovalPage(DateTime? startFilterDate) : base(new PurchaseRequisitionApprovalViewModel(startFilterDate))
+        {
+            InitializeComponent();
+            SetupInfiniteListview(CustomInfiniteListRefreshView);
+            ViewModel.SubmitActions += OnSubmissionResult;
+            InitializeSubscriber();
+        }
+
         #region Lifecycle
 
         protected override void OnAppearing()
@@ -38,10 +47,10 @@ namespace DaltaLio.Views.Sales.PurchaseRequisition.Approval
             {
                 MessagingCenter.Subscribe<ViewModels.Filter.DateRangeFilterViewModel, DateTime>(
                     this, "FromDateFilterChanged",
-                    (sender, arg) => { ViewModel.OnFilterChange(fromDateFilter: arg); });
+                    (sender, arg) => { ViewModel.OnFilterChange(arg, null); });
                 MessagingCenter.Subscribe<ViewModels.Filter.DateRangeFilterViewModel, DateTime>(
                     this, "ToDateFilterChanged",
-                    (sender, arg) => { ViewModel.OnFilterChange(toDateFilter: arg); });
+                    (sender, arg) => { ViewModel.OnFilterChange(null, arg); });
             }
             else
             {

@@ -54,7 +54,7 @@ namespace DaltaLio.Views.Sales.PurchaseRequisition.Create
         
         private async void OnSearchItemTapped(object sender, EventArgs eventArgs)
         {
-            var salesItemsListPage = new SalesItemsListPage(salesOldPrice: false, totalPage: null);
+            var salesItemsListPage = new SalesItemsListPage(isMultipleSelection: false, moduleItems: null);
             salesItemsListPage.SalesItemSelected += item =>
             {
                 // The picked item takes over the edited line's TempId, so it keeps that line's

@@ -20,6 +20,19 @@ namespace DaltaLio.Views.Sales.PurchaseRequisition.Create
     {
         bool _isFromDetails;
 
+        public CreatePurchaseRequisitionPage(string applicationId, bool isFromDetails, bool forDuplicate) : base(new CreatePurchaseRequisitionViewModel(applicationId, forDuplicate))
+        {
+            InitializeComponent();
+            _isFromDetails = isFromDetails;
+            HeaderView.CustomFrame.BindingContext = ViewModel;
+            ViewModel.SubmitActions += OnSubmitResult;
+            ViewModel.GetDataActions += OnGetDataResult;
+            ViewModel.EditItemAction += OnEditingItem;
+            EmptyView.CreateButtonClicked += OnAddItemsTapped;
+            RequiredDate.CustomDatePicker.Unfocused += OnDateFocusChanged;
+            ViewModel.OnLoadItem();
+        }
+
         protected async void OnChangeDelDate(DateTime selectedDate)
         {
             // Asks only when items exist and the new date differs; Cancel keeps the dates already

@@ -22,6 +22,17 @@ namespace DaltaLio.Views.Sales.PurchaseRequisition.Submission
         readonly DetailApprovalRouteModel _routeModel;
         bool _canNavigate;
 
+        public PurchaseRequisitionDetailsPage(DetailApprovalRouteModel routeModel) : base(new PurchaseRequisitionDetailsViewModel(routeModel))
+        {
+            InitializeComponent();
+            _routeModel = routeModel;
+            _canNavigate = true;
+            HeaderView.CustomFrame.BindingContext = ViewModel;
+            ViewModel.SubmitActions += SubmitApprovalCommandResult;
+            ApprovalContainer.ShowApprovalDetails += NavigateToApproval;
+            MenuItems.MenuSelected += MenuTapped;
+        }
+
         protected override void OnAppearing()
         {
             base.OnAppearing();

@@ -17,6 +17,14 @@ namespace DaltaLio.Views.Sales.Quotation.Approval
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuotationApprovalPage : Common.BaseListViewPage<QuotationApprovalViewModel>
     {
+        public QuotationApprovalPage(DateTime? startFilterDate) : base(new QuotationApprovalViewModel(startFilterDate))
+        {
+            InitializeComponent();
+            SetupInfiniteListview(CustomInfiniteListRefreshView);
+            ViewModel.SubmitActions += SubmitResult;
+            InitializeSubscriber();
+        }
+
         protected override void OnAppearing()
         {
             base.OnAppearing();
@@ -40,11 +48,11 @@ namespace DaltaLio.Views.Sales.Quotation.Approval
             {
                 MessagingCenter.Subscribe<DateRangeFilterViewModel, DateTime>(this, "FromDateFilterChanged", (sender, arg) =>
                 {
-                    ViewModel.OnFilterChange(fromDate: arg);
+                    ViewModel.OnFilterChange(arg, null);
                 });
                 MessagingCenter.Subscribe<DateRangeFilterViewModel, DateTime>(this, "ToDateFilterChanged", (sender, arg) =>
                 {
-                    ViewModel.OnFilterChange(toDate: arg);
+                    ViewModel.OnFilterChange(null, arg);
                 });
             }
             else

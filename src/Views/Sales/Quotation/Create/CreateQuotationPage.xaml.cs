@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using DaltaLio.Models.BusinessPartner.BusinessPartnerModel;
 using DaltaLio.Models.Sales.Quotation;
 using DaltaLio.RestApiClient;
 using DaltaLio.ViewModels;
@@ -16,6 +17,23 @@ namespace DaltaLio.Views.Sales.Quotation.Create
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CreateQuotationPage : CreateSalesViewPage<CreateQuotationViewModel, QuotationModel, SalesOrderItemModel>
     {
+        public CreateQuotationPage(string applicationId = "", bool IsFromDetails = false, bool forDuplicate = false,
+            BusinessPartnerModel businessPartner = null, QuotationModel orderModel = null)
+            : base(new CreateQuotationViewModel(applicationId, forDuplicate))
+        {
+            InitializeComponent();
+            Initialize();
+            _isFromDetails = IsFromDetails;
+            if (forDuplicate && orderModel != null)
+            {
+                ViewModel.CopyToData(orderModel);
+            }
+            else
+            {
+                ViewModel.OnLoadItem();
+            }
+        }
+
         private void Initialize()
         {
             HeaderView.CustomFrame.BindingContext = ViewModel;

@@ -5,7 +5,6 @@ using DaltaLio.Controls.Sales;
 using DaltaLio.CustomRenderer;
 using DaltaLio.Helpers;
 using DaltaLio.Helpers.Amount;
-using DaltaLio.Helpers.Preferences;
 using DaltaLio.ViewModels.Sales.Quotation.Submission;
 using DaltaLio.Views.Common;
 using Xamarin.CommunityToolkit.Converters;
@@ -14,7 +13,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DaltaLio.Views.Sales.Quotation.Submission
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuotationDetailsPage : BaseViewPage<QuotationDetailsViewModel>
     {
         /// <summary>
@@ -25,10 +23,11 @@ namespace DaltaLio.Views.Sales.Quotation.Submission
         private Grid SODetails;
         private ApprovalLayoutGenerator ApprovalContainer;
         private NavigationMenu MenuItems;
+        private StackLayout CollSalesOrderList;
 
         private void InitializeComponent()
         {
-            Title = "Quotation Details";
+            SetValue(TitleProperty, "Quotation Details");
 
             var nullConverter = new NullConverter();
             var isNotNullOrEmptyConverter = new IsNotNullOrEmptyConverter();
@@ -256,7 +255,7 @@ namespace DaltaLio.Views.Sales.Quotation.Submission
 
             var itemsLayout = new StackLayout();
             itemsLayout.SetBinding(BindableLayout.ItemsSourceProperty, "QuotationModel.DocItems");
-            BindableLayout.SetItemTemplate(itemsLayout, new DataTemplate(LoadDocItemTemplate));
+            CollSalesOrderList = itemsLayout;
 
             var emptyLayout = new StackLayout
             {
@@ -307,7 +306,7 @@ namespace DaltaLio.Views.Sales.Quotation.Submission
             ApprovalContainer.SetBinding(ApprovalLayoutGenerator.ItemsSourceProperty, "ApprovalDetailsModel");
             ApprovalContainer.SetValue(ApprovalLayoutGenerator.BgColorProperty, Color.Transparent);
             ApprovalContainer.SetValue(View.VerticalOptionsProperty, LayoutOptions.FillAndExpand);
-            ApprovalContainer.SetValue(Layout.IsClippedToBoundsProperty, true);
+            ApprovalContainer.SetValue(Xamarin.Forms.Layout.IsClippedToBoundsProperty, true);
             approvalFrame.Content = ApprovalContainer;
             contentLayout.Children.Add(approvalFrame);
 

@@ -1,5 +1,3 @@
-using DaltaLio.Common;
-using DaltaLio.Common.Renderers;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -15,9 +13,6 @@ using DaltaLio.Views.Common;
 using DaltaLio.RestApiClient;
 using DaltaLio.ViewModels.Common;
 using DaltaLio.ViewModels.Sales.Quotation.Submission;
-using DaltaLio.Views.Sales.SalesOrder.Tabs;
-using DaltaLio.Views.Sales.Quotation.Tabs;
-using DaltaLio.Globals;
 
 
 namespace DaltaLio.Views.Sales.Quotation.Submission
@@ -50,7 +45,7 @@ namespace DaltaLio.Views.Sales.Quotation.Submission
 
         private void MenuItems_MenuTapped(NavigationMenuModel menu)
         {
-            MenuItemTapped(menu);
+            UserFloatingActionButton_Clicked(menu);
         }
 
 

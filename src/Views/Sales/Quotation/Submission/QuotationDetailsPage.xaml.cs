@@ -35,14 +35,6 @@ namespace DaltaLio.Views.Sales.Quotation.Submission
             return base.OnBackButtonPressed();
         }
 
-        private async void Handle_ItemTapped(object sender, EventArgs eventArgs)
-        {
-            if (ViewModel.QuotationModel.CurrentQuotationStageID == (int)QuotationStageEnum.DRAFT)
-            {
-                return;
-            }
-        }
-
         #region Call and Email
         public void Call_Clicked(object sender, EventArgs e)
         {
@@ -92,24 +84,6 @@ namespace DaltaLio.Views.Sales.Quotation.Submission
             }
         }
         #endregion
-
-        private async void MenuItemTapped(NavigationMenuModel menu)
-        {
-            switch (menu.MenuItemType)
-            {
-                case MenuItemTypeEnum.Approval:
-                    // Pushed onto the stack, so going back returns to this quotation.
-                    await Navigation.PushAsync(new QuotationApprovalPage()
-                        .SetViewParameters());
-                    break;
-                case MenuItemTypeEnum.CancelApproval:
-                    NavigateToApprovalDetails(true);
-                    break;
-                case MenuItemTypeEnum.ApprovalProgress:
-                    NavigateToApprovalDetails(false);
-                    break;
-            }
-        }
 
         private void NavigateToApprovalDetails(bool isForCancellation)
         {

@@ -19,6 +19,12 @@ namespace DaltaLio.Views.Sales.Quotation.Submission
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuotationSubmissionMonthPage : BaseListViewPage<QuotationSubmissionMonthViewModel>
     {
+        public QuotationSubmissionMonthPage() : base(new QuotationSubmissionMonthViewModel())
+        {
+            InitializeComponent();
+            SetupInfiniteListview(CustomInfiniteListRefreshView);
+        }
+
         /// <summary>
         /// Each appearance subscribes to the filter tap and the create, update and delete quotation
         /// messages; OnDisappearing removes only the filter subscription.

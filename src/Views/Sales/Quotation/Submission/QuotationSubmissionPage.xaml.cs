@@ -14,12 +14,21 @@ using DaltaLio.Controls.Search;
 using System.Collections.ObjectModel;
 using DaltaLio.ViewModels.Common;
 using DaltaLio.Models.Sales.SalesOrder;
+using DaltaLio.Models.Common.Query;
 
 namespace DaltaLio.Views.Sales.Quotation.Submission
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuotationSubmissionPage : BaseListViewPage<QuotationSubmissionViewModel>
     {
+        public QuotationSubmissionPage(SalesOrderMonthModel salesOrderMonthModel, QueryModel queryModel)
+            : base(new QuotationSubmissionViewModel(salesOrderMonthModel, queryModel))
+        {
+            InitializeComponent();
+            SetupInfiniteListview(CustomInfiniteListRefreshView);
+            InitializeSubscriber();
+        }
+
         /// <summary>
         /// Subscriptions are made on every appearance; the filter flag is reset here so the filter
         /// page can open again after returning from it.
@@ -107,8 +116,8 @@ namespace DaltaLio.Views.Sales.Quotation.Submission
 
             MessagingCenter.Subscribe<BaseViewModel, QuotationModel>(this, "DeleteQuoDetailChanges", (sender, arg) =>
             {
-                // The true flag makes OnEditItem treat the quotation as deleted.
-                ViewModel.OnEditItem(arg, true);
+                // Mode 1 makes OnEditItem treat the quotation as deleted.
+                ViewModel.OnEditItem(arg, 1);
             });
 
         }

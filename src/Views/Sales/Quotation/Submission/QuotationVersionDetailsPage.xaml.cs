@@ -1,6 +1,8 @@
+using DaltaLio.Models.Sales.Quotation;
 using DaltaLio.ViewModels.Sales.Quotation.Submission;
 using DaltaLio.Views.Common;
 using System;
+using System.Collections.ObjectModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -9,6 +11,11 @@ namespace DaltaLio.Views.Sales.Quotation.Submission
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuotationVersionDetailsPage : BaseViewPage<QuotationVersionDetailsViewModel>
     {
+        public QuotationVersionDetailsPage(ObservableCollection<QuotationModel> quotationModels) : base(new QuotationVersionDetailsViewModel(quotationModels))
+        {
+            InitializeComponent();
+        }
+
         private void FirstVersion_Tapped(object sender, EventArgs e)
         {
             // The picker is hidden, so focusing it is what opens its list when the header is

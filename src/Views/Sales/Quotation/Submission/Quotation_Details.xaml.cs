@@ -2,7 +2,9 @@ using DaltaLio.Helpers.Constants;
 using DaltaLio.Helpers.Enums;
 using DaltaLio.ListItems.Sales.SalesOrder;
 using DaltaLio.Models.Common;
+using DaltaLio.Models.Sales.Quotation;
 using DaltaLio.Models.Sales.SalesOrder;
+using DaltaLio.ViewModels.Common;
 using DaltaLio.ViewModels.Sales.Quotation.Submission;
 using DaltaLio.Views.Common;
 using DaltaLio.Views.Sales.Quotation.Create;
@@ -15,7 +17,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DaltaLio.Views.Sales.Quotation.Submission
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuotationDetailsPage : BaseViewPage<QuotationDetailsViewModel>
     {
         /// <summary>
@@ -24,9 +25,17 @@ namespace DaltaLio.Views.Sales.Quotation.Submission
         /// </summary>
         private bool isSecondClickDone = true;
 
-        public QuotationDetailsPage()
+        public QuotationDetailsPage(DetailApprovalRouteModel routeModel) : base(new QuotationDetailsViewModel(routeModel))
         {
             InitializeComponent();
+            _routeModel = routeModel;
+            ViewModel.SubmitActions += SpecificPages_RequestResult;
+            ApprovalContainer.ShowApprovalDetails += ApprovalContainer_Tapped;
+            MenuItems.MenuSelected += MenuItems_MenuTapped;
+            HeaderView.ComparisonClicked += QuotationHistoryTapped;
+            HeaderView.VersionSelected += VersionListSelected;
+            HeaderView.ToggleVersionVisibility += VersionListHeaderClicked;
+            MessagingCenter.Subscribe<BaseViewModel, QuotationModel>(this, "UpdateQuoDetailChanges", ViewModelOnDataRefreshed);
 
             // An approval-details message from the view model switches the page into approval
             // mode.
@@ -47,7 +56,7 @@ namespace DaltaLio.Views.Sales.Quotation.Submission
                 return cell;
             });
 
-            CollSalesOrderList.ItemTemplate = loadTemplate;
+            BindableLayout.SetItemTemplate(CollSalesOrderList, loadTemplate);
         }
 
         private async void Handle_ItemTapped(object sender, System.EventArgs e)

@@ -17,6 +17,14 @@ namespace DaltaLio.Views.Sales.SalesOrder.Approval
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SalesOrderApprovalPage : BaseListViewPage<SalesOrderApprovalViewModel>
     {
+        public SalesOrderApprovalPage(DateTime? startFilterDate) : base(new SalesOrderApprovalViewModel(startFilterDate))
+        {
+            InitializeComponent();
+            SetupInfiniteListview(CustomInfiniteListRefreshView);
+            ViewModel.SubmitActions += result => SubmitResult(result, async a => await DisplayAlert("Success", a.Message, "OK"));
+            InitializeSubscriber();
+        }
+
         protected override void OnAppearing()
         {
             base.OnAppearing();
@@ -43,11 +51,11 @@ namespace DaltaLio.Views.Sales.SalesOrder.Approval
             {
                 MessagingCenter.Subscribe<DateRangeFilterViewModel, DateTime>(this, "FromDateFilterChanged", (sender, arg) =>
                 {
-                    ViewModel.OnFilterChange(fromDate: arg);
+                    ViewModel.OnFilterChange(arg, null);
                 });
                 MessagingCenter.Subscribe<DateRangeFilterViewModel, DateTime>(this, "ToDateFilterChanged", (sender, arg) =>
                 {
-                    ViewModel.OnFilterChange(toDate: arg);
+                    ViewModel.OnFilterChange(null, arg);
                 });
             }
             else
@@ -80,7 +88,7 @@ namespace DaltaLio.Views.Sales.SalesOrder.Approval
             // throws here.
             var salesOrderApproval = (SalesOrderApprovalModel)e.Item;
             var salesOrderDetailsModel = salesOrderApproval.SalesOrderDetails;
-            await Navigation.PushAsync(new SalesOrderDetailsPage(salesOrderDetailsModel.Id, salesOrderApproval.Id, isFromApproval: true));
+            await Navigation.PushAsync(new SalesOrderDetailsPage(salesOrderDetailsModel.Id, salesOrderApproval.Id, isForApproval: true));
             ((ListView)sender).SelectedItem = null;
         }
     }

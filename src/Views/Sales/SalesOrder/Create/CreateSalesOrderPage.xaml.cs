@@ -1,3 +1,4 @@
+using DaltaLio.Models.BusinessPartner.BusinessPartnerModel;
 using DaltaLio.Models.Sales.SalesOrder;
 using DaltaLio.RestApiClient;
 using DaltaLio.ViewModels.Sales.SalesOrder.Create;
@@ -12,6 +13,32 @@ namespace DaltaLio.Views.Sales.SalesOrder.Create
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CreateSalesOrderPage : CreateSalesViewPage<CreateSalesOrderViewModel, SalesOrderModel, SalesOrderItemModel>
     {
+        public CreateSalesOrderPage(string applicationId = "", bool IsFromDetails = false, bool forDuplicate = false,
+            BusinessPartnerModel businessPartner = null, SalesOrderModel orderModel = null)
+            : base(new CreateSalesOrderViewModel(applicationId, forDuplicate))
+        {
+            InitializeComponent();
+            Initialize(IsFromDetails);
+            if (forDuplicate && orderModel != null)
+            {
+                ViewModel.CopyToData(orderModel);
+            }
+            else
+            {
+                ViewModel.OnLoadItem();
+            }
+        }
+
+        /// <summary>
+        /// Starts an unsaved order prefilled from another document, such as a quotation.
+        /// </summary>
+        public CreateSalesOrderPage(SalesOrderModel orderModel) : base(new CreateSalesOrderViewModel(""))
+        {
+            InitializeComponent();
+            Initialize(false);
+            ViewModel.CopyToData(orderModel);
+        }
+
         private void Initialize(bool IsFromDetails)
         {
             HeaderView.CustomFrame.BindingContext = ViewModel;
@@ -26,7 +53,7 @@ namespace DaltaLio.Views.Sales.SalesOrder.Create
             HeaderView.SearchItemClicked += () => SearchCustomer();
             EmptyView.CreateButtonClicked += (obj, e) => OnAddItems(obj, e);
             DocDueDate.CustomDatePicker.Unfocused += (obj, e) => OnChangeDelDate((obj as
-                DatePicker).Date);
+                Xamarin.Forms.DatePicker).Date);
             _isFromDetails = IsFromDetails;
         }
 

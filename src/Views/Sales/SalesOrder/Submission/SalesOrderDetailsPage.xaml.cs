@@ -40,7 +40,7 @@ namespace DaltaLio.Views.Sales.SalesOrder.Submission
             {
                 NavigateToApprovalDetails(isForCancellation);
             });
-            MenuItems.MenuSelected += (menu => MenuItemTapped(menu));
+            MenuItems.MenuSelected += (menu => OnMoreOptionMenuTapped(menu));
 
             // The payload is ignored; any BaseViewModel sending this message only flags the view
             // model to refresh.
@@ -70,16 +70,6 @@ namespace DaltaLio.Views.Sales.SalesOrder.Submission
         #endregion
 
         #region LOCAL METHODS
-        async void Handle_ItemTapped(object sender, EventArgs eventArgs)
-        {
-            MessagingCenter.Unsubscribe<BaseViewModel, SalesOrderModel>(this, "UpdateSODetailChanges");
-        }
-
-        async void DeliveredOrder_Tapped(object sender, EventArgs eventArgs)
-        {
-
-        }
-
         public void Call_Clicked(object sender, EventArgs e)
         {
             var arg = ((ImageButton)sender).ClassId ?? "";
@@ -119,47 +109,6 @@ namespace DaltaLio.Views.Sales.SalesOrder.Submission
             catch (Exception ex)
             {
                 await Application.Current.MainPage.DisplayAlert("Sales Order Details", ex.Message, "OK");
-            }
-        }
-
-        async void MenuItemTapped(NavigationMenuModel menu)
-        {
-            // Order menus need a connection; offline, an alert names the tapped menu.
-            if (World.IsNetwork)
-            {
-                switch ((NavigationSubmenu)menu.Index)
-                {
-                    case NavigationSubmenu.SalesOrder:
-                        {
-                            vm.CloseNavigator(false);
-                            App.SetGeneralsTemp(true);
-                            // Unlike the other menus, this page is pushed without animation.
-                            await Navigation.PushAsync(new SalesOrderFormPage(null, menuSubmenu: (NavigationSubmenu)menu.Index), false);
-                            break;
-                        }
-
-                    case NavigationSubmenu.SalesOrderInquiry:
-                        {
-                            vm.CloseNavigator(false);
-                            App.SetGeneralsTemp(true);
-                            await Navigation.PushAsync(new SalesOrderFormPage(null, menuSubmenu: (NavigationSubmenu)menu.Index));
-                            break;
-                        }
-
-                    case NavigationSubmenu.NewBusinessOrder:
-                        {
-                            vm.CloseNavigator(false);
-                            await Navigation.PushAsync(new SalesOrderFormPage(null, menuSubmenu: (NavigationSubmenu)menu.Index));
-
-                            break;
-                        }
-                }
-            }
-            else
-            {
-                string offLineSalesOrderMenus = AppStrings.LblOfflineSalesOrderMenus;
-
-                await Application.Current.MainPage.DisplayAlert(AppStrings.LblOfflineMode, string.Format(offLineSalesOrderMenus + ".", menu.Title), AppStrings.OK);
             }
         }
 

@@ -16,6 +16,12 @@ namespace DaltaLio.Views.Sales.SalesOrder.Submission
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SalesOrderSubmissionMonthPage : BaseListViewPage<SalesOrderSubmissionMonthViewModel>
     {
+        public SalesOrderSubmissionMonthPage() : base(new SalesOrderSubmissionMonthViewModel())
+        {
+            InitializeComponent();
+            SetupInfiniteListview(CustomInfiniteListRefreshView);
+        }
+
         #region Life Cycle
         /// <summary>
         /// Subscriptions are made on every appearance; the filter one is dropped on disappear so

@@ -4,6 +4,7 @@ using DaltaLio.Controls.List;
 using DaltaLio.ListItems.Sales;
 using DaltaLio.Models.Filter;
 using DaltaLio.Models.Sales.SalesOrder;
+using DaltaLio.Models.Common.Query;
 using DaltaLio.ViewModels.Common;
 using DaltaLio.ViewModels.Sales.SalesOrder.Submission;
 using DaltaLio.Views.Common;
@@ -17,6 +18,14 @@ namespace DaltaLio.Views.Sales.SalesOrder.Submission
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SalesOrderSubmissionPage : BaseListViewPage<SalesOrderSubmissionViewModel>
     {
+        public SalesOrderSubmissionPage(SalesOrderMonthModel salesOrderMonthModel, QueryModel queryModel)
+            : base(new SalesOrderSubmissionViewModel(salesOrderMonthModel, queryModel))
+        {
+            InitializeComponent();
+            SetupInfiniteListview(CustomInfiniteListRefreshView);
+            InitializeSubscriber();
+        }
+
         /// <summary>
         /// Resets the filter guard and re-registers the search and month handlers each time the
         /// page shows, so returning from the filter modal reopens it cleanly.
