@@ -26,8 +26,16 @@ namespace DaltaLio.Views.MyProfile
         }
 
         /// <summary>
-        /// Paths are relative to the BindingContext, which this class never sets, so it must be
-        /// inherited from the hosting view and expose ProfileModel. A misspelled path fails
+        /// Called by the parent page so this card shares its view model.
+        /// </summary>
+        public void SetBindingFromParent(MyProfilePageViewModel viewModel)
+        {
+            BindingContext = viewModel;
+        }
+
+        /// <summary>
+        /// Paths are relative to the BindingContext, which the hosting view hands on through
+        /// SetBindingFromParent and which must expose ProfileModel. A misspelled path fails
         /// silently and leaves the label empty.
         /// </summary>
         private void SetEmploymentBindings()

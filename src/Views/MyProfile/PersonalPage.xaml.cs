@@ -1,8 +1,23 @@
+using DaltaLio.ViewModels.General.MyProfile;
 using Xamarin.CommunityToolkit.Converters;
 using Xamarin.Forms;
 
 namespace DaltaLio.Views.MyProfile {
   public partial class PersonalPage : Frame {
+    public PersonalPage() {
+      InitializeComponent();
+      InitializePersonalBindings();
+      stack_personal.Children.Add(CreatePersonalDetailsSection());
+      stack_personal.Children.Add(CreatePersonalInformationFields());
+    }
+
+    /// <summary>
+    /// Called by the parent page so this card shares its view model.
+    /// </summary>
+    public void SetBindingFromParent(MyProfilePageViewModel viewModel) {
+      BindingContext = viewModel;
+    }
+
     /// <summary>
     /// Binds the read-only labels to ProfileModel and the editable controls to EditingProfileModel,
     /// so edits stay off the displayed profile until the page's binding context copies them across.

@@ -2,6 +2,7 @@ using DaltaLio.Models.General.Events;
 using DaltaLio.RestApiClient;
 using DaltaLio.ViewModels.General.Events;
 using System;
+using Xamarin.CommunityToolkit.Core;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using YoutubeExplode;

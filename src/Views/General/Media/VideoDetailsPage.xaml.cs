@@ -7,6 +7,7 @@ using Xamarin.Forms.Xaml;
 using YoutubeExplode;
 using YoutubeExplode.Videos.Streams;
 using Xamarin.CommunityToolkit.UI.Views;
+using Xamarin.CommunityToolkit.Core;
 using DaltaLio.Views.General.Media.Attributes;
 
 namespace DaltaLio.Views.General.Media

@@ -1,13 +1,8 @@
 using Plugin.Messaging;
-using DaltaLio.Common;
-using DaltaLio.Data;
-using DaltaLio.Models.Scholarship;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Internals;
 using DaltaLio.ViewModels.General.Workforce;
-using DaltaLio.Services.General.Workforce;
-using DaltaLio.Services.Models.Workforce;
 using DaltaLio.Models.General.MyProfile;
 using System.Dynamic;
 using DaltaLio.ViewModels;

@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DaltaLio.ListItems.General.News
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ArchiveNewsCell : ViewCell
+    {
+        public ArchiveNewsCell()
+        {
+            InitializeComponent();
+        }
+    }
+}
