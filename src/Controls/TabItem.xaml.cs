@@ -12,6 +12,7 @@ namespace DaltaLio.Controls
     public partial class TabItem : Frame
     {
         string selectedTab = "Home";
+        Color themeColor;
         public TabItem(string currentPage, ObservableCollection<ModuleEnum> modules)
         {
             // Set before SetupSelectedItem runs, which colours the selected label with it.

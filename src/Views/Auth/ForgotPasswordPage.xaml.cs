@@ -11,6 +11,12 @@ namespace DaltaLio.Views.Auth
 {
 	public partial class ForgotPasswordPage : BaseViewPage<ForgotPasswordViewModel>
 	{
+		public ForgotPasswordPage() : base(new ForgotPasswordViewModel())
+		{
+			InitializeComponent();
+			ViewModel.SubmitActions += OnSubmitCompleted;
+			footerLabel.Text = DaltaLio.Helpers.Constants.StringConstants.COPYRIGHT;
+		}
 
 		/// <summary>
 		/// Handler for the "Go Back" label's tap in the XAML; it returns to the previous page

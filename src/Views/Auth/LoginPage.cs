@@ -20,6 +20,15 @@ namespace DaltaLio.Views.Auth
         /// </summary>
         bool isForDismissLoading;
 
+        public LoginPage() : base(new LoginViewModel())
+        {
+            InitializeComponent();
+            SetupUIBasedOnCustomer();
+            ViewModel.LoginAction += LoginResultAsync;
+            versionLabel.Text = $"Version: {DependencyService.Get<CustomRenderer.AppVersionGetter>().GetAppVersion()}";
+            footerLabel.Text = StringConstants.COPYRIGHT;
+        }
+
         void SetupUIBasedOnCustomer()
         {
             bool isDaltaLioCustomer = Constants.APP_CUSTOMER == CustomerEnum.CustomerEnumType.DaltaLio;

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.ObjectModel;
+using DaltaLio.Helpers.Enums;
 using DaltaLio.RestApiClient;
 using DaltaLio.ViewModels.Auth.ChangePassword;
 using DaltaLio.Views.Common;
@@ -10,6 +12,13 @@ namespace DaltaLio.Views.Auth.ChangePassword
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ChangePasswordPage : BaseViewPage<ChangePasswordViewModel>
     {
+        public ChangePasswordPage(ObservableCollection<ModuleEnum> modules) : base(new ChangePasswordViewModel())
+        {
+            InitializeComponent();
+            ViewModel.SubmitActions += ShowChangePasswordResult;
+            FABMenu.OpenFabMenu += SetBlur;
+            FABMenu.UpdateMenu(modules);
+        }
 
         /// <summary>
         /// BGBlur is the dimmed Frame laid over the whole page; it starts hidden.

@@ -6,6 +6,7 @@ using Xamarin.CommunityToolkit.Core;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using YoutubeExplode;
+using YoutubeExplode.Videos.Streams;
 
 namespace DaltaLio.Views.General.Events
 {

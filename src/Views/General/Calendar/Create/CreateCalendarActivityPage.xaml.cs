@@ -14,6 +14,13 @@ namespace DaltaLio.Views.General.Calendar.Create
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CreateCalendarActivityPage : BaseViewPage<CreateCalendarActivityViewModel>
     {
+        public CreateCalendarActivityPage(DateTime selectedDate) : base(new CreateCalendarActivityViewModel(selectedDate))
+        {
+            InitializeComponent();
+            ViewModel.SubmitActions += ResultCreateActivity;
+            MessagingCenter.Subscribe<EmployeeListSelectionPage, System.Collections.Generic.List<EmployeeDetailsModel>>(this, "EmployeeListSelectionChanged", EmployeeListSelectionChanged);
+        }
+
         protected override bool OnBackButtonPressed()
         {
             // Drops the attendee-selection subscription when leaving by the back button, so a
