@@ -76,7 +76,8 @@ namespace DaltaLio.Controls.Sales
         public static readonly BindableProperty HeaderButtonTitleProperty =
         BindableProperty.Create(nameof(HeaderButtonTitle), typeof(string), typeof(SalesHeaderView),defaultValue: "Approval Notes");
         public static readonly BindableProperty CustomViewProperty =
-        BindableProperty.Create(nameof(CustomView), typeof(ObservableCollection<View>), typeof(SalesHeaderView));
+        BindableProperty.Create(nameof(CustomView), typeof(ObservableCollection<View>), typeof(SalesHeaderView),
+            defaultValueCreator: b => new ObservableCollection<View>());
 
         public string HeaderTitle
         {

@@ -1,7 +1,9 @@
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace DaltaLio.ListItems.Sales.StockAlert
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CommittedStockItemCell : Frame
     {
         public CommittedStockItemCell()

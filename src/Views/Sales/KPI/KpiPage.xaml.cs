@@ -9,6 +9,7 @@ using Xamarin.Forms.Xaml;
 
 namespace DaltaLio.Views.Sales.KPI
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class KpiPage : ContentPage
     {
         readonly KpiViewModel vm;

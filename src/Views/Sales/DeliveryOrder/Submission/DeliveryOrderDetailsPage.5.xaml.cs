@@ -13,7 +13,6 @@ using static DaltaLio.Helpers.Enums.NavigationMenuEnum;
 using DaltaLio.Models.Sales.DeliveryOrder.Create;
 using DaltaLio.Models.Sales.SalesOrder;
 using DaltaLio.Helpers.Enums;
-using Xamarin.CommunityToolkit.UI.Views.Options;
 using DaltaLio.Views.Sales.Invoice.Create;
 using DaltaLio.Views.Sales.DeliveryOrder.Create;
 using DaltaLio.ListItems.Sales.DeliveryOrder;

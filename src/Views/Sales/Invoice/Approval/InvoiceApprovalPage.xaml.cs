@@ -5,6 +5,7 @@ using DaltaLio.RestApiClient;
 using DaltaLio.Models.Common;
 using DaltaLio.Views.Sales.Invoice.Submission;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 using Message = Xamarin.Forms.MessagingCenter;
 using System;
 using DaltaLio.ViewModels.Filter;
@@ -16,6 +17,7 @@ using DaltaLio.Views.Common;
 namespace DaltaLio.Views.Sales.Invoice.Approval
 {
     // InvoiceApprovalPage
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class InvoiceApprovalPage : BaseListViewPage<InvoiceApprovalViewModel>
     {
         public InvoiceApprovalPage(DateTime? startFilterDate) : base(new InvoiceApprovalViewModel(startFilterDate))

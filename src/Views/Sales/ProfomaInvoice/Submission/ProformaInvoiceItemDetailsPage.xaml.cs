@@ -1,5 +1,6 @@
 namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission {
 
+    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class ProformaInvoiceItemDetailsPage : global::Xamarin.Forms.ContentPage {
 
         /// <summary>
