@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using DaltaLio.ViewModels.HR.Payroll;
 using DaltaLio.Helpers.Constants;

@@ -40,14 +40,14 @@ namespace DaltaLio.ViewModels.HR.Attendance.Submission
         /// shown date is taken from ShiftDate for shift models or copied from the existing row
         /// otherwise.
         /// </summary>
-        public void EditItem(AttendanceModel attendanceModel, int action = 0)
+        public void EditItem(AttendanceModel attendanceModel, int type = 0)
         {
             try
             {
                 // If no item has the Id, model is null and OnEditItem is called without copying
                 // fields.
                 var model = Items.FirstOrDefault(x => x.Id == attendanceModel.Id);
-                if (action == 0 && model != null)
+                if (type == 0 && model != null)
                 {
                     attendanceModel.AttendanceName = model.AttendanceName;
                     
@@ -60,7 +60,7 @@ namespace DaltaLio.ViewModels.HR.Attendance.Submission
                         attendanceModel.ApplicationDate = model.ApplicationDate;
                     }
                 }
-                OnEditItem(attendanceModel, model, action);
+                OnEditItem(attendanceModel, model, type);
             }
             catch (Exception)
             {

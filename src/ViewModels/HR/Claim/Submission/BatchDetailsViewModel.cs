@@ -8,6 +8,7 @@ using System.Collections.ObjectModel;
 using DaltaLio.Models.HR.Claim;
 using DaltaLio.Models.Dtos;
 using Xamarin.Forms;
+using DaltaLio.Helpers;
 using DaltaLio.Models.HR.Leave;
 using DaltaLio.Models.Common;
 using DaltaLio.Helpers.Constants;

@@ -60,12 +60,12 @@ namespace DaltaLio.Views.HR.Attendance.Approval
             {
                 MessagingCenter.Subscribe<ViewModels.Filter.DateRangeFilterViewModel, DateTime>(this, "FromDateFilterChanged", (sender, arg) =>
                 {
-                    vm.OnFilterChange(fromChanged: arg);
+                    vm.OnFilterChange(startDate: arg, endDate: null);
                     return;
                 });
                 MessagingCenter.Subscribe<ViewModels.Filter.DateRangeFilterViewModel, DateTime>(this, "ToDateFilterChanged", (sender, arg) =>
                 {
-                    vm.OnFilterChange(toChanged: arg);
+                    vm.OnFilterChange(startDate: null, endDate: arg);
                     return;
                 });
             }  
@@ -153,10 +153,10 @@ namespace DaltaLio.Views.HR.Attendance.Approval
             {
                 throw new ArgumentNullException(nameof(sender));
             }
-            var filterPage = new Filter.ReusableFilterPage(vm.SelectedFilters, nameof(Filter), validateApprovalOption: true);
+            var filterPage = new Filter.ReusableFilterPage(vm.SelectedFilters, nameof(Filter), IsMultipleSelection: true);
             filterPage.UpdateSelectedFilters += (selectedFilters) =>
             {
-                vm.OnFilterChange(selectedFilters: selectedFilters);
+                vm.OnFilterChange(null, null, selectedFilters);
                 Helpers.ToolbarBadgeHelper.AddBadgeInToolbar(this, vm.FilterNotif);
             };
             // The filter page reports choices through UpdateSelectedFilters, which refreshes the

@@ -125,11 +125,11 @@ namespace DaltaLio.Views.HR.Attendance.Submission
                 // in the view model.
                 MessagingCenter.Subscribe<DateRangeFilterViewModel, DateTime>(this, "FromDateFilterChanged", (sender, arg) =>
                 {
-                    vm.OnFilterChange(fromDate: arg);
+                    vm.OnFilterChange(startDate: arg, endDate: null);
                 });
                 MessagingCenter.Subscribe<DateRangeFilterViewModel, DateTime>(this, "ToDateFilterChanged", (sender, arg) =>
                 {
-                    vm.OnFilterChange(toDate: arg);
+                    vm.OnFilterChange(startDate: null, endDate: arg);
                 });
             }
         }
@@ -189,7 +189,7 @@ namespace DaltaLio.Views.HR.Attendance.Submission
                     // opens the read-only detail page with its approval route.
                     if (model.Status == StatusEnum.GetApprovalStatusCode(StatusEnum.ApprovalStatusEnum.DRAFT))
                     {
-                        await Navigation.PushAsync(new ApplyChangeShiftPage(model.Id, isEditing: true));
+                        await Navigation.PushAsync(new ApplyChangeShiftPage(model.Id));
                     }
                     else
                     {
@@ -200,7 +200,7 @@ namespace DaltaLio.Views.HR.Attendance.Submission
                 {
                     if (model.Status == StatusEnum.GetApprovalStatusCode(StatusEnum.ApprovalStatusEnum.DRAFT))
                     {
-                        await Navigation.PushAsync(new ApplyProjectTimesheetPage(model.Id, isEditing: true));
+                        await Navigation.PushAsync(new ApplyProjectTimesheetPage(model.Id));
                     }
                     else
                     {
@@ -211,7 +211,7 @@ namespace DaltaLio.Views.HR.Attendance.Submission
                 {
                     if (model.Status == StatusEnum.GetApprovalStatusCode(StatusEnum.ApprovalStatusEnum.DRAFT))
                     {
-                        await Navigation.PushAsync(new ApplyOvertimeRequestPage(model.Id, isEditing: true));
+                        await Navigation.PushAsync(new ApplyOvertimeRequestPage(model.Id));
                     }
                     else
                     {
@@ -233,7 +233,7 @@ namespace DaltaLio.Views.HR.Attendance.Submission
             var selectedFilterModels = new ReusableFilterPage(vm.SelectedStatusFilters, "", true, false, false);
             selectedFilterModels.UpdateSelectedFilters += (ObservableCollection<FilterModel> selectedFilters) =>
             {
-                vm.OnFilterChange(selectedFilters: selectedFilters);
+                vm.OnFilterChange(null, null, selectedFilters);
                 ToolbarBadgeHelper.AddBadgeInToolbar(this, vm.FilterNotif);
             };
             await Navigation.PushModalAsync(selectedFilterModels, false);
@@ -241,9 +241,9 @@ namespace DaltaLio.Views.HR.Attendance.Submission
 
         async void Change_Shift_Clicked(object sender, EventArgs e)
         {
-            // A null id with isEditing set opens a blank change-shift form. This is the
+            // A null id opens a blank change-shift form. This is the
             // empty-state shortcut.
-            await Navigation.PushAsync(new ApplyChangeShiftPage(null, isEditing: true));
+            await Navigation.PushAsync(new ApplyChangeShiftPage(null));
         }
     }
 }

@@ -77,11 +77,11 @@ namespace DaltaLio.Views.HR.Claim.Approval
             {
                 MessagingCenter.Subscribe<DateRangeFilterViewModel, DateTime>(this, "FromDateFilterChanged", (sender, arg) =>
                 {
-                    vm.OnFilterChange(startDate: arg);
+                    vm.OnFilterChange(startDate: arg, endDate: null);
                 });
                 MessagingCenter.Subscribe<DateRangeFilterViewModel, DateTime>(this, "ToDateFilterChanged", (sender, arg) =>
                 {
-                    vm.OnFilterChange(endDate: arg);
+                    vm.OnFilterChange(startDate: null, endDate: arg);
                 });
             }
             else

@@ -10,11 +10,11 @@ using DaltaLio.RestApiClient;
 using Xamarin;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 using Xamarin.Forms.Xaml;
 
 namespace DaltaLio.Views.HR.Claim.Create
 {
+    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ApplyClaimAccordionView : Frame
     {
         private bool isForDismissLoading;
@@ -107,14 +107,14 @@ namespace DaltaLio.Views.HR.Claim.Create
         {
             // The view itself is the payload, so a subscriber can find and remove this exact
             // section from the submission.
-            MessagingCenter.Send(sender:this, message: "DeleteClaim", x: this);
+            MessagingCenter.Send(sender:this, message: "DeleteClaim", args: this);
         }
 
         public async void NavigateToAttachmentList()
         {
             // The list page is view-only. Removal goes through DeleteFile, which asks for
             // confirmation first.
-            await Navigation.PushAsync(new AttachmentListPage(vm.FileItems, isViewOnly: true));
+            await Navigation.PushAsync(new AttachmentListPage(vm.FileItems, IsApplyPage: false));
         }
 
         public async void OnDismissLoadingAsync()

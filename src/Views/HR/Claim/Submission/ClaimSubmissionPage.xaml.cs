@@ -93,12 +93,12 @@ namespace DaltaLio.Views.HR.Claim.Submission
                 {
                     // A from-date change passes a null to-date and an empty status selection;
                     // OnFilterChange decides how those combine with the current filters.
-                    vm.OnFilterChange(fromDate: arg, toDate: null, selectedFilters: new ObservableCollection<Models.Filter.FilterModel>());
+                    vm.OnFilterChange(startDate: arg, endDate: null, statusArr: new ObservableCollection<Models.Filter.FilterModel>());
                 });
 
                 MessagingCenter.Subscribe<DateRangeFilterViewModel, DateTime>(this, "ToDateFilterChanged", (sender, arg) =>
                 {
-                    vm.OnFilterChange(fromDate: null, toDate: arg, selectedFilters: new ObservableCollection<Models.Filter.FilterModel>());
+                    vm.OnFilterChange(startDate: null, endDate: arg, statusArr: new ObservableCollection<Models.Filter.FilterModel>());
                 });
             }
         }
@@ -149,7 +149,7 @@ namespace DaltaLio.Views.HR.Claim.Submission
                     vm.EditingClaimModelIndex = e.ItemIndex;
                     vm.EditingClaimModel = claim;
 
-                    await Navigation.PushAsync(new ApplyClaimPage(applyType: false, isMultipleClaim: false, id: claim.Id, claimType: claim.ClaimType, claimBatchControlId: claim.EmployeeClaimBatchControlId));
+                    await Navigation.PushAsync(new ApplyClaimPage(isMultipleClaim: false, claimApplicationId: claim.Id, claimType: claim.ClaimType, batchId: claim.EmployeeClaimBatchControlId));
                 }
 
                 else
@@ -176,7 +176,7 @@ namespace DaltaLio.Views.HR.Claim.Submission
 
             claimFilterPage.UpdateSelectedFilters += selectedFilters =>
             {
-                vm.OnFilterChange(fromDate: null, toDate: null, selectedFilters: selectedFilters);
+                vm.OnFilterChange(startDate: null, endDate: null, statusArr: selectedFilters);
 
                 // The badge is refreshed here because OnAppearing may not run again when the modal
                 // closes.
@@ -188,7 +188,7 @@ namespace DaltaLio.Views.HR.Claim.Submission
 
         private async void Apply_Claim_Clicked(object sender, EventArgs e)
         {
-            await Navigation.PushAsync(new ApplyClaimCountPage(isBack: true));
+            await Navigation.PushAsync(new ApplyClaimCountPage(IsFromSubmission: true));
         }
     }
 }

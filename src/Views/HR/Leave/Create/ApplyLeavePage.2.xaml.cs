@@ -10,7 +10,6 @@ using iOSSpecific = Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
 namespace DaltaLio.Views.HR.Leave.Create
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ApplyLeavePage : ContentPage
     {
         private DatePicker fromDatePicker;

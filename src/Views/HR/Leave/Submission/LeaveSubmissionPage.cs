@@ -111,7 +111,7 @@ namespace DaltaLio.Views.HR.Leave.Submission {
                 this._canNavigate = false;
                 if (leaveItem.IsLeaveLieuType) {
                     if (leaveItem.StatusCode == DaltaLio.Helpers.Enums.StatusEnum.ApprovalStatusEnum.DRAFT) {
-                        await this.Navigation.PushAsync(new DaltaLio.Views.HR.Leave.Create.ApplyLeaveLieuPage(leaveItem.Id, isNewForm: false));
+                        await this.Navigation.PushAsync(new DaltaLio.Views.HR.Leave.Create.ApplyLeaveLieuPage(leaveItem.Id));
                     }
                     else {
                         await this.Navigation.PushAsync(new DaltaLio.Views.HR.Leave.Submission.LeaveLieuDetailsPage(DaltaLio.Models.Common.DetailApprovalRouteModel.Default(leaveItem.Id)));
@@ -119,7 +119,7 @@ namespace DaltaLio.Views.HR.Leave.Submission {
                 }
                 else {
                     if (leaveItem.StatusCode == DaltaLio.Helpers.Enums.StatusEnum.ApprovalStatusEnum.DRAFT) {
-                        await this.Navigation.PushAsync(new DaltaLio.Views.HR.Leave.Create.ApplyLeavePage(leaveItem.Id, isNewForm: false));
+                        await this.Navigation.PushAsync(new DaltaLio.Views.HR.Leave.Create.ApplyLeavePage(leaveItem.Id));
                     }
                     else {
                         await this.Navigation.PushAsync(new DaltaLio.Views.HR.Leave.Submission.LeaveDetailsPage(DaltaLio.Models.Common.DetailApprovalRouteModel.Default(leaveItem.Id)));
@@ -145,8 +145,8 @@ namespace DaltaLio.Views.HR.Leave.Submission {
         }
         
         private async void Apply_Leave_Clicked(object sender, EventArgs e) {
-            // A null id together with isNewForm true starts a blank leave application.
-            await this.Navigation.PushAsync(new DaltaLio.Views.HR.Leave.Create.ApplyLeavePage(null, isNewForm: true));
+            // A null id starts a blank leave application.
+            await this.Navigation.PushAsync(new DaltaLio.Views.HR.Leave.Create.ApplyLeavePage(null));
         }
     }
 }
