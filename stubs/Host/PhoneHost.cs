@@ -471,6 +471,17 @@ namespace DaltaLio.Host
         }
 
         /// <summary>
+        /// The camera's part of a QR scan: hands the scanned text to the scanning page on the screen.
+        /// </summary>
+        public bool Scan(string text)
+        {
+            if (!(Shown is Views.HR.Attendance.Clockin.QrCheckInPage scanner))
+                return false;
+            scanner.OnScanResult(text);
+            return true;
+        }
+
+        /// <summary>
         /// Opens or closes the side menu of the main page.
         /// </summary>
         public bool Menu(bool open = true)

@@ -11,7 +11,7 @@ namespace DaltaLio.Host
     public static class Program
     {
         const string Help = @"show | tap <text> | item <n> | type <placeholder or n> = <text> | pick <n> = <item> | date <n> <yyyy-MM-dd>
-back | menu | close | answer <text> | file <path> | photo <path> | notification <n> | log | wait <ms> | quit";
+back | menu | close | scan <text> | answer <text> | file <path> | photo <path> | notification <n> | log | wait <ms> | quit";
 
         public static int Main(string[] args)
         {
@@ -84,6 +84,8 @@ back | menu | close | answer <text> | file <path> | photo <path> | notification 
                 case "back":
                     host.Back();
                     return true;
+                case "scan":
+                    return host.Scan(rest);
                 case "menu":
                     return host.Menu();
                 case "close":
