@@ -73,6 +73,9 @@ namespace DaltaLio.Host
 
             if (!platformReady)
             {
+                // Loaded before the first DependencyService lookup, which registers the XAML
+                // resource loader only from the assemblies loaded by then.
+                _ = typeof(Xamarin.Forms.Xaml.Extensions).Assembly;
                 Device.PlatformServices = new HostPlatformServices();
                 Device.Info = new HostDeviceInfo();
                 Device.SetIdiom(TargetIdiom.Phone);

@@ -6,7 +6,10 @@ namespace DaltaLio.Server
     {
         public static void Main(string[] args)
         {
-            ServerApp.Build(args).Run();
+            var app = ServerApp.Build(args);
+            app.Start();
+            Console.WriteLine("DaltaLio backend stand-in listening on " + ServerApp.Address(app));
+            app.WaitForShutdown();
         }
     }
 }

@@ -3,6 +3,7 @@
 using System.Globalization;
 using System.Net;
 using System.Text;
+using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Hosting.Server;
@@ -12,10 +13,8 @@ namespace DaltaLio.Server
 {
     public static class ServerApp
     {
-        /// <summary>
-        /// Builds a server bound to 127.0.0.1 on the port of --urls (5080 without it; 0 picks a free
-        /// one), with a fresh store loaded from seedPath, or from the seed.json built into the assembly.
-        /// </summary>
+        // Builds a server bound to 127.0.0.1 on the port of --urls (5080 without it; 0 picks a free one),
+        // with a fresh store loaded from seedPath, or from the seed.json built into the assembly.
         public static WebApplication Build(string[] args, string seedPath = null)
         {
             var port = 5080;
@@ -52,9 +51,6 @@ namespace DaltaLio.Server
             return app;
         }
 
-        /// <summary>
-        /// The address a started server listens on, e.g. http://127.0.0.1:41234.
-        /// </summary>
         public static string Address(WebApplication app)
         {
             return app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
@@ -77,20 +73,10 @@ namespace DaltaLio.Server
         }
     }
 
-    /// <summary>
-    /// A handler's answer with a message for the envelope.
-    /// </summary>
     public sealed record Reply(object Data, string Message);
 
-    /// <summary>
-    /// A handler's answer sent as raw bytes, outside the envelope.
-    /// </summary>
     public sealed record FileReply(byte[] Bytes, string ContentType);
 
-    /// <summary>
-    /// One request as the handlers see it: the store, the signed-in user, the route values, the
-    /// query and the JSON body.
-    /// </summary>
     public sealed class Call
     {
         public HttpContext Http { get; init; }
@@ -119,19 +105,21 @@ namespace DaltaLio.Server
 
         public string BodyStr(string key) => J.S(Body, key);
 
-        /// <summary>
-        /// The server's own base URL as the client reached it, for the links it hands out.
-        /// </summary>
         public string BaseUrl => Http.Request.Scheme + "://" + Http.Request.Host;
 
-        /// <summary>
-        /// A download link that carries the caller's token, so a plain downloader can fetch it.
-        /// </summary>
         public string Link(string path) => BaseUrl + path + "?access_token=" + Uri.EscapeDataString(Token ?? "");
     }
 
     public static class Api
     {
+        public static void Refuse(bool when, string message, int status = 400)
+        {
+            if (when)
+            {
+                throw new ApiError(status, message);
+            }
+        }
+
         public static void Get(this WebApplication app, string pattern, Func<Call, object> handler, bool open = false, bool link = false) =>
             Map(app, "GET", pattern, handler, open, link);
 
@@ -144,10 +132,8 @@ namespace DaltaLio.Server
         public static void Delete(this WebApplication app, string pattern, Func<Call, object> handler) =>
             Map(app, "DELETE", pattern, handler, false, false);
 
-        /// <summary>
-        /// open: answers without a token (the routes the app calls before logging in); link: also
-        /// takes the token from ?access_token= (download links). Handlers run one at a time.
-        /// </summary>
+        // open: answers without a token (the routes the app calls before logging in); link: also takes the
+        // token from ?access_token= (download links). Handlers run one at a time.
         private static void Map(WebApplication app, string method, string pattern, Func<Call, object> handler, bool open, bool link)
         {
             app.MapMethods(pattern, new[] { method }, async ctx =>
@@ -172,15 +158,14 @@ namespace DaltaLio.Server
                         }
                     }
                     object result;
+                    JsonNode data;
                     lock (store.Gate)
                     {
                         var token = TokenOf(ctx, link);
                         var user = store.UserByToken(token);
-                        if (user == null && !open)
-                        {
-                            throw new ApiError(401, "Your session has expired. Please log in again.");
-                        }
+                        Refuse(user == null && !open, "Your session has expired. Please log in again.", 401);
                         result = handler(new Call { Http = ctx, Store = store, User = user, Token = token, Body = body });
+                        data = J.Node((result as Reply)?.Data ?? (result is FileReply ? null : result));
                     }
                     if (result is FileReply file)
                     {
@@ -188,8 +173,7 @@ namespace DaltaLio.Server
                         await ctx.Response.Body.WriteAsync(file.Bytes);
                         return;
                     }
-                    var reply = result as Reply ?? new Reply(result, "");
-                    await Write(ctx, 200, J.Node(reply.Data), reply.Message, true);
+                    await Write(ctx, 200, data, (result as Reply)?.Message ?? "", true);
                 }
                 catch (ApiError e)
                 {
@@ -212,17 +196,16 @@ namespace DaltaLio.Server
             return link ? ctx.Request.Query["access_token"].ToString() : null;
         }
 
+        private static readonly JsonSerializerOptions Relaxed = new() { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
         public static Task Write(HttpContext ctx, int status, JsonNode data, string message, bool success)
         {
             var envelope = new JsonObject { ["data"] = data, ["message"] = message ?? "", ["success"] = success };
             ctx.Response.StatusCode = status;
             ctx.Response.ContentType = "application/json; charset=utf-8";
-            return ctx.Response.WriteAsync(envelope.ToJsonString());
+            return ctx.Response.WriteAsync(envelope.ToJsonString(Relaxed));
         }
 
-        /// <summary>
-        /// PaginatedListResponse: pageNumber/pageSize from the query (no size means all of them).
-        /// </summary>
         public static JsonObject Page(Call c, IEnumerable<JsonNode> items)
         {
             var all = items.ToList();
@@ -240,11 +223,9 @@ namespace DaltaLio.Server
             "modules", "sortBy", "sortOrder", "type", "dayTypes", "resourceTypes", "access_token", "documentStatus"
         };
 
-        /// <summary>
-        /// The filters a list query carries: the date window and month/year on dateField, status
-        /// (repeatable) on statusField, search over the text fields, and any other parameter that
-        /// names a field of the records (e.g. salesPerson, cardType) as an equality.
-        /// </summary>
+        // The filters a list query carries: the date window and month/year on dateField, status (repeatable)
+        // on statusField, search over the text fields, and any other parameter that names a field of the
+        // records (e.g. salesPerson, cardType) as an equality.
         public static IEnumerable<JsonObject> Filter(Call c, IEnumerable<JsonObject> items, string dateField, string statusField)
         {
             var list = items.ToList();
@@ -284,9 +265,7 @@ namespace DaltaLio.Server
         }
     }
 
-    /// <summary>
-    /// JSON helpers. Every object is case-insensitive, as Json.NET on the client side is.
-    /// </summary>
+    // JSON helpers. Every object is case-insensitive, as Json.NET on the client side is.
     public static class J
     {
         public static readonly JsonNodeOptions Opt = new() { PropertyNameCaseInsensitive = true };
@@ -308,7 +287,7 @@ namespace DaltaLio.Server
                 case null:
                     return null;
                 case JsonNode n:
-                    return n.Parent == null ? n : n.DeepClone();
+                    return n.DeepClone();
                 case string s:
                     return JsonValue.Create(s);
                 case bool b:
@@ -329,6 +308,14 @@ namespace DaltaLio.Server
                     return new JsonArray(e.Cast<object>().Select(Node).ToArray());
                 default:
                     return JsonSerializer.SerializeToNode(v, v.GetType());
+            }
+        }
+
+        public static void Set(JsonObject o, params (string Key, object Value)[] props)
+        {
+            foreach (var (key, value) in props)
+            {
+                o[key] = Node(value);
             }
         }
 
@@ -366,9 +353,6 @@ namespace DaltaLio.Server
 
         public static bool Is(JsonNode n, string key, string value) => string.Equals(S(n, key), value, StringComparison.OrdinalIgnoreCase);
 
-        /// <summary>
-        /// A copy for the client: fields starting with "_" are the server's own and stay behind.
-        /// </summary>
         public static JsonObject Clean(JsonObject o)
         {
             var copy = new JsonObject(Opt);
@@ -379,9 +363,6 @@ namespace DaltaLio.Server
             return copy;
         }
 
-        /// <summary>
-        /// Copies the body's fields onto a record, except the ones the server owns.
-        /// </summary>
         public static void Merge(JsonObject target, JsonObject body, params string[] keep)
         {
             foreach (var p in body.ToList())

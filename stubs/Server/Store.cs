@@ -37,25 +37,37 @@ namespace DaltaLio.Server
             var store = new Store { Settings = new JsonObject(J.Opt) };
             foreach (var p in seed.AsObject())
             {
-                if (p.Value is JsonArray rows)
+                if (p.Key == "settings")
+                {
+                    store.Settings = (JsonObject)p.Value.DeepClone();
+                }
+                else if (p.Value is JsonArray rows)
                 {
                     store._tables[p.Key] = rows.OfType<JsonObject>().Select(r => (JsonObject)r.DeepClone()).ToList();
                 }
-                else
+            }
+            foreach (var user in store.T("users"))
+            {
+                foreach (var d in store.Setting("UserDefaults"))
                 {
-                    store.Settings[p.Key] = p.Value?.DeepClone();
+                    if (user[d.Key] is JsonObject own && d.Value is JsonObject shared)
+                    {
+                        foreach (var p in shared.Where(p => !own.ContainsKey(p.Key)))
+                        {
+                            own[p.Key] = p.Value?.DeepClone();
+                        }
+                    }
+                    user[d.Key] ??= d.Value?.DeepClone();
                 }
             }
             store._nextId = store._tables.Values.SelectMany(t => t).Select(r => J.I(r, "Id")).DefaultIfEmpty(0).Max() + 1;
             return store;
         }
 
-        private static readonly Regex DayToken = new(@"^@day([+-]\d+)?(?:T(\d\d:\d\d(?::\d\d)?))?$");
+        private static readonly Regex DayToken = new(@"^@day([+-]\d+)?(?:y([+-]\d+))?(?:T(\d\d:\d\d(?::\d\d)?))?$");
 
-        /// <summary>
-        /// Seed dates are written relative to the day the server starts: "@day-3" is three days
-        /// ago at midnight, "@day+1T09:00" is tomorrow at nine.
-        /// </summary>
+        // Seed dates are written relative to the day the server starts: "@day-3" is three days ago at
+        // midnight, "@day+1T09:00" is tomorrow at nine, "@day+3y-32" three days on, 32 years back.
         private static void ResolveDays(JsonNode node)
         {
             var children = node switch
@@ -68,10 +80,11 @@ namespace DaltaLio.Server
             {
                 if (value is JsonValue v && v.GetValueKind() == JsonValueKind.String && DayToken.Match(v.ToString()) is { Success: true } m)
                 {
-                    var day = DateTime.Today.AddDays(m.Groups[1].Success ? int.Parse(m.Groups[1].Value) : 0);
-                    if (m.Groups[2].Success)
+                    var day = DateTime.Today.AddDays(m.Groups[1].Success ? int.Parse(m.Groups[1].Value) : 0)
+                        .AddYears(m.Groups[2].Success ? int.Parse(m.Groups[2].Value) : 0);
+                    if (m.Groups[3].Success)
                     {
-                        day = day.Add(TimeSpan.Parse(m.Groups[2].Value));
+                        day = day.Add(TimeSpan.Parse(m.Groups[3].Value));
                     }
                     var resolved = JsonValue.Create(J.Fmt(day));
                     if (key is string k)
@@ -141,9 +154,6 @@ namespace DaltaLio.Server
 
         public JsonObject UserByCode(string code) => T("users").FirstOrDefault(u => J.Is(u, "Code", code));
 
-        /// <summary>
-        /// EmployeeDetailsModel of a user (also read as the requester and approver details).
-        /// </summary>
         public JsonObject Employee(JsonObject user)
         {
             if (user == null)
@@ -159,9 +169,6 @@ namespace DaltaLio.Server
 
         public JsonObject Setting(string key) => Settings[key] as JsonObject ?? new JsonObject(J.Opt);
 
-        /// <summary>
-        /// A message in the user's inbox (MessagesModel); types are NotificationTypeEnum values.
-        /// </summary>
         public void Notify(int to, int type, string title, string description, object resourceId, object approvalId = null)
         {
             var user = UserById(to);
@@ -174,9 +181,6 @@ namespace DaltaLio.Server
                 ("IsRead", false), ("IsArchived", false), ("CreateDate", DateTime.Now)));
         }
 
-        /// <summary>
-        /// Keeps an uploaded attachment; the document keeps only its id and name.
-        /// </summary>
         public JsonObject SaveFile(string name, string base64, int owner)
         {
             return Add("files", J.Obj(("FileName", name), ("_owner", owner), ("_bytes", base64)));
