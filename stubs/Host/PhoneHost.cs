@@ -123,7 +123,7 @@ namespace DaltaLio.Host
         {
             var answer = NextAnswer();
             var accepted = answer == null || answer == args.Accept || answer.Equals("yes", StringComparison.OrdinalIgnoreCase) || args.Cancel == null;
-            Record($"alert {args.Title}: {args.Message} -> {(accepted ? args.Accept : args.Cancel)}");
+            Record($"alert {args.Title}: {args.Message} -> {(accepted ? args.Accept ?? args.Cancel : args.Cancel)}");
             args.SetResult(accepted);
         }
 
@@ -340,8 +340,9 @@ namespace DaltaLio.Host
         }
 
         /// <summary>
-        /// Taps what shows the text: a toolbar item, a button, or the nearest tappable view around
-        /// a label. False when nothing on the screen shows it.
+        /// Taps what shows the text: a toolbar item, a button, the nearest tappable view around a
+        /// label, an image showing that file, or a view of that x:Name or ClassId. False when
+        /// nothing on the screen shows it.
         /// </summary>
         public bool Tap(string text)
         {
@@ -352,14 +353,26 @@ namespace DaltaLio.Host
                 ((IMenuItemController)toolbar).Activate();
                 return true;
             }
-            foreach (var element in Views())
+            var views = Views();
+            foreach (var element in views)
             {
                 if (element is Button button && button.Text == text)
                 {
                     ((IButtonController)button).SendClicked();
                     return true;
                 }
+                if (element is ImageButton imageButton && (imageButton.Source as FileImageSource)?.File == text)
+                {
+                    ((IButtonController)imageButton).SendClicked();
+                    return true;
+                }
                 if (element is Label label && label.Text == text && TapAround(label))
+                    return true;
+            }
+            foreach (var element in views)
+            {
+                var named = element is VisualElement visual && (visual.ClassId == text || (visual as Image)?.Source is FileImageSource file && file.File == text);
+                if ((named || (page.FindByName(text) == element && element != null)) && TapAround(element))
                     return true;
             }
             return false;
