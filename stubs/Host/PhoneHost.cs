@@ -6,8 +6,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using DaltaLio.CustomRenderer;
 using DaltaLio.Helpers.Constants;
 using Xamarin.Forms;
@@ -63,6 +65,7 @@ namespace DaltaLio.Host
 
         public static PhoneHost Start(HostOptions options)
         {
+            using var main = HostMainThread.Enter();
             DataFolder = Path.GetFullPath(options.DataFolder ?? Path.Combine(Path.GetTempPath(), "daltalio-host"));
             Directory.CreateDirectory(DataFolder);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
@@ -104,11 +107,15 @@ namespace DaltaLio.Host
             return host;
         }
 
+        /// <summary>
+        /// Switches the phone off: its pages and view models no longer hear messages (a page left
+        /// open would otherwise still reload, or log out, when the next phone's app sends one).
+        /// </summary>
         public void Stop()
         {
-            MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
-            MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
-            MessagingCenter.Unsubscribe<Page, PromptArguments>(this, Page.PromptSignalName);
+            using var main = HostMainThread.Enter();
+            var subscriptions = typeof(MessagingCenter).GetField("_subscriptions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            ((IDictionary)subscriptions.GetValue(MessagingCenter.Instance)).Clear();
         }
 
         string NextAnswer()
@@ -149,6 +156,7 @@ namespace DaltaLio.Host
         {
             get
             {
+                using var main = HostMainThread.Enter();
                 var root = Application.Current?.MainPage;
                 if (root == null)
                     return null;
@@ -174,12 +182,28 @@ namespace DaltaLio.Host
                 case FlyoutPage flyout:
                     return flyout.IsPresented ? flyout.Flyout : Resolve(flyout.Detail);
                 case NavigationPage navigation:
+                    AnimatePops(navigation);
                     return navigation.CurrentPage == null ? navigation : Resolve(navigation.CurrentPage);
                 case TabbedPage tabbed:
                     return tabbed.CurrentPage == null ? tabbed : Resolve(tabbed.CurrentPage);
                 default:
                     return page;
             }
+        }
+
+        static readonly ConditionalWeakTable<NavigationPage, object> animated = new ConditionalWeakTable<NavigationPage, object>();
+
+        /// <summary>
+        /// A device animates a pop and takes the page off the stack when the animation ends, so code
+        /// that goes on after asking for the pop (a push through the page being left) still reaches
+        /// the stack.
+        /// </summary>
+        static void AnimatePops(NavigationPage navigation)
+        {
+            if (animated.TryGetValue(navigation, out _))
+                return;
+            animated.Add(navigation, null);
+            ((INavigationPageController)navigation).PopRequested += (sender, args) => args.Task = Task.Delay(250).ContinueWith(_ => true);
         }
 
         static void Enable(Element element)
@@ -200,6 +224,7 @@ namespace DaltaLio.Host
             {
                 try
                 {
+                    using var main = HostMainThread.Enter();
                     _ = Shown;
                     if (condition())
                         return true;
@@ -255,6 +280,7 @@ namespace DaltaLio.Host
         /// </summary>
         public List<Element> Views()
         {
+            using var main = HostMainThread.Enter();
             var views = new List<Element>();
             var page = Shown;
             if (page != null)
@@ -306,6 +332,7 @@ namespace DaltaLio.Host
 
         public string Describe()
         {
+            using var main = HostMainThread.Enter();
             var page = Shown;
             if (page == null)
                 return "(no page)";
@@ -346,6 +373,7 @@ namespace DaltaLio.Host
         /// </summary>
         public bool Tap(string text)
         {
+            using var main = HostMainThread.Enter();
             var page = Shown;
             var toolbar = page?.ToolbarItems.FirstOrDefault(item => item.Text == text);
             if (toolbar != null)
@@ -402,6 +430,7 @@ namespace DaltaLio.Host
         /// </summary>
         public bool TapItem(int index)
         {
+            using var main = HostMainThread.Enter();
             foreach (var element in Views())
             {
                 if (element is ListView list)
@@ -439,6 +468,7 @@ namespace DaltaLio.Host
         /// </summary>
         public bool Type(string key, string text)
         {
+            using var main = HostMainThread.Enter();
             var fields = Views().Where(view => view is Entry || view is Editor).Cast<InputView>().ToList();
             var field = int.TryParse(key, out var index) ? fields.ElementAtOrDefault(index) : fields.FirstOrDefault(f => f.Placeholder == key);
             if (field == null)
@@ -453,6 +483,7 @@ namespace DaltaLio.Host
         /// </summary>
         public bool Pick(int pickerIndex, string itemText)
         {
+            using var main = HostMainThread.Enter();
             var picker = Visible<Picker>().ElementAtOrDefault(pickerIndex);
             var index = picker?.Items.IndexOf(itemText) ?? -1;
             if (index < 0)
@@ -463,6 +494,7 @@ namespace DaltaLio.Host
 
         public bool SetDate(int datePickerIndex, DateTime date)
         {
+            using var main = HostMainThread.Enter();
             var picker = Visible<DatePicker>().ElementAtOrDefault(datePickerIndex);
             if (picker == null)
                 return false;
@@ -476,6 +508,7 @@ namespace DaltaLio.Host
         /// </summary>
         public void Back()
         {
+            using var main = HostMainThread.Enter();
             var page = Shown;
             if (page == null || page.SendBackButtonPressed())
                 return;
@@ -491,6 +524,7 @@ namespace DaltaLio.Host
         /// </summary>
         public bool Scan(string text)
         {
+            using var main = HostMainThread.Enter();
             if (!(Shown is Views.HR.Attendance.Clockin.QrCheckInPage scanner))
                 return false;
             scanner.OnScanResult(text);
@@ -502,6 +536,7 @@ namespace DaltaLio.Host
         /// </summary>
         public bool Menu(bool open = true)
         {
+            using var main = HostMainThread.Enter();
             if (Application.Current.MainPage is FlyoutPage flyout)
             {
                 flyout.IsPresented = open;

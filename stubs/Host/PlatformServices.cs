@@ -1,6 +1,7 @@
 // Stand-in for the phone platform under Xamarin.Forms: what a platform head's Forms.Init provides
 // (main thread, timers, animation ticks, named sizes, screen), run on the console instead.
 using System;
+using System.Collections.Generic;
 using System.Net.Http;
 using System.Reflection;
 using System.Security.Cryptography;
@@ -22,7 +23,7 @@ namespace DaltaLio.Host
 
         public string RuntimePlatform => Device.Android;
 
-        public void BeginInvokeOnMainThread(Action action) => action();
+        public void BeginInvokeOnMainThread(Action action) => HostMainThread.Invoke(action);
 
         public Ticker CreateTicker() => new HostTicker();
 
@@ -59,7 +60,7 @@ namespace DaltaLio.Host
             Timer timer = null;
             timer = new Timer(_ =>
             {
-                if (!callback())
+                if (!HostMainThread.Run(callback))
                     timer.Dispose();
             }, null, interval, interval);
         }
@@ -69,13 +70,81 @@ namespace DaltaLio.Host
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(100, 40));
     }
 
+    /// <summary>
+    /// The phone's main thread: the app's work runs one piece at a time (a tap, a timer, the
+    /// continuation of an await begun here), and work handed to the main thread while a piece
+    /// runs goes right after it, as a device's message loop does.
+    /// </summary>
+    public sealed class HostMainThread : SynchronizationContext
+    {
+        static readonly object gate = new object();
+        static readonly HostMainThread context = new HostMainThread();
+        static readonly Queue<Action> queued = new Queue<Action>();
+        [ThreadStatic] static int depth;
+
+        public static IDisposable Enter()
+        {
+            Monitor.Enter(gate);
+            var previous = Current;
+            SetSynchronizationContext(context);
+            depth++;
+            return new Exit(previous);
+        }
+
+        sealed class Exit : IDisposable
+        {
+            readonly SynchronizationContext _previous;
+
+            public Exit(SynchronizationContext previous) => _previous = previous;
+
+            public void Dispose()
+            {
+                try
+                {
+                    while (depth == 1 && queued.Count > 0)
+                        queued.Dequeue()();
+                }
+                finally
+                {
+                    depth--;
+                    SetSynchronizationContext(_previous);
+                    Monitor.Exit(gate);
+                }
+            }
+        }
+
+        public static T Run<T>(Func<T> work)
+        {
+            using (Enter())
+                return work();
+        }
+
+        public static void Run(Action work)
+        {
+            using (Enter())
+                work();
+        }
+
+        public static void Invoke(Action work)
+        {
+            if (Monitor.IsEntered(gate))
+                queued.Enqueue(work);
+            else
+                Run(work);
+        }
+
+        public override void Post(SendOrPostCallback callback, object state) => ThreadPool.QueueUserWorkItem(_ => Run(() => callback(state)));
+
+        public override void Send(SendOrPostCallback callback, object state) => Run(() => callback(state));
+    }
+
     class HostTicker : Ticker
     {
         Timer _timer;
 
         protected override void EnableTimer()
         {
-            _timer = new Timer(_ => SendSignals(), null, 0, 16);
+            _timer = new Timer(_ => HostMainThread.Run(() => SendSignals()), null, 0, 16);
         }
 
         protected override void DisableTimer()

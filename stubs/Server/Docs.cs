@@ -175,9 +175,10 @@ namespace DaltaLio.Server
         // otherwise it is submitted.
         public static object Update(Call c, Kind k)
         {
-            // Anyone may edit an approved shared record (a business partner); it then goes through approval again.
+            // Anyone may edit an approved shared record (a business partner), and its owner a rejected one; it then goes
+            // through approval again.
             var rec = k.Shared && J.Is(c.Store.Find(k.Name, c.Route("id")), k.Status, Approved) ? Record(c, k, c.Route("id")) : Owned(c, k);
-            Api.Refuse(!J.Is(rec, k.Status, Draft) && !(k.Shared && J.Is(rec, k.Status, Approved)), "Only a draft " + k.Label.ToLowerInvariant() +
+            Api.Refuse(!J.Is(rec, k.Status, Draft) && !(k.Shared && (J.Is(rec, k.Status, Approved) || J.Is(rec, k.Status, Rejected))), "Only a draft " + k.Label.ToLowerInvariant() +
                 " can be changed; this one is " + StatusText(J.S(rec, k.Status)).ToLowerInvariant() + ".");
             var body = c.BodyObj;
             var before = rec.DeepClone().AsObject();

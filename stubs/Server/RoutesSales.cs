@@ -31,7 +31,7 @@ namespace DaltaLio.Server
             app.Post(Bp, c => Docs.Create(c, bp));
             app.Get(Bp + "/{id}", c => Docs.View(c, bp, Partner(c, c.Route("id"))));
             app.Put(Bp + "/{id}", c => Docs.Update(c, bp));
-            app.Delete(Bp + "/{id}", c => Docs.Delete(c, bp));
+            app.Delete(Bp + "/{id}", c => Delete(c, bp));
             foreach (var (route, table) in new[] { ("paymentGroup", "paymentTerms"), ("currency", "currencies"), ("priceList", "priceLists"),
                 ("ship", "shippingTypes"), ("taxcode", "taxCodes"), ("group", "bpGroups"), ("country", "country"), ("state", "states"), ("salesEmp", "salesEmployees") })
             {
@@ -72,7 +72,7 @@ namespace DaltaLio.Server
                 app.Post(path, c => Docs.Create(c, kind));
                 app.Get(path + "/{id}", c => Docs.Get(c, kind));
                 app.Put(path + "/{id}", c => Docs.Update(c, kind));
-                app.Delete(path + "/{id}", c => Docs.Delete(c, kind));
+                app.Delete(path + "/{id}", c => Delete(c, kind));
                 app.Post(path + "/{id}", c =>
                 {
                     Docs.Record(c, kind, c.Route("id"));
@@ -86,8 +86,20 @@ namespace DaltaLio.Server
             app.Get("/purchases/submissions", Purchases);
             app.Get("/purchases/{id}", c => Docs.Get(c, purchase));
             app.Put("/purchases/{id}", c => Docs.Update(c, purchase));
-            app.Delete("/purchases/{id}", c => Docs.Delete(c, purchase));
+            app.Delete("/purchases/{id}", c => Delete(c, purchase));
 
+        }
+
+        // A rejected document is removed as a draft is; the sales clients show the data of the answer as its message.
+        private static object Delete(Call c, Kind k)
+        {
+            var rec = c.Store.Find(k.Name, c.Route("id"));
+            if (J.Is(rec, k.Status, Docs.Rejected) && Docs.Owner(rec) == c.Uid)
+            {
+                rec[k.Status] = Docs.Draft;
+            }
+            var reply = (Reply)Docs.Delete(c, k);
+            return new Reply(reply.Message, reply.Message);
         }
 
         // ---- Business partners ----
@@ -144,8 +156,6 @@ namespace DaltaLio.Server
                     rec[to] = rec[from].DeepClone();
                 }
             }
-            var tax = c.Store.T("taxCodes").FirstOrDefault(t => J.Is(t, "code", J.S(rec, "TaxCode")));
-            rec["TaxPercent"] = J.D(tax, "rate");
             rec["Addresses"] ??= new JsonArray();
             rec["Contacts"] ??= new JsonArray();
         }
@@ -154,7 +164,8 @@ namespace DaltaLio.Server
         {
             var invoices = Outstanding(c, J.S(v, "CardCode")).ToList();
             J.Set(v, ("OutstandingAmt", invoices.Sum(i => i.Open)), ("overDueAmt", invoices.Where(i => i.Due < DateTime.Today).Sum(i => i.Open)),
-                ("Balance", invoices.Sum(i => i.Open)), ("Amount", invoices.Sum(i => i.Open)));
+                ("Balance", invoices.Sum(i => i.Open)), ("Amount", invoices.Sum(i => i.Open)),
+                ("TaxPercent", J.D(c.Store.T("taxCodes").FirstOrDefault(t => J.Is(t, "code", J.S(v, "TaxCode"))), "rate")));
             v["CustomerEmail"] = J.Node(new[] { J.S(v, "e_Mail") }.Where(e => !string.IsNullOrEmpty(e)));
         }
 
@@ -243,8 +254,9 @@ namespace DaltaLio.Server
                 J.Set(rec, ("CardName", J.S(partner, "CardName")), ("CustomerCode", J.S(partner, "CardCode")),
                     ("CustomerName", J.S(partner, "CardName")));
                 rec["Currency"] ??= J.S(partner, "Currency");
-                rec["BpDetails"] = J.Clean(partner);
+                rec["BpDetails"] = Docs.View(c, Docs.K("bp"), partner);
                 var contact = J.Objs(partner, "Contacts").FirstOrDefault(x => J.I(x, "ContactCode") == J.I(rec, "Contact")) ?? J.Objs(partner, "Contacts").FirstOrDefault();
+                rec["BpContact"] = J.Obj(("name", J.S(contact, "Name")), ("Positon", J.S(contact, "Position")), ("telephone", J.S(contact, "ContactNumber")));
                 J.Set(rec, ("ContactPerson", J.S(contact, "Name") ?? J.S(partner, "cntctPrsn")),
                     ("MobileNum", J.S(contact, "ContactNumber") ?? J.S(partner, "cntcteL1")), ("Telephone1", J.S(partner, "Phone1")),
                     ("Email", J.S(partner, "e_Mail")));
@@ -285,8 +297,9 @@ namespace DaltaLio.Server
             }
         }
 
-        // Line totals (quantity x price less the line discount, plus its tax code's rate), then the
-        // document's subtotal, discount (IsPercent: UserInputDiscount as a percentage), tax and total.
+        // Checks the lines and fills in what the server keeps of each (row number, item name, unit, tax
+        // rate, the document's number); the line and document totals are the app's own and stay as sent,
+        // the discount read from UserInputDiscount (IsPercent: a percentage of the subtotal).
         private static void Price(Call c, JsonObject rec, Kind k, bool draft)
         {
             var lines = J.Objs(rec, "DocItems").ToList();
@@ -294,7 +307,6 @@ namespace DaltaLio.Server
             {
                 throw new ApiError(400, "Please add at least one item.");
             }
-            decimal subtotal = 0, tax = 0;
             for (var i = 0; i < lines.Count; i++)
             {
                 var line = lines[i];
@@ -308,32 +320,26 @@ namespace DaltaLio.Server
                 line["UomValue"] ??= J.S(item, "UomValue");
                 J.Set(line, ("Qty", qty), ("UnitPrice", price), ("Price", price), ("Currency", J.S(rec, "Currency")));
                 line["WarehouseCode"] ??= J.S(J.Objs(item, "Stock").FirstOrDefault(), "WareHouse");
-                var gross = qty * price;
-                var discount = J.D(line, "DiscountRate") > 0 ? J.Round(gross * J.D(line, "DiscountRate") / 100) : J.D(line, "DiscountAmount");
-                var net = gross - discount;
                 line["TaxCode"] ??= J.S(item, "TaxCode");
-                var rate = J.D(c.Store.T("taxCodes").FirstOrDefault(t => J.Is(t, "code", J.S(line, "TaxCode"))), "rate");
-                J.Set(line, ("TaxRate", rate), ("DiscountAmount", discount), ("ItemTotalPrice", net), ("RowTotal", net), ("TotalAmount", net),
-                    ("ItemTaxAmount", J.Round(net * rate / 100)));
+                J.Set(line, ("TaxRate", J.D(c.Store.T("taxCodes").FirstOrDefault(t => J.Is(t, "code", J.S(line, "TaxCode"))), "rate")),
+                    ("RowTotal", J.D(line, "ItemTotalPrice")));
                 if (Fields.TryGetValue(k.Name, out var f) && string.IsNullOrEmpty(J.S(line, f.Number)))
                 {
                     line[f.Number] = J.S(rec, "DocumentNo");
                 }
-                subtotal += net;
-                tax += J.D(line, "ItemTaxAmount");
             }
+            var subtotal = J.D(rec, "Subtotal");
             var input = J.D(rec, "UserInputDiscount");
             var docDiscount = J.B(rec, "IsPercent") ? J.Round(subtotal * input / 100) : input;
-            var share = subtotal > 0 ? (subtotal - docDiscount) / subtotal : 1;
-            J.Set(rec, ("Subtotal", subtotal), ("SubTotal", subtotal), ("DiscountAmount", docDiscount),
-                ("DiscountPercent", subtotal > 0 ? J.Round(docDiscount / subtotal * 100) : 0), ("TaxAmount", J.Round(tax * share)),
-                ("TotalAmount", J.Round(subtotal - docDiscount + tax * share)));
+            J.Set(rec, ("DiscountAmount", docDiscount), ("DiscountPercent", subtotal > 0 ? J.Round(docDiscount / subtotal * 100) : 0));
             rec["DocumentTotal"] = J.D(rec, "TotalAmount");
             rec["ItemCount"] = lines.Count;
         }
 
         public static void DecorateSales(Call c, JsonObject v, Kind k)
         {
+            // IsDraft is only the request's wish (save or submit); the status tells a draft.
+            v.Remove("IsDraft");
             if (k.Name != "salesorder")
             {
                 return;
@@ -436,7 +442,8 @@ namespace DaltaLio.Server
 
         private static object Kpi(Call c)
         {
-            var person = c.Q("salesPerson");
+            // The app's "All" entry sends salesPerson=0.
+            var person = c.Q("salesPerson") is var p && p != "0" ? p : null;
             var year = c.Store.T("invoice").Where(i => J.Is(i, "Status", Docs.Approved) && (J.Dt(i, "DocDate") ?? DateTime.Today).Year == DateTime.Today.Year &&
                 (string.IsNullOrEmpty(person) || J.Is(i, "SalesPerson", person))).ToList();
             var month = year.Where(i => (J.Dt(i, "DocDate") ?? DateTime.Today).Month == DateTime.Today.Month).ToList();

@@ -115,6 +115,7 @@ namespace DaltaLio.ViewModels.Sales.BusinessPartner
         /// </summary>
         private void SetupBoxItems()
         {
+            SalesBoxCount = 4;
             FirstBoxItem = new SalesDetailBoxItem
             {
                 BoxImage = "info_term.png",

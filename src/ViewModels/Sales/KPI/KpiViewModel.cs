@@ -44,10 +44,10 @@ namespace DaltaLio.ViewModels.Sales.KPI
 			get => this.selectedSalesPerson;
 			set
 			{
-				// UpdateData runs on every assignment, even when SetProperty sees no change, so
-				// the sample figures are rebuilt each time.
+				// The figures are loaded again on every assignment, even when SetProperty sees no
+				// change.
 				this.SetProperty(ref this.selectedSalesPerson, value);
-				UpdateData();
+				OnLoadKpiDetails();
 			}
 		}
 
@@ -104,13 +104,17 @@ namespace DaltaLio.ViewModels.Sales.KPI
 		/// </summary>
 		public async void OnLoadKpiDetails()
 		{
-			this.IsRefreshing = true;
 			try
 			{
-				// KpiModel is reset to an empty instance before the fetch, and the repository
-				// result is not assigned back to it.
-				this.KpiModel = new KpiModel();
-				await kpiRepository.GetKpi(GetQueryParams());
+				this.KpiModel = (await kpiRepository.GetKpi(GetQueryParams())).Data;
+				MtdSalesProgress = (double)KpiModel.MTDSales.SalesPercentage / 100;
+				YtdSalesProgress = (double)KpiModel.YTDSales.SalesPercentage / 100;
+				var customerChart = new ChartModel { Title = "Top 5 Customers" };
+				customerChart.AddData(new ChartDataModel((double)KpiModel.TopCustomer.Value, KpiModel.TopCustomer.Name));
+				CustomerChartModel = customerChart;
+				var sellingItemsChart = new ChartModel { Title = "Top 5 Best Selling Items", Interval = 20 };
+				sellingItemsChart.AddData(new ChartDataModel((double)KpiModel.TopItems.Value, KpiModel.TopItems.Name));
+				SellingItemChartModel = sellingItemsChart;
 			}
 			catch (Exception ex)
 			{
@@ -130,16 +134,13 @@ namespace DaltaLio.ViewModels.Sales.KPI
 		private void OnLoadItems()
 		{
 			// Assumes SetupFilters has already added entries; with an empty Filters this indexer
-			// throws. Setting the property already calls UpdateData, so the figures are built
-			// twice here.
+			// throws. Setting the property loads the figures.
 			this.SelectedSalesPerson = Filters[0];
-			UpdateData();
 			this.IsRefreshing = false;
 		}
 
 		/// <summary>
-		/// Entry "0" ("All") comes first and is preselected; UpdateData and OnLoadItems rely on
-		/// that order.
+		/// Entry "0" ("All") comes first and is preselected; OnLoadItems relies on that order.
 		/// </summary>
 		private void SetupFilters()
 		{

@@ -19,10 +19,11 @@ namespace DaltaLio.ViewModels.Sales.Quotation.Approval
     public QuotationApprovalViewModel(System.DateTime? startFilterDate)
     {
       _quotationRepository = new QuotationRepository();
+      SetStartDateTime(startFilterDate);
     }
 
     /// <summary>
-    /// The list is not fetched on load; a refresh is started elsewhere.
+    /// The base does not fetch on load; the constructor starts the first load.
     /// </summary>
     public override bool IsRefreshOnLoad()
     {

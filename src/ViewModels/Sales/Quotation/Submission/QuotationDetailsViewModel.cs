@@ -261,6 +261,14 @@ namespace DaltaLio.ViewModels.Sales.Quotation.Submission
             QuotationModel.UserInputDiscount = response.Data.DiscountAmount;
             QuotationModel.SetupTemporaryBPInfo();
 
+            // Each version the page loads is kept; once there are several they can be compared.
+            if (QuotationModelItems.All(q => q.Version != QuotationModel.Version))
+            {
+                QuotationModelItems.Add(QuotationModel);
+                Versions = new ObservableCollection<decimal>(QuotationModelItems.Count > 1 ? QuotationModelItems.Select(q => q.Version) : new decimal[0]);
+            }
+            SetProperty(ref _selectedVersion, QuotationModel.Version, nameof(SelectedVersion));
+
             Remarks = "";
             IsApprovalProgressShown = (QuotationModel.Status != StatusEnum.GetApprovalStatusCode(StatusEnum.ApprovalStatusEnum.DRAFT));
             ApprovalDetailsModel = QuotationModel.GetApprovalDetails(false);
@@ -332,6 +340,7 @@ namespace DaltaLio.ViewModels.Sales.Quotation.Submission
         private void SetupDemoModels()
         {
             Versions = new ObservableCollection<decimal>();
+            QuotationModelItems = new ObservableCollection<QuotationModel>();
         }
     }
 }

@@ -16,11 +16,12 @@ namespace DaltaLio.ViewModels.Sales.SalesOrder.Approval
         private readonly SalesOrderRepository _salesOrderRepository;
 
         /// <summary>
-        /// startFilterDate is not used here; the date range comes from _startDate and _endDate.
+        /// startFilterDate, when given, starts the date range; the list loads at once.
         /// </summary>
         public SalesOrderApprovalViewModel(DateTime? startFilterDate)
         {
             _salesOrderRepository = new SalesOrderRepository();
+            SetStartDateTime(startFilterDate);
         }
 
         /// <summary>
