@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using DaltaLio.CustomRenderer;
@@ -182,10 +183,16 @@ namespace DaltaLio.Host
             }
         }
 
+        static readonly ConditionalWeakTable<NavigationPage, object> stacks = new ConditionalWeakTable<NavigationPage, object>();
+
         static void Enable(Element element)
         {
             if (element is VisualElement visual)
                 visual.IsPlatformEnabled = true;
+            // A platform removes a popped page only after the code that popped it has run, so that
+            // code still navigates its stack (e.g. removes itself, then pushes the next page).
+            if (element is NavigationPage navigation && stacks.TryAdd(navigation, null))
+                navigation.ChildRemoved += (sender, args) => ((INavigationProxy)args.Element).NavigationProxy.Inner = ((INavigationProxy)navigation).NavigationProxy;
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
                 Enable(child);
         }
@@ -301,6 +308,9 @@ namespace DaltaLio.Host
             if (content is TextCell textCell)
                 content = new Label { Text = textCell.Text };
             content.BindingContext = item;
+            // As on a device, the item's view navigates through the page of its list.
+            if (content is INavigationProxy view && container is INavigationProxy list)
+                view.NavigationProxy.Inner = list.NavigationProxy;
             return content;
         }
 

@@ -201,7 +201,11 @@ namespace DaltaLio.Views.HR.Leave.Create
             IllnessField = CreatePickerField("Illness", "ic_illness.png", false, IllnessPicker, "SelectedIllness.Name", OnSelectIllness);
             fieldsStack.Children.Add(IllnessField);
 
-            fieldsStack.Children.Add(CreateEntryField("Relief Staff", "ic_user_2.png", "ReliefStaff", "Relief Staff"));
+            var reliefStaffField = CreateEntryField("Relief Staff", "ic_user_2.png", "ReliefStaff", "Relief Staff");
+            var reliefStaffTap = new TapGestureRecognizer();
+            reliefStaffTap.Tapped += ReliefStaffTapped;
+            reliefStaffField.GestureRecognizers.Add(reliefStaffTap);
+            fieldsStack.Children.Add(reliefStaffField);
 
             LeaveReasonPicker = CreateHiddenPicker("LeaveReasonPicker", "Leave Reasons", "LeaveReasons", "Name", "LeaveReason");
             ReasonField = CreatePickerField("Reason", "ic_pencil.png", false, LeaveReasonPicker, "LeaveReason.Name", OnSelectLeaveReason);
