@@ -347,7 +347,7 @@ namespace DaltaLio.Host
         public bool Tap(string text)
         {
             var page = Shown;
-            var toolbar = page?.ToolbarItems.FirstOrDefault(item => item.Text == text);
+            var toolbar = page?.ToolbarItems.FirstOrDefault(item => item.Text == text || (item.IconImageSource as FileImageSource)?.File == text);
             if (toolbar != null)
             {
                 ((IMenuItemController)toolbar).Activate();
@@ -356,7 +356,7 @@ namespace DaltaLio.Host
             var views = Views();
             foreach (var element in views)
             {
-                if (element is Button button && button.Text == text)
+                if (element is Button button && (button.Text == text || (button.ImageSource as FileImageSource)?.File == text))
                 {
                     ((IButtonController)button).SendClicked();
                     return true;

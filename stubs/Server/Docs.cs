@@ -454,7 +454,7 @@ namespace DaltaLio.Server
         }
 
         // The document as its details page reads it, with the approval history (EmployeeDetails is the
-        // approver there) and the applicant's details.
+        // approver there), the applicant's details and the bytes of its attachments.
         public static JsonObject View(Call c, Kind k, JsonObject rec)
         {
             var v = J.Clean(rec);
@@ -480,7 +480,7 @@ namespace DaltaLio.Server
                 if (J.I(file, "Id") > 0)
                 {
                     file["FileUrl"] = "files/" + J.I(file, "Id") + "?access_token=" + Uri.EscapeDataString(c.Token ?? "");
-                    file.Remove("Attachment");
+                    file["Attachment"] = J.S(c.Store.Find("files", J.S(file, "Id")), "_bytes");
                 }
             }
             k.Decorate?.Invoke(c, v, k);

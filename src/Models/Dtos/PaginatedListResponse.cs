@@ -29,14 +29,14 @@ namespace DaltaLio.Models.Dtos
         }
 
         /// <summary>
-        /// Page count rounds up, e.g. 25 records at page size 10 gives 2 + 1 = 3. A page size of
-        /// zero throws on division.
+        /// Page count rounds up, e.g. 25 records at page size 10 gives 2 + 1 = 3. An empty page
+        /// (size zero) has no pages.
         /// </summary>
         public PaginatedListResponse(List<T> results, int recordCount, int pageSize)
         {
             Results = results;
             PageSize = pageSize;
-            PageCount = (recordCount / pageSize) + (recordCount % PageSize > 0 ? 1 : 0);
+            PageCount = pageSize == 0 ? 0 : (recordCount / pageSize) + (recordCount % PageSize > 0 ? 1 : 0);
             RecordCount = recordCount;
         }
     }

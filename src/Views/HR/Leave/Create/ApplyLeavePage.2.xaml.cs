@@ -282,9 +282,8 @@ namespace DaltaLio.Views.HR.Leave.Create
 
         private static object GetResource(string key)
         {
-            // Throws KeyNotFoundException when the key is absent from the application resources,
-            // and the casts at the call sites fail if the stored value has another type.
-            return Application.Current.Resources[key];
+            // The casts at the call sites fail if the stored value has another type.
+            return Application.Current.Resources.TryGetValue(key, out var value) ? value : null;
         }
 
         private static Label CreateSmallGrayLabel(string text)
