@@ -9,6 +9,11 @@ namespace DaltaLio.Tests
 {
     public class HelperTests
     {
+        public HelperTests()
+        {
+            System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+        }
+
         [Fact]
         public void AmountsKeepTwoDecimalsAndTheirCurrencyButZeroIsBare()
         {
