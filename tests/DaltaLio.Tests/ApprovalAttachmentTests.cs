@@ -110,12 +110,14 @@ namespace DaltaLio.Tests
             StandIn.PickedFiles.Enqueue(Path.GetTempFileName());
             try
             {
+                var settingsOpened = Logged("permission settings");
                 Phone.Answers.Enqueue("Go to Settings");
                 Assert.True(Phone.Tap("Attach File"));
-                Assert.True(Phone.WaitFor(() => PhoneHost.Log.Contains("permission settings")));
+                Assert.True(Phone.WaitFor(settingsOpened));
+                var declined = Logged("alert Permission: Please allow media and photo permission to continue. -> Cancel");
                 Phone.Answers.Enqueue("Cancel");
                 Assert.True(Phone.Tap("Take Photo"));
-                Assert.True(Phone.WaitFor(() => PhoneHost.Log.Contains("alert Permission: Please allow media and photo permission to continue. -> Cancel")));
+                Assert.True(Phone.WaitFor(declined));
             }
             finally
             {
@@ -123,6 +125,16 @@ namespace DaltaLio.Tests
                 StandIn.PickedFiles.Clear();
             }
             Assert.DoesNotContain(".tmp", Phone.Describe());
+        }
+
+        /// <summary>
+        /// Whether the device has recorded the entry once more since this was called (the log is
+        /// shared by every test of the run).
+        /// </summary>
+        internal static Func<bool> Logged(string entry)
+        {
+            var before = PhoneHost.Log.Count(e => e == entry);
+            return () => PhoneHost.Log.Count(e => e == entry) > before;
         }
 
         /// <summary>

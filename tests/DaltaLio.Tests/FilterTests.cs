@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using DaltaLio.Controls.Filter;
 using DaltaLio.Helpers.Enums;
-using DaltaLio.Host;
 using DaltaLio.ViewModels.HR.Leave.Submission;
 using DaltaLio.ViewModels.Sales.KPI;
 using DaltaLio.Views.Filter;
@@ -35,11 +34,12 @@ namespace DaltaLio.Tests
             Assert.True(Phone.Tap("ic_top_filter.png"));
             Expect<ReusableFilterPage>();
             See("Cancelled");
+            var filtered = ApprovalAttachmentTests.Logged("badge LeaveSubmissionPage *");
             Assert.True(Phone.TapItem(1));
             Assert.True(Phone.Tap("OK"));
             var list = (LeaveSubmissionViewModel)Expect<LeaveSubmissionPage>().BindingContext;
             Assert.True(Phone.WaitFor(() => list.Items.All(leave => leave.StatusCode != StatusEnum.ApprovalStatusEnum.PENDING)), Phone.Describe());
-            Assert.True(Phone.WaitFor(() => PhoneHost.Log.Contains("badge LeaveSubmissionPage *")));
+            Assert.True(Phone.WaitFor(filtered));
 
             Assert.True(Phone.SetDate(0, DateTime.Today.AddDays(1)));
             See("Opps! No records found");
@@ -122,10 +122,11 @@ namespace DaltaLio.Tests
             Assert.True(Phone.Tap("View BY"));
             Expect<ReusableFilterPage>();
 
+            var warned = ApprovalAttachmentTests.Logged("alert No Selected Filter: Please select at least one item -> OK");
             Assert.True(Phone.TapItem(0));
             Assert.True(Phone.Tap("OK"));
 
-            Assert.True(Phone.WaitFor(() => PhoneHost.Log.Contains("alert No Selected Filter: Please select at least one item -> OK")));
+            Assert.True(Phone.WaitFor(warned));
             Expect<ReusableFilterPage>();
             Assert.Equal("All", ((KpiViewModel)kpi.BindingContext).SelectedSalesPerson.FilterTitle);
         }

@@ -65,8 +65,9 @@ namespace DaltaLio.Tests
             {
                 // The tap also starts the page's progress bar, which creeps on for about 50 s when no
                 // download follows; tapped off the test's context, xunit does not wait for it.
+                var refused = ApprovalAttachmentTests.Logged("alert Permission Denied: App needs permission to download files -> OK");
                 Assert.True(Task.Run(() => Phone.Tap("Download Payslip")).Result);
-                Assert.True(Phone.WaitFor(() => PhoneHost.Log.Contains("alert Permission Denied: App needs permission to download files -> OK")));
+                Assert.True(Phone.WaitFor(refused));
             }
             finally
             {
