@@ -340,14 +340,14 @@ namespace DaltaLio.Host
         }
 
         /// <summary>
-        /// Taps what shows the text: a toolbar item, a button, the nearest tappable view around a
-        /// label, an image showing that file, or a view of that x:Name or ClassId. False when
-        /// nothing on the screen shows it.
+        /// Taps what shows the text: a toolbar item (or its icon file), a button, the nearest
+        /// tappable view around a label, an image showing that file, or a view of that x:Name or
+        /// ClassId. False when nothing on the screen shows it.
         /// </summary>
         public bool Tap(string text)
         {
             var page = Shown;
-            var toolbar = page?.ToolbarItems.FirstOrDefault(item => item.Text == text);
+            var toolbar = page?.ToolbarItems.FirstOrDefault(item => item.Text == text || (item.IconImageSource as FileImageSource)?.File == text);
             if (toolbar != null)
             {
                 ((IMenuItemController)toolbar).Activate();

@@ -50,7 +50,7 @@ namespace DaltaLio.Host
 
         public Task<System.IO.Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => http.GetStreamAsync(uri, cancellationToken);
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("No isolated storage on the console host.");
+        public IIsolatedStorageFile GetUserStoreForApplication() => new HostStorage();
 
         public void OpenUriAction(Uri uri) => PhoneHost.Record("open uri " + uri);
 
@@ -67,6 +67,26 @@ namespace DaltaLio.Host
         public void QuitApplication() => PhoneHost.Record("quit");
 
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(100, 40));
+    }
+
+    // The app's isolated storage (image caches): a folder in the data folder.
+    class HostStorage : IIsolatedStorageFile
+    {
+        static string Full(string path) => System.IO.Path.Combine(PhoneHost.DataFolder, "storage", path);
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(System.IO.Directory.CreateDirectory(Full(path)));
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(System.IO.Directory.Exists(Full(path)));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(System.IO.File.Exists(Full(path)));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult((DateTimeOffset)System.IO.File.GetLastWriteTime(Full(path)));
+
+        public Task<System.IO.Stream> OpenFileAsync(string path, System.IO.FileMode mode, System.IO.FileAccess access) =>
+            Task.FromResult<System.IO.Stream>(System.IO.File.Open(Full(path), mode, access));
+
+        public Task<System.IO.Stream> OpenFileAsync(string path, System.IO.FileMode mode, System.IO.FileAccess access, System.IO.FileShare share) =>
+            Task.FromResult<System.IO.Stream>(System.IO.File.Open(Full(path), mode, access, share));
     }
 
     class HostTicker : Ticker

@@ -216,6 +216,12 @@ namespace DaltaLio.Server
             "relationship=emergencyInformation.relationship"
         };
 
+        // The picked lookups arrive as codes and are kept as their names, as the profile shows them.
+        private static readonly Dictionary<string, string> ProfileLookups = new()
+        {
+            ["religion"] = "religion", ["maritalStatus"] = "maritalstatus", ["nationality"] = "nationality", ["bloodGroup"] = "bloodtype", ["disability"] = "disability"
+        };
+
         private static object UpdateProfile(Call c)
         {
             var profile = J.At(c.User, "Profile") as JsonObject ?? throw new ApiError(404, "No profile is set up for you.");
@@ -225,6 +231,10 @@ namespace DaltaLio.Server
                 var (dto, path) = (map.Split('=')[0], map.Split('=')[1].Split('.'));
                 var part = profile[path[0]] as JsonObject ?? (JsonObject)(profile[path[0]] = new JsonObject(J.Opt));
                 var value = c.BodyStr(dto);
+                if (ProfileLookups.TryGetValue(dto, out var table))
+                {
+                    value = J.S(c.Store.T(table).FirstOrDefault(l => J.Is(l, "code", value)), "name") ?? value;
+                }
                 var date = J.ParseDate(value);
                 var same = dto == "dateOfBirth" ? date?.Date == J.Dt(part, path[1])?.Date : (value ?? "") == (J.S(part, path[1]) ?? "");
                 if (value != null && !same)
@@ -293,6 +303,10 @@ namespace DaltaLio.Server
         {
             var v = Creator(c, item);
             v["IsRead"] = ReadBy(c, item);
+            if (J.S(item, "_attachment") is string text)
+            {
+                v["Attachment"] = J.Node(Pdf(J.S(item, "Title") ?? J.S(item, "Subject"), text.Split('\n')));
+            }
             return v;
         }
 
@@ -333,7 +347,7 @@ namespace DaltaLio.Server
         {
             var v = Creator(c, photo);
             var link = c.Link("/general/media/photos/" + J.S(photo, "Id") + "/download");
-            J.Set(v, ("FileLink", link), ("DownloadLink", link), ("CoverImage", link), ("FileSize", FileBytes(photo).Length + " B"));
+            J.Set(v, ("FileLink", link), ("DownloadLink", link), ("CoverImage", link), ("FileSize", Kilobytes(photo)));
             return v;
         }
 
@@ -343,7 +357,7 @@ namespace DaltaLio.Server
             var files = c.Store.T("resourceFiles").Where(f => J.S(f, "FolderId") == J.S(folder, "Id")).ToList();
             J.Set(v, ("itemCount", files.Count.ToString(CultureInfo.InvariantCulture)),
                 ("ResourceTypeName", J.S(c.Store.Find("folderTypes", J.S(folder, "FolderTypeId")), "Name")),
-                ("UpdateDate", files.Select(f => J.Dt(f, "UpdateDate")).Append(J.Dt(folder, "UpdateDate")).Max()), ("IsFile", false));
+                ("UpdateDate", files.Select(f => J.Dt(f, "UpdateDate") ?? J.Dt(f, "CreateDate")).Append(J.Dt(folder, "UpdateDate")).Max()), ("IsFile", false));
             return v;
         }
 
@@ -353,7 +367,8 @@ namespace DaltaLio.Server
             v["DownloadLink"] = c.Link("/general/resources/files/" + J.S(file, "Id") + "/download");
             v["FilePath"] = v["DownloadLink"]?.DeepClone();
             v["AttachmentFilename"] ??= J.S(file, "FileName");
-            v["FileSize"] = FileBytes(file).Length + " B";
+            v["FileSize"] = Kilobytes(file);
+            v["UpdateDate"] ??= v["CreateDate"]?.DeepClone();
             return v;
         }
 
@@ -373,6 +388,9 @@ namespace DaltaLio.Server
             }
             return Pdf(name, (J.S(file, "Content") ?? "").Split('\n'));
         }
+
+        // File sizes are given in kilobytes (the app's FileSizeConverter counts from KB).
+        private static string Kilobytes(JsonObject file) => (FileBytes(file).Length / 1024.0).ToString("0.##", CultureInfo.InvariantCulture);
 
         private static FileReply FileOf(JsonObject file)
         {

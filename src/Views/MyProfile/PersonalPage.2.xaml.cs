@@ -15,7 +15,7 @@ namespace DaltaLio.Views.MyProfile
             // One converter instance serves every label that must hide while IsEditing is true.
             var invertedBool = new InvertedBoolConverter();
 
-            var religionPicker = new Picker();
+            var religionPicker = new Picker { ItemDisplayBinding = new Binding("Name") };
             religionPicker.SetBinding(VisualElement.IsVisibleProperty, nameof(MyProfilePageViewModel.IsEditing));
             religionPicker.SetBinding(Picker.ItemsSourceProperty, nameof(MyProfilePageViewModel.Religions));
             // SelectedItem shows only when it equals an item in Religions; a value not in that
@@ -31,7 +31,7 @@ namespace DaltaLio.Views.MyProfile
             var nationalityLabel = new Label();
             nationalityLabel.SetBinding(Label.TextProperty, "ProfileModel.PersonalInformation.Nationality");
 
-            var nationalityPicker = new Picker();
+            var nationalityPicker = new Picker { ItemDisplayBinding = new Binding("Name") };
             nationalityPicker.SetBinding(VisualElement.IsVisibleProperty, nameof(MyProfilePageViewModel.IsEditing));
             nationalityPicker.SetBinding(Picker.ItemsSourceProperty, nameof(MyProfilePageViewModel.Nationalities));
             nationalityPicker.SetBinding(Picker.SelectedItemProperty, nameof(MyProfilePageViewModel.SelectedNationalityType));
@@ -42,7 +42,7 @@ namespace DaltaLio.Views.MyProfile
             bloodGroupLabel.SetBinding(VisualElement.IsVisibleProperty, nameof(MyProfilePageViewModel.IsEditing), converter: invertedBool);
             bloodGroupLabel.SetBinding(Label.TextProperty, "ProfileModel.PersonalInformation.BloodGroup");
 
-            var bloodGroupPicker = new Picker();
+            var bloodGroupPicker = new Picker { ItemDisplayBinding = new Binding("Name") };
             bloodGroupPicker.SetBinding(VisualElement.IsVisibleProperty, nameof(MyProfilePageViewModel.IsEditing));
             bloodGroupPicker.SetBinding(Picker.ItemsSourceProperty, nameof(MyProfilePageViewModel.BloodTypes));
             bloodGroupPicker.SetBinding(Picker.SelectedItemProperty, nameof(MyProfilePageViewModel.SelectedBloodGroupType));

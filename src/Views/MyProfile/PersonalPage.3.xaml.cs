@@ -35,7 +35,7 @@ namespace DaltaLio.Views.MyProfile
             var raceLabel = AddReadOnlyField(layout, "ProfileModel.PersonalInformation.Race");
             raceLabel.SetBinding(VisualElement.IsVisibleProperty, "IsEditing", converter: InvertedBool);
 
-            var racePicker = new Picker();
+            var racePicker = new Picker { ItemDisplayBinding = new Binding("Name") };
             racePicker.SetBinding(Picker.ItemsSourceProperty, "Races");
             // The picker writes to SelectedRaceType, not to a ProfileModel or EditingProfileModel
             // path, so the chosen race reaches the profile only through whatever uses that

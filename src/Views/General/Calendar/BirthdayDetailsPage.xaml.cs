@@ -1,6 +1,7 @@
 using DaltaLio.Controls.Details;
 using DaltaLio.CustomRenderer;
 using DaltaLio.Helpers;
+using DaltaLio.Models.General.Calendar;
 using Xamarin.CommunityToolkit.Converters;
 using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
@@ -11,11 +12,10 @@ namespace DaltaLio.Views.General.Calendar
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BirthdayDetailsPage : ContentPage
     {
-        public BirthdayDetailsPage()
+        public BirthdayDetailsPage(CalendarActivityModel birthday)
         {
-            // Builds the page from its compiled XAML; this constructor sets no BindingContext, so
-            // the refresh and avatar bindings stay unresolved until one is assigned.
             InitializeComponent();
+            BindingContext = birthday;
         }
     }
 }

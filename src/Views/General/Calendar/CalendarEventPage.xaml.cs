@@ -68,7 +68,7 @@ namespace DaltaLio.Views.General.Calendar
                         break;
 
                     case CalendarEnum.CalendarResourceTypeEnum.BIRTHDAY:
-                        await Navigation.PushAsync(new BirthdayDetailsPage());
+                        await Navigation.PushAsync(new BirthdayDetailsPage(selectedItem));
                         break;
 
                     case CalendarEnum.CalendarResourceTypeEnum.ACTIVITY:
