@@ -340,9 +340,9 @@ namespace DaltaLio.Host
         }
 
         /// <summary>
-        /// Taps what shows the text: a toolbar item, a button, the nearest tappable view around a
-        /// label, an image showing that file, or a view of that x:Name or ClassId. False when
-        /// nothing on the screen shows it.
+        /// Taps what shows the text: a toolbar item (or its icon file), a button, the nearest
+        /// tappable view around a label, an image showing that file, or a view of that x:Name or
+        /// ClassId. False when nothing on the screen shows it.
         /// </summary>
         public bool Tap(string text)
         {
