@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using DaltaLio.CustomRenderer;
@@ -100,15 +101,20 @@ namespace DaltaLio.Host
 
             App.ScreenWidth = Device.Info.ScaledScreenSize.Width;
             App.ScreenHeight = Device.Info.ScaledScreenSize.Height;
-            host.App = new App(new HostDeviceOrientation());
+            host.App = MainThread.Invoke(() => new App(new HostDeviceOrientation()));
             return host;
         }
 
+        /// <summary>
+        /// Switches the phone off: the app's process ends, and with it every subscription its pages
+        /// made, which would otherwise answer the next app's messages until collected.
+        /// </summary>
         public void Stop()
         {
             MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
             MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
             MessagingCenter.Unsubscribe<Page, PromptArguments>(this, Page.PromptSignalName);
+            typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
         }
 
         string NextAnswer()
@@ -149,6 +155,8 @@ namespace DaltaLio.Host
         {
             get
             {
+                if (!MainThread.IsCurrent)
+                    return MainThread.Invoke(() => Shown);
                 var root = Application.Current?.MainPage;
                 if (root == null)
                     return null;
@@ -200,8 +208,11 @@ namespace DaltaLio.Host
             {
                 try
                 {
-                    _ = Shown;
-                    if (condition())
+                    if (MainThread.Invoke(() =>
+                    {
+                        _ = Shown;
+                        return condition();
+                    }))
                         return true;
                 }
                 catch (InvalidOperationException)
@@ -255,6 +266,8 @@ namespace DaltaLio.Host
         /// </summary>
         public List<Element> Views()
         {
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Views());
             var views = new List<Element>();
             var page = Shown;
             if (page != null)
@@ -300,12 +313,16 @@ namespace DaltaLio.Host
                 content = cell.View;
             if (content is TextCell textCell)
                 content = new Label { Text = textCell.Text };
+            // Parented to the list as a platform's item views are, so they reach the page's navigation.
+            content.Parent = container as Element;
             content.BindingContext = item;
             return content;
         }
 
         public string Describe()
         {
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Describe());
             var page = Shown;
             if (page == null)
                 return "(no page)";
@@ -340,14 +357,16 @@ namespace DaltaLio.Host
         }
 
         /// <summary>
-        /// Taps what shows the text: a toolbar item, a button, the nearest tappable view around a
-        /// label, an image showing that file, or a view of that x:Name or ClassId. False when
-        /// nothing on the screen shows it.
+        /// Taps what shows the text: a toolbar item (by text or icon file), a button, the nearest
+        /// tappable view around a label, an image showing that file, or a view of that x:Name or
+        /// ClassId. False when nothing on the screen shows it.
         /// </summary>
         public bool Tap(string text)
         {
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Tap(text));
             var page = Shown;
-            var toolbar = page?.ToolbarItems.FirstOrDefault(item => item.Text == text);
+            var toolbar = page?.ToolbarItems.FirstOrDefault(item => item.Text == text || (item.IconImageSource as FileImageSource)?.File == text);
             if (toolbar != null)
             {
                 ((IMenuItemController)toolbar).Activate();
@@ -402,6 +421,8 @@ namespace DaltaLio.Host
         /// </summary>
         public bool TapItem(int index)
         {
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => TapItem(index));
             foreach (var element in Views())
             {
                 if (element is ListView list)
@@ -439,6 +460,8 @@ namespace DaltaLio.Host
         /// </summary>
         public bool Type(string key, string text)
         {
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Type(key, text));
             var fields = Views().Where(view => view is Entry || view is Editor).Cast<InputView>().ToList();
             var field = int.TryParse(key, out var index) ? fields.ElementAtOrDefault(index) : fields.FirstOrDefault(f => f.Placeholder == key);
             if (field == null)
@@ -453,6 +476,8 @@ namespace DaltaLio.Host
         /// </summary>
         public bool Pick(int pickerIndex, string itemText)
         {
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Pick(pickerIndex, itemText));
             var picker = Visible<Picker>().ElementAtOrDefault(pickerIndex);
             var index = picker?.Items.IndexOf(itemText) ?? -1;
             if (index < 0)
@@ -463,6 +488,8 @@ namespace DaltaLio.Host
 
         public bool SetDate(int datePickerIndex, DateTime date)
         {
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => SetDate(datePickerIndex, date));
             var picker = Visible<DatePicker>().ElementAtOrDefault(datePickerIndex);
             if (picker == null)
                 return false;
@@ -476,6 +503,11 @@ namespace DaltaLio.Host
         /// </summary>
         public void Back()
         {
+            if (!MainThread.IsCurrent)
+            {
+                MainThread.Invoke(() => Back());
+                return;
+            }
             var page = Shown;
             if (page == null || page.SendBackButtonPressed())
                 return;
@@ -491,6 +523,8 @@ namespace DaltaLio.Host
         /// </summary>
         public bool Scan(string text)
         {
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Scan(text));
             if (!(Shown is Views.HR.Attendance.Clockin.QrCheckInPage scanner))
                 return false;
             scanner.OnScanResult(text);
@@ -502,6 +536,8 @@ namespace DaltaLio.Host
         /// </summary>
         public bool Menu(bool open = true)
         {
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Menu(open));
             if (Application.Current.MainPage is FlyoutPage flyout)
             {
                 flyout.IsPresented = open;

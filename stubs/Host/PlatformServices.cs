@@ -1,6 +1,7 @@
 // Stand-in for the phone platform under Xamarin.Forms: what a platform head's Forms.Init provides
 // (main thread, timers, animation ticks, named sizes, screen), run on the console instead.
 using System;
+using System.Collections.Concurrent;
 using System.Net.Http;
 using System.Reflection;
 using System.Security.Cryptography;
@@ -16,13 +17,13 @@ namespace DaltaLio.Host
     {
         static readonly HttpClient http = new HttpClient();
 
-        public bool IsInvokeRequired => false;
+        public bool IsInvokeRequired => !MainThread.IsCurrent;
 
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
 
         public string RuntimePlatform => Device.Android;
 
-        public void BeginInvokeOnMainThread(Action action) => action();
+        public void BeginInvokeOnMainThread(Action action) => MainThread.Post(action);
 
         public Ticker CreateTicker() => new HostTicker();
 
@@ -57,16 +58,87 @@ namespace DaltaLio.Host
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
             Timer timer = null;
-            timer = new Timer(_ =>
+            timer = new Timer(_ => MainThread.Post(() =>
             {
                 if (!callback())
                     timer.Dispose();
-            }, null, interval, interval);
+            }), null, interval, interval);
         }
 
         public void QuitApplication() => PhoneHost.Record("quit");
 
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(100, 40));
+    }
+
+    /// <summary>
+    /// The phone's main thread: one thread runs the app's UI work in turn, as a platform's message
+    /// loop does. What the app posts to it, timers and the continuations of its awaits run there
+    /// after the work at hand; the person's actions run there too.
+    /// </summary>
+    public static class MainThread
+    {
+        static readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
+        static readonly Thread thread = Start();
+
+        public static bool IsCurrent => Thread.CurrentThread == thread;
+
+        public static void Post(Action action) => queue.Add(action);
+
+        public static T Invoke<T>(Func<T> func)
+        {
+            if (IsCurrent)
+                return func();
+            var done = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
+            Post(() =>
+            {
+                try
+                {
+                    done.SetResult(func());
+                }
+                catch (Exception e)
+                {
+                    done.SetException(e);
+                }
+            });
+            return done.Task.GetAwaiter().GetResult();
+        }
+
+        public static void Invoke(Action action) => Invoke(() =>
+        {
+            action();
+            return true;
+        });
+
+        static Thread Start()
+        {
+            var loop = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new MainThreadContext());
+                foreach (var action in queue.GetConsumingEnumerable())
+                {
+                    try
+                    {
+                        action();
+                    }
+                    catch (Exception e)
+                    {
+                        // What an async void handler throws: the app on a phone would stop here.
+                        PhoneHost.Record("crash " + e);
+                    }
+                }
+            }) { IsBackground = true, Name = "main" };
+            loop.Start();
+            return loop;
+        }
+
+        class MainThreadContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) => MainThread.Post(() => d(state));
+
+            public override void Send(SendOrPostCallback d, object state) => Invoke(() => d(state));
+
+            public override SynchronizationContext CreateCopy() => this;
+        }
     }
 
     class HostTicker : Ticker
@@ -75,7 +147,7 @@ namespace DaltaLio.Host
 
         protected override void EnableTimer()
         {
-            _timer = new Timer(_ => SendSignals(), null, 0, 16);
+            _timer = new Timer(_ => MainThread.Post(() => SendSignals()), null, 0, 16);
         }
 
         protected override void DisableTimer()
