@@ -43,6 +43,15 @@ namespace DaltaLio.Tests
             See("\n  " + text + "\n");
         }
 
+        /// <summary>
+        /// What the person chooses in a picker that opens only on a device, set on the form's view
+        /// model on the phone's main thread.
+        /// </summary>
+        static void OnPhone(Action choice)
+        {
+            Host.MainThread.Invoke(choice);
+        }
+
         void OpenAbsence(string user = "sam", string password = "sam123")
         {
             LogIn(user, password);
@@ -60,10 +69,11 @@ namespace DaltaLio.Tests
             Assert.True(Phone.Tap(shortcut));
             var form = (ApplyLeaveViewModel)Expect<ApplyLeavePage>().BindingContext;
             Assert.True(Phone.WaitFor(() => form.LeaveType?.LeaveType == "AL" && form.LeaveReason != null));
-            form.LeaveStartDate = day;
-            form.LeaveEndDate = day;
+            OnPhone(() => form.LeaveStartDate = form.LeaveEndDate = day);
             Assert.True(Phone.WaitFor(() => form.DurationTaken == 1));
             Assert.True(Phone.Type("Input Comment", comment));
+            // Each change asks the server for the duration again; the answers may come in any order.
+            Phone.Settle();
             return form;
         }
 
@@ -145,8 +155,8 @@ namespace DaltaLio.Tests
             See("+1 More");
 
             Assert.True(Phone.WaitFor(() => form.Clinics.Count > 0 && form.Illnesses.Count > 0));
-            form.SelectedClinic = form.Clinics[1];
-            form.SelectedIllness = form.Illnesses[0];
+            OnPhone(() => form.SelectedClinic = form.Clinics[1]);
+            OnPhone(() => form.SelectedIllness = form.Illnesses[0]);
 
             Assert.True(Phone.Tap("Submit"));
 
@@ -225,7 +235,9 @@ namespace DaltaLio.Tests
         public void ADraftIsSubmittedFromItsDetailsWithItsAttachmentAndApprovalProgress()
         {
             OpenAbsence();
-            FillLeave(Workday(42), "Draft with a letter");
+            var form = FillLeave(Workday(42), "Draft with a letter");
+            Assert.True(Phone.WaitFor(() => form.Clinics.Count > 0));
+            OnPhone(() => form.SelectedClinic = form.Clinics[0]);
             StandIn.PickedFiles.Enqueue(TempFile("letter.pdf"));
             Assert.True(Phone.Tap("Attach File"));
             Assert.True(Phone.Tap("Save as Draft"));
@@ -239,6 +251,7 @@ namespace DaltaLio.Tests
             See("Level 1");
             See("Jordan Blake");
             See("letter.pdf");
+            See("CL01");
             Phone.Back();
             FillLeave(Workday(45), "Draft to drop");
             Assert.True(Phone.Tap("Save as Draft"));
@@ -392,7 +405,7 @@ namespace DaltaLio.Tests
             Assert.True(Phone.Tap("Apply Leave"));
             var form = (ApplyLeaveViewModel)Expect<ApplyLeavePage>().BindingContext;
             Assert.True(Phone.WaitFor(() => form.LeaveTypes.Count > 0));
-            form.LeaveType = form.LeaveTypes.First(t => t.LeaveType == "ML");
+            OnPhone(() => form.LeaveType = form.LeaveTypes.First(t => t.LeaveType == "ML"));
             Assert.True(Phone.WaitFor(() => form.DurationTaken == 1));
             Phone.Answers.Enqueue("Cancel");
             Assert.True(Phone.Tap("Submit"));
@@ -423,25 +436,25 @@ namespace DaltaLio.Tests
             Assert.True(form.IsHalfDayAllowed);
             Assert.False(form.IsHalfDayIndicatorAllowed);
 
-            form.ToggleHalfDayCommand.Execute(null);
+            OnPhone(() => form.ToggleHalfDayCommand.Execute(null));
             Assert.True(Phone.WaitFor(() => form.DurationTaken == 0.5m));
             Assert.True(form.IsHalfDayIndicatorAllowed);
-            form.ToggleHalfDayCommand.Execute(null);
+            OnPhone(() => form.ToggleHalfDayCommand.Execute(null));
             Assert.True(Phone.WaitFor(() => form.DurationTaken == 1));
-            form.LeaveEndDate = friday.AddDays(3);
+            OnPhone(() => form.LeaveEndDate = friday.AddDays(3));
             Assert.True(Phone.WaitFor(() => form.DurationTaken == 2));
             Assert.False(form.IsHalfDayAllowed);
 
-            form.LeaveType = form.LeaveTypes.First(t => t.LeaveType == "ML");
+            OnPhone(() => form.LeaveType = form.LeaveTypes.First(t => t.LeaveType == "ML"));
             Assert.True(Phone.WaitFor(() => form.DurationTaken == 4));
-            form.LeaveType = form.LeaveTypes.First(t => t.LeaveType == "SL");
+            OnPhone(() => form.LeaveType = form.LeaveTypes.First(t => t.LeaveType == "SL"));
             Assert.True(Phone.WaitFor(() => form.DurationTaken == 2));
-            form.LeaveEndDate = friday;
+            OnPhone(() => form.LeaveEndDate = friday);
             Assert.True(Phone.WaitFor(() => form.DurationTaken == 1));
             Assert.False(form.IsHalfDayAllowed);
-            form.LeaveType = form.LeaveTypes.First(t => t.LeaveType == "AL");
+            OnPhone(() => form.LeaveType = form.LeaveTypes.First(t => t.LeaveType == "AL"));
             Assert.True(Phone.WaitFor(() => form.IsHalfDayAllowed));
-            form.LeaveStartDate = form.LeaveEndDate = DateTime.Today.AddDays(10);
+            OnPhone(() => form.LeaveStartDate = form.LeaveEndDate = DateTime.Today.AddDays(10));
             Assert.True(Phone.WaitFor(() => form.DurationTaken == 0));
         }
 
@@ -452,12 +465,12 @@ namespace DaltaLio.Tests
             var mine = new Repository.HR.LeaveRepository();
             var sent = mine.GetLeaveSubmissions("pageSize=1000").Result.RecordCount;
             var form = FillLeave(Workday(66), "Flu");
-            form.LeaveType = form.LeaveTypes.First(t => t.LeaveType == "SL");
+            OnPhone(() => form.LeaveType = form.LeaveTypes.First(t => t.LeaveType == "SL"));
             Assert.True(Phone.Tap("Submit"));
             Assert.True(Phone.WaitFor(() => Host.PhoneHost.Log.Contains("alert Apply Leave: Please add an attachment -> OK")));
 
-            form.LeaveType = form.LeaveTypes.First(t => t.LeaveType == "AL");
-            form.LeaveStartDate = form.LeaveEndDate = DateTime.Today.AddDays(-3);
+            OnPhone(() => form.LeaveType = form.LeaveTypes.First(t => t.LeaveType == "AL"));
+            OnPhone(() => form.LeaveStartDate = form.LeaveEndDate = DateTime.Today.AddDays(-3));
             Assert.True(Phone.Tap("Save as Draft"));
             Assert.True(Phone.WaitFor(() => Host.PhoneHost.Log.Contains("alert Apply Leave: Leave date before current date is not allowed for this leave type. -> OK")));
             Phone.Answers.Enqueue("Confirm");

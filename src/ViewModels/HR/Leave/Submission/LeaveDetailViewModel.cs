@@ -199,6 +199,8 @@ namespace DaltaLio.ViewModels.HR.Leave.Submission
                 AdditionalComment = LeaveModel.AdditionalComment,
                 Reason = LeaveModel.Reason,
                 ReliefStaff = LeaveModel.ReliefStaff,
+                ClinicType = LeaveModel.ClinicType,
+                Illness = LeaveModel.Illness,
                 AlertMessage = LeaveModel.AlertMessage ?? "",
                 SendAlert = LeaveModel.SendAlert,
                 IsDraft = false,
