@@ -11,6 +11,8 @@ using System.Text;
 using System.Threading;
 using DaltaLio.CustomRenderer;
 using DaltaLio.Helpers.Constants;
+using DaltaLio.Repository.General;
+using Plugin.LocalNotification;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using static DaltaLio.Helpers.Enums.CustomerEnum;
@@ -106,8 +108,8 @@ namespace DaltaLio.Host
         }
 
         /// <summary>
-        /// Switches the phone off: the app's process ends, and with it every subscription its pages
-        /// made, which would otherwise answer the next app's messages until collected.
+        /// Switches the phone off: the app's process ends, and with it every subscription it made to
+        /// messages and notification taps, which would otherwise answer the next app's.
         /// </summary>
         public void Stop()
         {
@@ -115,6 +117,8 @@ namespace DaltaLio.Host
             MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
             MessagingCenter.Unsubscribe<Page, PromptArguments>(this, Page.PromptSignalName);
             typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            foreach (var handler in new[] { "NotificationReceived", "NotificationTapped" })
+                typeof(NotificationCenter).GetField(handler, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(NotificationCenter.Current, null);
         }
 
         string NextAnswer()
@@ -530,6 +534,12 @@ namespace DaltaLio.Host
             scanner.OnScanResult(text);
             return true;
         }
+
+        /// <summary>
+        /// The platform's push service issued a token: the platform head hands it to the app, which
+        /// keeps it and sends it to the server while signed in.
+        /// </summary>
+        public void PushToken(string token) => MainThread.Invoke(() => new WorkforceRepository().SaveFcmToken(token));
 
         /// <summary>
         /// Opens or closes the side menu of the main page.

@@ -2,6 +2,7 @@
 // (main thread, timers, animation ticks, named sizes, screen), run on the console instead.
 using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Net.Http;
 using System.Reflection;
 using System.Security.Cryptography;
@@ -51,7 +52,7 @@ namespace DaltaLio.Host
 
         public Task<System.IO.Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => http.GetStreamAsync(uri, cancellationToken);
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("No isolated storage on the console host.");
+        public IIsolatedStorageFile GetUserStoreForApplication() => new HostIsolatedStorage();
 
         public void OpenUriAction(Uri uri) => PhoneHost.Record("open uri " + uri);
 
@@ -139,6 +140,27 @@ namespace DaltaLio.Host
 
             public override SynchronizationContext CreateCopy() => this;
         }
+    }
+
+    // The app's isolated storage (the image cache of UriImageSource): a folder under the temp folder.
+    class HostIsolatedStorage : IIsolatedStorageFile
+    {
+        static readonly string root = Path.Combine(Path.GetTempPath(), "daltalio-isolated");
+
+        static string At(string path) => Path.Combine(root, path);
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(At(path)));
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(At(path)));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(At(path)));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTime(At(path))));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+            Task.FromResult<Stream>(new FileStream(At(path), mode, access, share));
     }
 
     class HostTicker : Ticker

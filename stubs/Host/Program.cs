@@ -11,7 +11,7 @@ namespace DaltaLio.Host
     public static class Program
     {
         const string Help = @"show | tap <text> | item <n> | type <placeholder or n> = <text> | pick <n> = <item> | date <n> <yyyy-MM-dd>
-back | menu | close | scan <text> | answer <text> | file <path> | photo <path> | notification <n> | log | wait <ms> | quit";
+back | menu | close | scan <text> | answer <text> | file <path> | photo <path> | notification <n> | token <text> | log | wait <ms> | quit";
 
         public static int Main(string[] args)
         {
@@ -103,7 +103,10 @@ back | menu | close | scan <text> | answer <text> | file <path> | photo <path> |
                     var shown = NotificationCenter.Current.Shown.ElementAtOrDefault(int.Parse(rest));
                     if (shown == null)
                         return false;
-                    NotificationCenter.Current.Tap(shown);
+                    MainThread.Invoke(() => NotificationCenter.Current.Tap(shown));
+                    return true;
+                case "token":
+                    host.PushToken(rest);
                     return true;
                 case "log":
                     foreach (var entry in PhoneHost.Log)

@@ -37,8 +37,9 @@ namespace DaltaLio.Server
             var builder = WebApplication.CreateSlimBuilder(rest.ToArray());
             builder.WebHost.ConfigureKestrel(k => k.Listen(IPAddress.Loopback, port));
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
-            var app = builder.Build();
             var store = Store.Load(seedPath);
+            builder.Services.AddSingleton(store);
+            var app = builder.Build();
             app.Use(async (ctx, next) =>
             {
                 ctx.Items["store"] = store;

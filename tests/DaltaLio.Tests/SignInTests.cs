@@ -45,7 +45,7 @@ namespace DaltaLio.Tests
         public void AnEmptyFieldOrAWrongPasswordKeepsTheLoginPage()
         {
             Start();
-            var mark = PhoneHost.Log.Count;
+            var mark = PhoneHost.Log;
             Phone.Type("Username", "sam");
             Phone.Tap("SIGN IN");
             Assert.True(Alerted(mark, "Login: Please fillup all required fields."));
@@ -74,7 +74,7 @@ namespace DaltaLio.Tests
             See("DaltaLio");
 
             // The picker's own dialog chooses the item.
-            var mark = PhoneHost.Log.Count;
+            var mark = PhoneHost.Log;
             picker.SelectedItem = "DaltaLio_Training";
             Phone.Tap("SIGN IN");
             Assert.True(Alerted(mark, "no access to company database 'DALTALIO_TRAINING'"));
@@ -113,7 +113,7 @@ namespace DaltaLio.Tests
             Phone.Settle();
             Assert.True(Phone.Tap("Forgot Password?"));
             Expect<ForgotPasswordPage>();
-            var mark = PhoneHost.Log.Count;
+            var mark = PhoneHost.Log;
             Phone.Tap("SUBMIT");
             Assert.True(Alerted(mark, "Error: Please enter an email"));
             Phone.Type("Email", "nobody@mail.example");
@@ -135,7 +135,7 @@ namespace DaltaLio.Tests
                 Phone.Menu();
                 Phone.Tap("Change Password");
                 Expect<ChangePasswordPage>();
-                var mark = PhoneHost.Log.Count;
+                var mark = PhoneHost.Log;
                 ChangePassword("wrong", "N3w-pass!", "N3w-pass!");
                 Assert.True(Alerted(mark, "Error: The current password is not correct."));
                 ChangePassword("morgan123", "N3w-pass!", "N3w-pass");
@@ -183,7 +183,7 @@ namespace DaltaLio.Tests
         {
             LogIn();
             Backend.Call(SecureStorage.GetAsync("oauth_token").Result, HttpMethod.Put, "/auth/logout/1", null);
-            var mark = PhoneHost.Log.Count;
+            var mark = PhoneHost.Log;
 
             Phone.Tap("Messages");
             Assert.True(Alerted(mark, "Session Expired: Your session has expired, navigating to login page"));
@@ -198,7 +198,7 @@ namespace DaltaLio.Tests
             InactivitySessionHelper.SessionTimeout = TimeSpan.FromSeconds(2);
             try
             {
-                var mark = PhoneHost.Log.Count;
+                var mark = PhoneHost.Log;
                 LogIn();
                 Assert.True(Alerted(mark, "Session Expired"));
                 Expect<LoginPage>();
@@ -232,8 +232,11 @@ namespace DaltaLio.Tests
             return again;
         }
 
-        internal static bool Alerted(int mark, string text) =>
-            SpinWait.SpinUntil(() => PhoneHost.Log.Skip(mark).Any(entry => entry.Contains(text)), 10000);
+        /// <summary>
+        /// Whether the device was asked something with the text since the log was as in mark.
+        /// </summary>
+        internal static bool Alerted(System.Collections.Generic.List<string> mark, string text) =>
+            SpinWait.SpinUntil(() => PhoneHost.Log.Count(entry => entry.Contains(text)) > mark.Count(entry => entry.Contains(text)), 10000);
     }
 
     /// <summary>

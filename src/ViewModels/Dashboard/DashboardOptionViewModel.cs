@@ -600,6 +600,11 @@ namespace DaltaLio.ViewModels.Dashboard
 
                 UpdateMessagesBadge();
                 UpdateUserApplicationValues();
+                // The tiles carry the unread counts as they were when built, so built ones are rebuilt.
+                if (MenuOptions != null)
+                {
+                    SetupMenuOptions();
+                }
             }
             catch (Exception)
             {
