@@ -379,7 +379,7 @@ namespace DaltaLio.Host
             var views = Views();
             foreach (var element in views)
             {
-                if (element is Button button && button.Text == text)
+                if (element is Button button && (button.Text == text || (button.ImageSource as FileImageSource)?.File == text))
                 {
                     ((IButtonController)button).SendClicked();
                     return true;

@@ -2,7 +2,6 @@
 // (main thread, timers, animation ticks, named sizes, screen), run on the console instead.
 using System;
 using System.Collections.Concurrent;
-using System.IO;
 using System.Net.Http;
 using System.Reflection;
 using System.Security.Cryptography;
@@ -52,7 +51,7 @@ namespace DaltaLio.Host
 
         public Task<System.IO.Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => http.GetStreamAsync(uri, cancellationToken);
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => new HostIsolatedStorage();
+        public IIsolatedStorageFile GetUserStoreForApplication() => new HostStorage();
 
         public void OpenUriAction(Uri uri) => PhoneHost.Record("open uri " + uri);
 
@@ -69,6 +68,26 @@ namespace DaltaLio.Host
         public void QuitApplication() => PhoneHost.Record("quit");
 
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(100, 40));
+    }
+
+    // The app's isolated storage (image caches): a folder in the data folder.
+    class HostStorage : IIsolatedStorageFile
+    {
+        static string Full(string path) => System.IO.Path.Combine(PhoneHost.DataFolder, "storage", path);
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(System.IO.Directory.CreateDirectory(Full(path)));
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(System.IO.Directory.Exists(Full(path)));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(System.IO.File.Exists(Full(path)));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult((DateTimeOffset)System.IO.File.GetLastWriteTime(Full(path)));
+
+        public Task<System.IO.Stream> OpenFileAsync(string path, System.IO.FileMode mode, System.IO.FileAccess access) =>
+            Task.FromResult<System.IO.Stream>(System.IO.File.Open(Full(path), mode, access));
+
+        public Task<System.IO.Stream> OpenFileAsync(string path, System.IO.FileMode mode, System.IO.FileAccess access, System.IO.FileShare share) =>
+            Task.FromResult<System.IO.Stream>(System.IO.File.Open(Full(path), mode, access, share));
     }
 
     /// <summary>
@@ -140,27 +159,6 @@ namespace DaltaLio.Host
 
             public override SynchronizationContext CreateCopy() => this;
         }
-    }
-
-    // The app's isolated storage (the image cache of UriImageSource): a folder under the temp folder.
-    class HostIsolatedStorage : IIsolatedStorageFile
-    {
-        static readonly string root = Path.Combine(Path.GetTempPath(), "daltalio-isolated");
-
-        static string At(string path) => Path.Combine(root, path);
-
-        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(At(path)));
-
-        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(At(path)));
-
-        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(At(path)));
-
-        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTime(At(path))));
-
-        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
-
-        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
-            Task.FromResult<Stream>(new FileStream(At(path), mode, access, share));
     }
 
     class HostTicker : Ticker
