@@ -26,7 +26,6 @@ namespace DaltaLio.Host
 
     public class PhoneHost
     {
-        static readonly List<string> log = new List<string>();
         static bool platformReady;
 
         public static string DataFolder { get; private set; }
@@ -42,11 +41,15 @@ namespace DaltaLio.Host
 
         Page _shown;
 
+        /// <summary>
+        /// Kept in the Essentials stand-in's list of requests, so the log holds the device's
+        /// answers and requests in the order they happened.
+        /// </summary>
         public static void Record(string entry)
         {
-            lock (log)
+            lock (Xamarin.Essentials.StandIn.Requests)
             {
-                log.Add(entry);
+                Xamarin.Essentials.StandIn.Requests.Add(entry);
             }
             Console.Error.WriteLine("[device] " + entry);
         }
@@ -55,9 +58,9 @@ namespace DaltaLio.Host
         {
             get
             {
-                lock (log)
+                lock (Xamarin.Essentials.StandIn.Requests)
                 {
-                    return log.Concat(Xamarin.Essentials.StandIn.Requests).ToList();
+                    return Xamarin.Essentials.StandIn.Requests.ToList();
                 }
             }
         }
@@ -208,11 +211,10 @@ namespace DaltaLio.Host
             {
                 try
                 {
-                    if (MainThread.Invoke(() =>
-                    {
-                        _ = Shown;
-                        return condition();
-                    }))
+                    // The condition runs on the caller's thread: it may wait for the server, whose
+                    // answers the app's awaits bring back to the main thread.
+                    _ = Shown;
+                    if (condition())
                         return true;
                 }
                 catch (InvalidOperationException)
