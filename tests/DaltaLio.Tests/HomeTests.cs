@@ -120,7 +120,7 @@ namespace DaltaLio.Tests
             Expect<WCDashboardPage>();
             var shortcuts = new (string Text, Type Page)[]
             {
-                ("Apply\nLeave-in-Lieu", typeof(ApplyLeaveLieuPage)),
+                ("Apply\nLeave", typeof(ApplyLeavePage)), ("Apply\nLeave-in-Lieu", typeof(ApplyLeaveLieuPage)),
                 ("Apply\nClaim", typeof(ApplyClaimCountPage)), ("Apply\nOT", typeof(ApplyOvertimeRequestPage)),
                 ("Change\nShift", typeof(ApplyChangeShiftPage)), ("Create\nQuotation", typeof(CreateQuotationPage)),
                 ("Create\nSO", typeof(CreateSalesOrderPage)), ("Create\nDO", typeof(CreateDeliveryOrderPage)),
@@ -191,7 +191,7 @@ namespace DaltaLio.Tests
             Phone.Tap("Change Password");
             Expect<ChangePasswordPage>();
             Assert.DoesNotContain("Apply Leave", Phone.Describe());
-            foreach (var (text, page) in new (string, Type)[] { ("Apply Claim", typeof(SelectBatchPage)),
+            foreach (var (text, page) in new (string, Type)[] { ("Apply Leave", typeof(ApplyLeavePage)), ("Apply Claim", typeof(SelectBatchPage)),
                 ("Apply Change Shift", typeof(ApplyChangeShiftPage)), ("Apply OT", typeof(ApplyOvertimeRequestPage)) })
             {
                 Assert.True(Phone.Tap("act_add_floating.png"));
