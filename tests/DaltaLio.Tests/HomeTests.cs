@@ -56,6 +56,11 @@ namespace DaltaLio.Tests
         [Fact]
         public void HomeGreetsTheSignedInEmployeeAndCountsTheUnread()
         {
+            var start = DateTime.Today.AddDays(402).AddHours(9).ToString("s");
+            Backend.Call(Backend.Token("alex", "alex123"), HttpMethod.Post, "/ess/calendar/activity", new JsonObject
+            {
+                ["Subject"] = "Home count", ["StartDate"] = start, ["Attendees"] = new JsonArray("E1002"), ["IsDraft"] = false
+            });
             var mark = PhoneHost.Log;
             LogIn("jordan", "jordan123");
 
@@ -63,12 +68,22 @@ namespace DaltaLio.Tests
             var hour = DateTime.Now.Hour;
             See(hour < 12 ? "Good Morning" : hour < 18 ? "Good Afternoon" : "Good Evening");
             See("Jordan Blake - E1002");
-            var counts = Backend.Call(Backend.Token("jordan", "jordan123"), HttpMethod.Get, "/ess/teams/dashboard", null);
+            var token = Backend.Token("jordan", "jordan123");
+            var counts = Backend.Call(token, HttpMethod.Get, "/ess/teams/dashboard", null);
             var unread = (int)counts["MessagesUnreadCount"];
-            Assert.True(unread > 0);
             Assert.True(Phone.WaitFor(() => Badge("Messages") == unread.ToString()), Phone.Describe());
             Assert.Equal(((int)counts["CompanyNewsUnreadCount"]).ToString(), Badge("News") ?? "0");
             Assert.True(SignInTests.Alerted(mark, "badge DashboardPage " + unread));
+
+            // Reading the invitation counts one less when Home shows again.
+            Phone.Tap("Messages");
+            Assert.True(Phone.WaitFor(() => Phone.Describe().Contains("Invitation: Home count")));
+            Phone.TapItem(0);
+            Assert.True(Phone.WaitFor(() => (int)Backend.Call(token, HttpMethod.Get, "/ess/teams/dashboard", null)["MessagesUnreadCount"] == unread - 1));
+            Phone.Back();
+            Phone.Back();
+            Expect<DashboardPage>();
+            Assert.True(Phone.WaitFor(() => Badge("Messages") == (unread == 1 ? null : (unread - 1).ToString())), Phone.Describe());
         }
 
         [Fact]
