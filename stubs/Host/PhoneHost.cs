@@ -6,12 +6,14 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
 using DaltaLio.CustomRenderer;
 using DaltaLio.Helpers.Constants;
+using DaltaLio.Repository.General;
+using Plugin.LocalNotification;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using static DaltaLio.Helpers.Enums.CustomerEnum;
@@ -27,7 +29,6 @@ namespace DaltaLio.Host
 
     public class PhoneHost
     {
-        static readonly List<string> log = new List<string>();
         static bool platformReady;
 
         public static string DataFolder { get; private set; }
@@ -43,11 +44,15 @@ namespace DaltaLio.Host
 
         Page _shown;
 
+        /// <summary>
+        /// Kept in the Essentials stand-in's list of requests, so the log holds the device's
+        /// answers and requests in the order they happened.
+        /// </summary>
         public static void Record(string entry)
         {
-            lock (log)
+            lock (Xamarin.Essentials.StandIn.Requests)
             {
-                log.Add(entry);
+                Xamarin.Essentials.StandIn.Requests.Add(entry);
             }
             Console.Error.WriteLine("[device] " + entry);
         }
@@ -56,16 +61,15 @@ namespace DaltaLio.Host
         {
             get
             {
-                lock (log)
+                lock (Xamarin.Essentials.StandIn.Requests)
                 {
-                    return log.Concat(Xamarin.Essentials.StandIn.Requests).ToList();
+                    return Xamarin.Essentials.StandIn.Requests.ToList();
                 }
             }
         }
 
         public static PhoneHost Start(HostOptions options)
         {
-            using var main = HostMainThread.Enter();
             DataFolder = Path.GetFullPath(options.DataFolder ?? Path.Combine(Path.GetTempPath(), "daltalio-host"));
             Directory.CreateDirectory(DataFolder);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", DataFolder);
@@ -103,19 +107,22 @@ namespace DaltaLio.Host
 
             App.ScreenWidth = Device.Info.ScaledScreenSize.Width;
             App.ScreenHeight = Device.Info.ScaledScreenSize.Height;
-            host.App = new App(new HostDeviceOrientation());
+            host.App = MainThread.Invoke(() => new App(new HostDeviceOrientation()));
             return host;
         }
 
         /// <summary>
-        /// Switches the phone off: its pages and view models no longer hear messages (a page left
-        /// open would otherwise still reload, or log out, when the next phone's app sends one).
+        /// Switches the phone off: the app's process ends, and with it every subscription it made to
+        /// messages and notification taps, which would otherwise answer the next app's.
         /// </summary>
         public void Stop()
         {
-            using var main = HostMainThread.Enter();
-            var subscriptions = typeof(MessagingCenter).GetField("_subscriptions", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            ((IDictionary)subscriptions.GetValue(MessagingCenter.Instance)).Clear();
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+            MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
+            MessagingCenter.Unsubscribe<Page, PromptArguments>(this, Page.PromptSignalName);
+            typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            foreach (var handler in new[] { "NotificationReceived", "NotificationTapped" })
+                typeof(NotificationCenter).GetField(handler, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(NotificationCenter.Current, null);
         }
 
         string NextAnswer()
@@ -156,7 +163,8 @@ namespace DaltaLio.Host
         {
             get
             {
-                using var main = HostMainThread.Enter();
+                if (!MainThread.IsCurrent)
+                    return MainThread.Invoke(() => Shown);
                 var root = Application.Current?.MainPage;
                 if (root == null)
                     return null;
@@ -182,7 +190,6 @@ namespace DaltaLio.Host
                 case FlyoutPage flyout:
                     return flyout.IsPresented ? flyout.Flyout : Resolve(flyout.Detail);
                 case NavigationPage navigation:
-                    AnimatePops(navigation);
                     return navigation.CurrentPage == null ? navigation : Resolve(navigation.CurrentPage);
                 case TabbedPage tabbed:
                     return tabbed.CurrentPage == null ? tabbed : Resolve(tabbed.CurrentPage);
@@ -191,25 +198,21 @@ namespace DaltaLio.Host
             }
         }
 
-        static readonly ConditionalWeakTable<NavigationPage, object> animated = new ConditionalWeakTable<NavigationPage, object>();
-
-        /// <summary>
-        /// A device animates a pop and takes the page off the stack when the animation ends, so code
-        /// that goes on after asking for the pop (a push through the page being left) still reaches
-        /// the stack.
-        /// </summary>
-        static void AnimatePops(NavigationPage navigation)
-        {
-            if (animated.TryGetValue(navigation, out _))
-                return;
-            animated.Add(navigation, null);
-            ((INavigationPageController)navigation).PopRequested += (sender, args) => args.Task = Task.Delay(250).ContinueWith(_ => true);
-        }
+        static readonly ConditionalWeakTable<NavigationPage, object> stacks = new ConditionalWeakTable<NavigationPage, object>();
 
         static void Enable(Element element)
         {
             if (element is VisualElement visual)
                 visual.IsPlatformEnabled = true;
+            // A platform finishes a pop on its main thread after the work at hand, so the code that
+            // popped a page still navigates its stack (e.g. removes itself, then pushes the next page).
+            if (element is NavigationPage navigation && stacks.TryAdd(navigation, null))
+                ((INavigationPageController)navigation).PopRequested += (sender, args) =>
+                {
+                    var popped = new System.Threading.Tasks.TaskCompletionSource<bool>();
+                    MainThread.Post(() => popped.SetResult(true));
+                    args.Task = popped.Task;
+                };
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
                 Enable(child);
         }
@@ -224,7 +227,8 @@ namespace DaltaLio.Host
             {
                 try
                 {
-                    using var main = HostMainThread.Enter();
+                    // The condition runs on the caller's thread: it may wait for the server, whose
+                    // answers the app's awaits bring back to the main thread.
                     _ = Shown;
                     if (condition())
                         return true;
@@ -280,7 +284,8 @@ namespace DaltaLio.Host
         /// </summary>
         public List<Element> Views()
         {
-            using var main = HostMainThread.Enter();
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Views());
             var views = new List<Element>();
             var page = Shown;
             if (page != null)
@@ -326,13 +331,16 @@ namespace DaltaLio.Host
                 content = cell.View;
             if (content is TextCell textCell)
                 content = new Label { Text = textCell.Text };
+            // Parented to the list as a platform's item views are, so they reach the page's navigation.
+            content.Parent = container as Element;
             content.BindingContext = item;
             return content;
         }
 
         public string Describe()
         {
-            using var main = HostMainThread.Enter();
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Describe());
             var page = Shown;
             if (page == null)
                 return "(no page)";
@@ -367,15 +375,16 @@ namespace DaltaLio.Host
         }
 
         /// <summary>
-        /// Taps what shows the text: a toolbar item, a button, the nearest tappable view around a
-        /// label, an image showing that file, or a view of that x:Name or ClassId. False when
-        /// nothing on the screen shows it.
+        /// Taps what shows the text: a toolbar item (by text or icon file), a button, the nearest
+        /// tappable view around a label, an image showing that file, or a view of that x:Name or
+        /// ClassId. False when nothing on the screen shows it.
         /// </summary>
         public bool Tap(string text)
         {
-            using var main = HostMainThread.Enter();
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Tap(text));
             var page = Shown;
-            var toolbar = page?.ToolbarItems.FirstOrDefault(item => item.Text == text);
+            var toolbar = page?.ToolbarItems.FirstOrDefault(item => item.Text == text || (item.IconImageSource as FileImageSource)?.File == text);
             if (toolbar != null)
             {
                 ((IMenuItemController)toolbar).Activate();
@@ -384,7 +393,7 @@ namespace DaltaLio.Host
             var views = Views();
             foreach (var element in views)
             {
-                if (element is Button button && button.Text == text)
+                if (element is Button button && (button.Text == text || (button.ImageSource as FileImageSource)?.File == text))
                 {
                     ((IButtonController)button).SendClicked();
                     return true;
@@ -430,7 +439,8 @@ namespace DaltaLio.Host
         /// </summary>
         public bool TapItem(int index)
         {
-            using var main = HostMainThread.Enter();
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => TapItem(index));
             foreach (var element in Views())
             {
                 if (element is ListView list)
@@ -468,7 +478,8 @@ namespace DaltaLio.Host
         /// </summary>
         public bool Type(string key, string text)
         {
-            using var main = HostMainThread.Enter();
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Type(key, text));
             var fields = Views().Where(view => view is Entry || view is Editor).Cast<InputView>().ToList();
             var field = int.TryParse(key, out var index) ? fields.ElementAtOrDefault(index) : fields.FirstOrDefault(f => f.Placeholder == key);
             if (field == null)
@@ -483,7 +494,8 @@ namespace DaltaLio.Host
         /// </summary>
         public bool Pick(int pickerIndex, string itemText)
         {
-            using var main = HostMainThread.Enter();
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Pick(pickerIndex, itemText));
             var picker = Visible<Picker>().ElementAtOrDefault(pickerIndex);
             var index = picker?.Items.IndexOf(itemText) ?? -1;
             if (index < 0)
@@ -494,7 +506,8 @@ namespace DaltaLio.Host
 
         public bool SetDate(int datePickerIndex, DateTime date)
         {
-            using var main = HostMainThread.Enter();
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => SetDate(datePickerIndex, date));
             var picker = Visible<DatePicker>().ElementAtOrDefault(datePickerIndex);
             if (picker == null)
                 return false;
@@ -508,7 +521,11 @@ namespace DaltaLio.Host
         /// </summary>
         public void Back()
         {
-            using var main = HostMainThread.Enter();
+            if (!MainThread.IsCurrent)
+            {
+                MainThread.Invoke(() => Back());
+                return;
+            }
             var page = Shown;
             if (page == null || page.SendBackButtonPressed())
                 return;
@@ -524,7 +541,8 @@ namespace DaltaLio.Host
         /// </summary>
         public bool Scan(string text)
         {
-            using var main = HostMainThread.Enter();
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Scan(text));
             if (!(Shown is Views.HR.Attendance.Clockin.QrCheckInPage scanner))
                 return false;
             scanner.OnScanResult(text);
@@ -532,11 +550,18 @@ namespace DaltaLio.Host
         }
 
         /// <summary>
+        /// The platform's push service issued a token: the platform head hands it to the app, which
+        /// keeps it and sends it to the server while signed in.
+        /// </summary>
+        public void PushToken(string token) => MainThread.Invoke(() => new WorkforceRepository().SaveFcmToken(token));
+
+        /// <summary>
         /// Opens or closes the side menu of the main page.
         /// </summary>
         public bool Menu(bool open = true)
         {
-            using var main = HostMainThread.Enter();
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Menu(open));
             if (Application.Current.MainPage is FlyoutPage flyout)
             {
                 flyout.IsPresented = open;

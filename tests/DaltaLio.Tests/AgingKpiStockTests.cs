@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text.Json.Nodes;
+using DaltaLio.Host;
 using DaltaLio.Views.Sales.CustomerAging;
 using DaltaLio.Views.Sales.Invoice.Submission;
 using DaltaLio.Views.Sales.KPI;
@@ -80,14 +81,14 @@ namespace DaltaLio.Tests
         }
 
         /// <summary>
-        /// The month-to-date sales percentage the server computes for the salesperson.
+        /// The year-to-date sales percentage the server computes for the salesperson.
         /// </summary>
         string Kpi(string salesPerson)
         {
             var http = new HttpClient();
             http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", SecureStorage.GetAsync("oauth_token").Result);
             var data = JsonNode.Parse(http.GetStringAsync(ServerUrl + "/kpi/dashboard?salesPerson=" + salesPerson).Result)["data"];
-            return data["MTDSales"]["salesPercentage"].GetValue<decimal>().ToString(CultureInfo.CurrentCulture);
+            return data["YTDSales"]["salesPercentage"].GetValue<decimal>().ToString(CultureInfo.CurrentCulture);
         }
 
         [Fact]
@@ -134,10 +135,12 @@ namespace DaltaLio.Tests
         /// </summary>
         void TapColumn(int column)
         {
-            using var main = Host.HostMainThread.Enter();
-            var cell = Phone.Views().OfType<DaltaLio.ListItems.Sales.StockAlert.StockItemCell>().First();
-            var label = ((Grid)cell.Content).Children.OfType<Label>().First(l => Grid.GetColumn(l) == column);
-            label.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(label);
+            MainThread.Invoke(() =>
+            {
+                var cell = Phone.Views().OfType<DaltaLio.ListItems.Sales.StockAlert.StockItemCell>().First();
+                var label = ((Grid)cell.Content).Children.OfType<Label>().First(l => Grid.GetColumn(l) == column);
+                label.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(label);
+            });
         }
     }
 }

@@ -21,21 +21,12 @@ namespace DaltaLio.Tests
     /// </summary>
     public abstract class SalesFlow : AppTest
     {
-        readonly int _requestsStart = Xamarin.Essentials.StandIn.Requests.Count;
-        readonly int _logStart = PhoneHost.Log.Count - Xamarin.Essentials.StandIn.Requests.Count;
+        readonly int _logStart = PhoneHost.Log.Count;
 
         /// <summary>
-        /// What the device was asked during this test (the Host's log, then the Essentials requests).
+        /// What the device was asked during this test.
         /// </summary>
-        protected System.Collections.Generic.List<string> Asked
-        {
-            get
-            {
-                var requests = Xamarin.Essentials.StandIn.Requests.ToList();
-                var log = PhoneHost.Log;
-                return log.Take(log.Count - requests.Count).Skip(_logStart).Concat(requests.Skip(_requestsStart)).ToList();
-            }
-        }
+        protected System.Collections.Generic.List<string> Asked => PhoneHost.Log.Skip(_logStart).ToList();
 
         protected void OpenSales(string tile, string user = "sam", string password = "sam123")
         {
@@ -114,10 +105,7 @@ namespace DaltaLio.Tests
                 .Select(l => Descendants(Root(l)).OfType<ImageButton>().FirstOrDefault(b => (b.Source as FileImageSource)?.File == image))
                 .FirstOrDefault(b => b != null)) != null), Phone.Describe());
             Phone.Answers.Enqueue(remarks);
-            using (HostMainThread.Enter())
-            {
-                ((IButtonController)button).SendClicked();
-            }
+            MainThread.Invoke(() => ((IButtonController)button).SendClicked());
             Assert.True(Phone.WaitFor(() => !Phone.Describe().Contains(number)), Phone.Describe());
         }
 
@@ -140,8 +128,7 @@ namespace DaltaLio.Tests
         /// </summary>
         protected void PickDate(string field, DateTime date)
         {
-            using var main = HostMainThread.Enter();
-            Phone.Views().OfType<SalesCreateItemView>().First(v => v.ItemTitle == field).CustomDatePicker.Date = date;
+            MainThread.Invoke(() => Phone.Views().OfType<SalesCreateItemView>().First(v => v.ItemTitle == field).CustomDatePicker.Date = date);
         }
 
         /// <summary>
@@ -165,8 +152,7 @@ namespace DaltaLio.Tests
         /// </summary>
         protected void Pull()
         {
-            using var main = HostMainThread.Enter();
-            Phone.Views().OfType<RefreshView>().First().IsRefreshing = true;
+            MainThread.Invoke(() => Phone.Views().OfType<RefreshView>().First().IsRefreshing = true);
         }
 
         protected void PickCustomer(string name, string contact)
@@ -187,10 +173,7 @@ namespace DaltaLio.Tests
             foreach (var (code, qty) in lines)
             {
                 Assert.True(Phone.WaitFor(() => Phone.Views().OfType<Entry>().Any(e => (e.BindingContext as SalesOrderItemModel)?.ItemCode == code)));
-                using (HostMainThread.Enter())
-                {
-                    Phone.Views().OfType<Entry>().First(e => (e.BindingContext as SalesOrderItemModel)?.ItemCode == code).Text = qty.ToString();
-                }
+                MainThread.Invoke(() => Phone.Views().OfType<Entry>().First(e => (e.BindingContext as SalesOrderItemModel)?.ItemCode == code).Text = qty.ToString());
                 Row("ST#" + code);
             }
             Assert.True(Phone.Tap("ADD SELECTED"));

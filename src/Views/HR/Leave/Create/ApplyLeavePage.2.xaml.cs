@@ -201,7 +201,11 @@ namespace DaltaLio.Views.HR.Leave.Create
             IllnessField = CreatePickerField("Illness", "ic_illness.png", false, IllnessPicker, "SelectedIllness.Name", OnSelectIllness);
             fieldsStack.Children.Add(IllnessField);
 
-            fieldsStack.Children.Add(CreateEntryField("Relief Staff", "ic_user_2.png", "ReliefStaff", "Relief Staff"));
+            var reliefStaffField = CreateEntryField("Relief Staff", "ic_user_2.png", "ReliefStaff", "Relief Staff");
+            var reliefStaffTap = new TapGestureRecognizer();
+            reliefStaffTap.Tapped += ReliefStaffTapped;
+            reliefStaffField.GestureRecognizers.Add(reliefStaffTap);
+            fieldsStack.Children.Add(reliefStaffField);
 
             LeaveReasonPicker = CreateHiddenPicker("LeaveReasonPicker", "Leave Reasons", "LeaveReasons", "Name", "LeaveReason");
             ReasonField = CreatePickerField("Reason", "ic_pencil.png", false, LeaveReasonPicker, "LeaveReason.Name", OnSelectLeaveReason);
@@ -282,9 +286,8 @@ namespace DaltaLio.Views.HR.Leave.Create
 
         private static object GetResource(string key)
         {
-            // Throws KeyNotFoundException when the key is absent from the application resources,
-            // and the casts at the call sites fail if the stored value has another type.
-            return Application.Current.Resources[key];
+            // The casts at the call sites fail if the stored value has another type.
+            return Application.Current.Resources.TryGetValue(key, out var value) ? value : null;
         }
 
         private static Label CreateSmallGrayLabel(string text)
