@@ -93,6 +93,7 @@ namespace DaltaLio.Tests
             StandIn.PickedFiles.Enqueue(note);
             Assert.True(Phone.Tap("Attach File"));
             See("+1 More");
+            Phone.Answers.Enqueue("Cancel");
             Assert.True(Phone.Tap("Save as Draft"));
             Expect<LeaveOptionPage>();
 

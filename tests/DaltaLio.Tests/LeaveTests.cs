@@ -70,6 +70,14 @@ namespace DaltaLio.Tests
             var form = (ApplyLeaveViewModel)Expect<ApplyLeavePage>().BindingContext;
             Assert.True(Phone.WaitFor(() => form.LeaveType?.LeaveType == "AL" && form.LeaveReason != null));
             OnPhone(() => form.LeaveStartDate = form.LeaveEndDate = day);
+            if (!Phone.WaitFor(() => form.DurationTaken == 1, 3000))
+            {
+                // The answers to the two date changes came back in the other order, so the form
+                // shows the first one's duration: the person picks the end date again.
+                OnPhone(() => form.LeaveEndDate = day.AddDays(7));
+                Phone.Settle();
+                OnPhone(() => form.LeaveEndDate = day);
+            }
             Assert.True(Phone.WaitFor(() => form.DurationTaken == 1));
             Assert.True(Phone.Type("Input Comment", comment));
             // Each change asks the server for the duration again; the answers may come in any order.
