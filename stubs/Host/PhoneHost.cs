@@ -41,6 +41,13 @@ namespace DaltaLio.Host
 
         Page _shown;
 
+        static HostMainThread Main => HostMainThread.Current;
+
+        /// <summary>
+        /// Does the work on the phone's main thread, where the app does its own, and waits for it.
+        /// </summary>
+        public void Run(Action action) => Main.Run(action);
+
         public static void Record(string entry)
         {
             lock (log)
@@ -100,7 +107,8 @@ namespace DaltaLio.Host
 
             App.ScreenWidth = Device.Info.ScaledScreenSize.Width;
             App.ScreenHeight = Device.Info.ScaledScreenSize.Height;
-            host.App = new App(new HostDeviceOrientation());
+            Plugin.LocalNotification.NotificationCenter.Current.Reset();
+            host.App = Main.Run(() => new App(new HostDeviceOrientation()));
             return host;
         }
 
@@ -149,6 +157,8 @@ namespace DaltaLio.Host
         {
             get
             {
+                if (!Main.IsCurrent)
+                    return Main.Run(() => Shown);
                 var root = Application.Current?.MainPage;
                 if (root == null)
                     return null;
@@ -200,8 +210,11 @@ namespace DaltaLio.Host
             {
                 try
                 {
-                    _ = Shown;
-                    if (condition())
+                    if (Main.Run(() =>
+                    {
+                        _ = Shown;
+                        return condition();
+                    }))
                         return true;
                 }
                 catch (InvalidOperationException)
@@ -255,6 +268,8 @@ namespace DaltaLio.Host
         /// </summary>
         public List<Element> Views()
         {
+            if (!Main.IsCurrent)
+                return Main.Run(Views);
             var views = new List<Element>();
             var page = Shown;
             if (page != null)
@@ -306,6 +321,8 @@ namespace DaltaLio.Host
 
         public string Describe()
         {
+            if (!Main.IsCurrent)
+                return Main.Run(Describe);
             var page = Shown;
             if (page == null)
                 return "(no page)";
@@ -346,6 +363,8 @@ namespace DaltaLio.Host
         /// </summary>
         public bool Tap(string text)
         {
+            if (!Main.IsCurrent)
+                return Main.Run(() => Tap(text));
             var page = Shown;
             var toolbar = page?.ToolbarItems.FirstOrDefault(item => item.Text == text);
             if (toolbar != null)
@@ -402,6 +421,8 @@ namespace DaltaLio.Host
         /// </summary>
         public bool TapItem(int index)
         {
+            if (!Main.IsCurrent)
+                return Main.Run(() => TapItem(index));
             foreach (var element in Views())
             {
                 if (element is ListView list)
@@ -439,6 +460,8 @@ namespace DaltaLio.Host
         /// </summary>
         public bool Type(string key, string text)
         {
+            if (!Main.IsCurrent)
+                return Main.Run(() => Type(key, text));
             var fields = Views().Where(view => view is Entry || view is Editor).Cast<InputView>().ToList();
             var field = int.TryParse(key, out var index) ? fields.ElementAtOrDefault(index) : fields.FirstOrDefault(f => f.Placeholder == key);
             if (field == null)
@@ -453,6 +476,8 @@ namespace DaltaLio.Host
         /// </summary>
         public bool Pick(int pickerIndex, string itemText)
         {
+            if (!Main.IsCurrent)
+                return Main.Run(() => Pick(pickerIndex, itemText));
             var picker = Visible<Picker>().ElementAtOrDefault(pickerIndex);
             var index = picker?.Items.IndexOf(itemText) ?? -1;
             if (index < 0)
@@ -463,6 +488,8 @@ namespace DaltaLio.Host
 
         public bool SetDate(int datePickerIndex, DateTime date)
         {
+            if (!Main.IsCurrent)
+                return Main.Run(() => SetDate(datePickerIndex, date));
             var picker = Visible<DatePicker>().ElementAtOrDefault(datePickerIndex);
             if (picker == null)
                 return false;
@@ -476,6 +503,11 @@ namespace DaltaLio.Host
         /// </summary>
         public void Back()
         {
+            if (!Main.IsCurrent)
+            {
+                Main.Run(Back);
+                return;
+            }
             var page = Shown;
             if (page == null || page.SendBackButtonPressed())
                 return;
@@ -491,6 +523,8 @@ namespace DaltaLio.Host
         /// </summary>
         public bool Scan(string text)
         {
+            if (!Main.IsCurrent)
+                return Main.Run(() => Scan(text));
             if (!(Shown is Views.HR.Attendance.Clockin.QrCheckInPage scanner))
                 return false;
             scanner.OnScanResult(text);
@@ -502,6 +536,8 @@ namespace DaltaLio.Host
         /// </summary>
         public bool Menu(bool open = true)
         {
+            if (!Main.IsCurrent)
+                return Main.Run(() => Menu(open));
             if (Application.Current.MainPage is FlyoutPage flyout)
             {
                 flyout.IsPresented = open;

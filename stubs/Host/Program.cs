@@ -103,7 +103,7 @@ back | menu | close | scan <text> | answer <text> | file <path> | photo <path> |
                     var shown = NotificationCenter.Current.Shown.ElementAtOrDefault(int.Parse(rest));
                     if (shown == null)
                         return false;
-                    NotificationCenter.Current.Tap(shown);
+                    host.Run(() => NotificationCenter.Current.Tap(shown));
                     return true;
                 case "log":
                     foreach (var entry in PhoneHost.Log)

@@ -68,6 +68,19 @@ namespace Plugin.LocalNotification
             }
         }
 
+        /// <summary>
+        /// A new phone (stubs/Host) starts with nothing shown and only its own app listening.
+        /// </summary>
+        public void Reset()
+        {
+            NotificationReceived = null;
+            NotificationTapped = null;
+            lock (Shown)
+            {
+                Shown.Clear();
+            }
+        }
+
         public void Tap(NotificationRequest request)
         {
             NotificationTapped?.Invoke(new NotificationEventArgs { Request = request });

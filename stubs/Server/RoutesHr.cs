@@ -245,9 +245,12 @@ namespace DaltaLio.Server
         private static JsonObject ClaimType(Call c, string code) =>
             c.Store.T("claimTypes").FirstOrDefault(t => J.Is(t, "ClaimType", code) || J.Is(t, "Code", code) || J.S(t, "Id") == code);
 
+        // An advance claim asks for its budget amount; a normal one for its receipt amount.
+        private static decimal ClaimAmount(JsonObject r) => J.D(r, J.Is(r, "DisburseType", "Advance") ? "BudgetAmount" : "Amount");
+
         private static decimal Claimed(Call c, int uid, string type) =>
             c.Store.T("claim").Where(r => Docs.Owner(r) == uid && J.Is(r, "ClaimType", type) && J.Is(r, "ApprovalStatus", Docs.Approved) &&
-                (J.Dt(r, "ClaimDate") ?? DateTime.Today).Year == DateTime.Today.Year).Sum(r => J.D(r, "Amount"));
+                (J.Dt(r, "ClaimDate") ?? DateTime.Today).Year == DateTime.Today.Year).Sum(ClaimAmount);
 
         private static JsonObject ClaimSummaryType(Call c, JsonObject type)
         {
@@ -299,8 +302,10 @@ namespace DaltaLio.Server
         public static void PrepareClaim(Call c, JsonObject rec, Kind k)
         {
             var type = ClaimType(c, J.S(rec, "ClaimType")) ?? throw new ApiError(400, "Please choose a claim type.");
-            J.Set(rec, ("ClaimType", J.S(type, "ClaimType")), ("ClaimName", J.S(type, "ClaimName")), ("ClaimCategory", J.S(type, "ClaimCategory")),
-                ("ClaimCategoryName", J.S(c.Store.T("claimCategories").FirstOrDefault(x => J.Is(x, "Code", J.S(type, "ClaimCategory"))), "CategoryName")));
+            // The category goes by its name, as the form sends it, and ahead of ClaimName, from which the app builds its title.
+            var category = J.S(c.Store.T("claimCategories").FirstOrDefault(x => J.Is(x, "Code", J.S(type, "ClaimCategory"))), "CategoryName");
+            rec.Remove("ClaimName");
+            J.Set(rec, ("ClaimType", J.S(type, "ClaimType")), ("ClaimCategory", category), ("ClaimCategoryName", category), ("ClaimName", J.S(type, "ClaimName")));
             rec["ReceiptCurrency"] ??= J.S(c.Store.Settings, "Currency");
             if (J.Dt(rec, "ClaimDate") == null)
             {
@@ -310,8 +315,7 @@ namespace DaltaLio.Server
             var batch = c.Store.Find("batches", J.S(rec, "EmployeeClaimBatchControlId"));
             if (batch != null)
             {
-                J.Set(rec, ("BatchCode", J.S(batch, "Code")), ("ClaimBatchCode", J.S(batch, "Code")), ("BatchName", J.S(batch, "Name")),
-                    ("BudgetAmount", J.D(batch, "BudgetAmount")));
+                J.Set(rec, ("BatchCode", J.S(batch, "Code")), ("ClaimBatchCode", J.S(batch, "Code")), ("BatchName", J.S(batch, "Name")));
             }
             var project = c.Store.T("projects").FirstOrDefault(p => J.Is(p, "Code", J.S(rec, "Project")));
             if (project != null)
@@ -323,7 +327,7 @@ namespace DaltaLio.Server
             {
                 return;
             }
-            var amount = J.D(rec, "Amount");
+            var amount = ClaimAmount(rec);
             if (amount <= 0)
             {
                 throw new ApiError(400, "Please enter the claim amount.");
@@ -352,7 +356,7 @@ namespace DaltaLio.Server
             J.Set(v, ("EmployeeId", J.S(user, "Code")), ("EmployeeName", J.S(user, "Name")), ("Position", J.S(user, "Position")));
             var claims = c.Store.T("claim").Where(r => J.S(r, "EmployeeClaimBatchControlId") == J.S(batch, "Id")).ToList();
             v["ClaimList"] = new JsonArray(claims.Select(r => (JsonNode)Docs.View(c, Docs.K("claim"), r)).ToArray());
-            v["ClaimedAmount"] = claims.Where(r => !J.Is(r, "ApprovalStatus", Docs.Cancelled) && !J.Is(r, "ApprovalStatus", Docs.Rejected)).Sum(r => J.D(r, "Amount"));
+            v["ClaimedAmount"] = claims.Where(r => !J.Is(r, "ApprovalStatus", Docs.Cancelled) && !J.Is(r, "ApprovalStatus", Docs.Rejected)).Sum(ClaimAmount);
             return v;
         }
 
@@ -618,7 +622,7 @@ namespace DaltaLio.Server
             deductions.Add(("PCB Tax", J.D(pay, "Tax")));
             var others = c.Store.T("claim").Where(r => Docs.Owner(r) == c.Uid && J.Is(r, "ApprovalStatus", Docs.Approved) &&
                 J.Dt(r, "ApprovedDate") is DateTime d && d.Year == year && d.Month == month)
-                .Select(r => (Title: "Claim: " + J.S(r, "ClaimName"), Amount: J.D(r, "Amount"))).ToList();
+                .Select(r => (Title: "Claim: " + J.S(r, "ClaimName"), Amount: ClaimAmount(r))).ToList();
             JsonArray Lines(IEnumerable<(string Title, decimal Amount)> lines) =>
                 new(lines.Select(l => (JsonNode)J.Obj(("Title", l.Title), ("value", l.Amount))).ToArray());
             var net = gross - deductions.Sum(x => x.Amount) + others.Sum(x => x.Amount);

@@ -84,7 +84,7 @@ namespace DaltaLio.ViewModels.HR.Claim.Create
                 // it is.
                 if (SelectedClaimType != null && SelectedClaimType.IsUseUOMRate && SelectedClaimType.UOMRate != 0)
                 {
-                    ClaimModelObj.Amount = (value * SelectedClaimType.UOMRate);
+                    ClaimModelObj.TempAmount = (value * SelectedClaimType.UOMRate);
                 }
             }
         }

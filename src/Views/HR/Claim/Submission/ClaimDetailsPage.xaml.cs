@@ -31,7 +31,7 @@ namespace DaltaLio.Views.HR.Claim.Submission
             AttachmentCount.NavigateToAttachmentList += () => NavigateToAttachmentList();
             ApprovalContainer.ShowApprovalDetails += (isForCancellation) => NavigateToApprovalDetails(isForCancellation);
             // Reads ClaimModel when clicked, so the claim must already be loaded.
-            DraftButtons.SecondaryBtn.Clicked += async (sender, args) => await Navigation.PushAsync(new ApplyClaimPage(isMultipleClaim: false, IsFromDetails: true, claimId, viewModel.ClaimModel.ClaimType));
+            DraftButtons.SecondaryBtn.Clicked += async (sender, args) => await Navigation.PushAsync(new ApplyClaimPage(isMultipleClaim: false, IsFromDetails: true, claimId, viewModel.ClaimModel.ClaimType, viewModel.ClaimModel.EmployeeClaimBatchControlId));
         }
 
         public async void NavigateToAttachmentList() => await Navigation.PushAsync(new AttachmentListPage(viewModel.FileItems, false));

@@ -74,6 +74,8 @@ namespace DaltaLio.Views.HR.Claim.Create.BatchClaim
                 _canNavigate = false;
 
                 BatchClaimModel selectedItem = (BatchClaimModel)e.Item;
+                vm.EditingBatchModelIndex = e.ItemIndex;
+                vm.EditingBatchModel = selectedItem;
                 await Navigation.PushAsync(new ApplyBatchPage(selectedItem.Id));
 
                 _canNavigate = true;
