@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using DaltaLio.CustomRenderer;
@@ -40,13 +41,6 @@ namespace DaltaLio.Host
         public App App { get; private set; }
 
         Page _shown;
-
-        static HostMainThread Main => HostMainThread.Current;
-
-        /// <summary>
-        /// Does the work on the phone's main thread, where the app does its own, and waits for it.
-        /// </summary>
-        public void Run(Action action) => Main.Run(action);
 
         public static void Record(string entry)
         {
@@ -107,16 +101,21 @@ namespace DaltaLio.Host
 
             App.ScreenWidth = Device.Info.ScaledScreenSize.Width;
             App.ScreenHeight = Device.Info.ScaledScreenSize.Height;
-            Plugin.LocalNotification.NotificationCenter.Current.Reset();
-            host.App = Main.Run(() => new App(new HostDeviceOrientation()));
+            host.App = MainThread.Invoke(() => new App(new HostDeviceOrientation()));
             return host;
         }
 
+        /// <summary>
+        /// Switches the phone off: the app's process ends, and with it every subscription its pages
+        /// made, which would otherwise answer the next app's messages until collected.
+        /// </summary>
         public void Stop()
         {
             MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
             MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
             MessagingCenter.Unsubscribe<Page, PromptArguments>(this, Page.PromptSignalName);
+            typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            Plugin.LocalNotification.NotificationCenter.Current.Reset();
         }
 
         string NextAnswer()
@@ -157,8 +156,8 @@ namespace DaltaLio.Host
         {
             get
             {
-                if (!Main.IsCurrent)
-                    return Main.Run(() => Shown);
+                if (!MainThread.IsCurrent)
+                    return MainThread.Invoke(() => Shown);
                 var root = Application.Current?.MainPage;
                 if (root == null)
                     return null;
@@ -210,7 +209,7 @@ namespace DaltaLio.Host
             {
                 try
                 {
-                    if (Main.Run(() =>
+                    if (MainThread.Invoke(() =>
                     {
                         _ = Shown;
                         return condition();
@@ -268,8 +267,8 @@ namespace DaltaLio.Host
         /// </summary>
         public List<Element> Views()
         {
-            if (!Main.IsCurrent)
-                return Main.Run(Views);
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Views());
             var views = new List<Element>();
             var page = Shown;
             if (page != null)
@@ -315,14 +314,16 @@ namespace DaltaLio.Host
                 content = cell.View;
             if (content is TextCell textCell)
                 content = new Label { Text = textCell.Text };
+            // Parented to the list as a platform's item views are, so they reach the page's navigation.
+            content.Parent = container as Element;
             content.BindingContext = item;
             return content;
         }
 
         public string Describe()
         {
-            if (!Main.IsCurrent)
-                return Main.Run(Describe);
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Describe());
             var page = Shown;
             if (page == null)
                 return "(no page)";
@@ -357,16 +358,16 @@ namespace DaltaLio.Host
         }
 
         /// <summary>
-        /// Taps what shows the text: a toolbar item, a button, the nearest tappable view around a
-        /// label, an image showing that file, or a view of that x:Name or ClassId. False when
-        /// nothing on the screen shows it.
+        /// Taps what shows the text: a toolbar item (by text or icon file), a button, the nearest
+        /// tappable view around a label, an image showing that file, or a view of that x:Name or
+        /// ClassId. False when nothing on the screen shows it.
         /// </summary>
         public bool Tap(string text)
         {
-            if (!Main.IsCurrent)
-                return Main.Run(() => Tap(text));
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Tap(text));
             var page = Shown;
-            var toolbar = page?.ToolbarItems.FirstOrDefault(item => item.Text == text);
+            var toolbar = page?.ToolbarItems.FirstOrDefault(item => item.Text == text || (item.IconImageSource as FileImageSource)?.File == text);
             if (toolbar != null)
             {
                 ((IMenuItemController)toolbar).Activate();
@@ -375,7 +376,7 @@ namespace DaltaLio.Host
             var views = Views();
             foreach (var element in views)
             {
-                if (element is Button button && button.Text == text)
+                if (element is Button button && (button.Text == text || (button.ImageSource as FileImageSource)?.File == text))
                 {
                     ((IButtonController)button).SendClicked();
                     return true;
@@ -421,8 +422,8 @@ namespace DaltaLio.Host
         /// </summary>
         public bool TapItem(int index)
         {
-            if (!Main.IsCurrent)
-                return Main.Run(() => TapItem(index));
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => TapItem(index));
             foreach (var element in Views())
             {
                 if (element is ListView list)
@@ -460,8 +461,8 @@ namespace DaltaLio.Host
         /// </summary>
         public bool Type(string key, string text)
         {
-            if (!Main.IsCurrent)
-                return Main.Run(() => Type(key, text));
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Type(key, text));
             var fields = Views().Where(view => view is Entry || view is Editor).Cast<InputView>().ToList();
             var field = int.TryParse(key, out var index) ? fields.ElementAtOrDefault(index) : fields.FirstOrDefault(f => f.Placeholder == key);
             if (field == null)
@@ -476,8 +477,8 @@ namespace DaltaLio.Host
         /// </summary>
         public bool Pick(int pickerIndex, string itemText)
         {
-            if (!Main.IsCurrent)
-                return Main.Run(() => Pick(pickerIndex, itemText));
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Pick(pickerIndex, itemText));
             var picker = Visible<Picker>().ElementAtOrDefault(pickerIndex);
             var index = picker?.Items.IndexOf(itemText) ?? -1;
             if (index < 0)
@@ -488,8 +489,8 @@ namespace DaltaLio.Host
 
         public bool SetDate(int datePickerIndex, DateTime date)
         {
-            if (!Main.IsCurrent)
-                return Main.Run(() => SetDate(datePickerIndex, date));
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => SetDate(datePickerIndex, date));
             var picker = Visible<DatePicker>().ElementAtOrDefault(datePickerIndex);
             if (picker == null)
                 return false;
@@ -503,9 +504,9 @@ namespace DaltaLio.Host
         /// </summary>
         public void Back()
         {
-            if (!Main.IsCurrent)
+            if (!MainThread.IsCurrent)
             {
-                Main.Run(Back);
+                MainThread.Invoke(() => Back());
                 return;
             }
             var page = Shown;
@@ -523,8 +524,8 @@ namespace DaltaLio.Host
         /// </summary>
         public bool Scan(string text)
         {
-            if (!Main.IsCurrent)
-                return Main.Run(() => Scan(text));
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Scan(text));
             if (!(Shown is Views.HR.Attendance.Clockin.QrCheckInPage scanner))
                 return false;
             scanner.OnScanResult(text);
@@ -536,8 +537,8 @@ namespace DaltaLio.Host
         /// </summary>
         public bool Menu(bool open = true)
         {
-            if (!Main.IsCurrent)
-                return Main.Run(() => Menu(open));
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Menu(open));
             if (Application.Current.MainPage is FlyoutPage flyout)
             {
                 flyout.IsPresented = open;

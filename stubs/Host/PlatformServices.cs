@@ -4,7 +4,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Net.Http;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -18,19 +17,13 @@ namespace DaltaLio.Host
     {
         static readonly HttpClient http = new HttpClient();
 
-        public bool IsInvokeRequired => !HostMainThread.Current.IsCurrent;
+        public bool IsInvokeRequired => !MainThread.IsCurrent;
 
         public OSAppTheme RequestedTheme => OSAppTheme.Light;
 
         public string RuntimePlatform => Device.Android;
 
-        public void BeginInvokeOnMainThread(Action action)
-        {
-            if (HostMainThread.Current.IsCurrent)
-                action();
-            else
-                HostMainThread.Current.Post(_ => action(), null);
-        }
+        public void BeginInvokeOnMainThread(Action action) => MainThread.Post(action);
 
         public Ticker CreateTicker() => new HostTicker();
 
@@ -58,22 +51,18 @@ namespace DaltaLio.Host
 
         public Task<System.IO.Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => http.GetStreamAsync(uri, cancellationToken);
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("No isolated storage on the console host.");
+        public IIsolatedStorageFile GetUserStoreForApplication() => new HostStorage();
 
         public void OpenUriAction(Uri uri) => PhoneHost.Record("open uri " + uri);
 
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {
             Timer timer = null;
-            var stopped = false;
-            timer = new Timer(_ => HostMainThread.Current.Post(__ =>
+            timer = new Timer(_ => MainThread.Post(() =>
             {
-                if (!stopped && !callback())
-                {
-                    stopped = true;
+                if (!callback())
                     timer.Dispose();
-                }
-            }, null), null, interval, interval);
+            }), null, interval, interval);
         }
 
         public void QuitApplication() => PhoneHost.Record("quit");
@@ -81,66 +70,94 @@ namespace DaltaLio.Host
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(100, 40));
     }
 
-    /// <summary>
-    /// The phone's main thread: it runs what is posted to it one at a time, in order, and is the
-    /// context the app's awaits come back to, as on a device. Run does the work there and waits.
-    /// </summary>
-    public class HostMainThread : SynchronizationContext
+    // The app's isolated storage (image caches): a folder in the data folder.
+    class HostStorage : IIsolatedStorageFile
     {
-        public static readonly HostMainThread Current = new HostMainThread();
+        static string Full(string path) => System.IO.Path.Combine(PhoneHost.DataFolder, "storage", path);
 
-        readonly BlockingCollection<Action> _work = new BlockingCollection<Action>();
-        readonly Thread _thread;
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(System.IO.Directory.CreateDirectory(Full(path)));
 
-        HostMainThread()
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(System.IO.Directory.Exists(Full(path)));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(System.IO.File.Exists(Full(path)));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult((DateTimeOffset)System.IO.File.GetLastWriteTime(Full(path)));
+
+        public Task<System.IO.Stream> OpenFileAsync(string path, System.IO.FileMode mode, System.IO.FileAccess access) =>
+            Task.FromResult<System.IO.Stream>(System.IO.File.Open(Full(path), mode, access));
+
+        public Task<System.IO.Stream> OpenFileAsync(string path, System.IO.FileMode mode, System.IO.FileAccess access, System.IO.FileShare share) =>
+            Task.FromResult<System.IO.Stream>(System.IO.File.Open(Full(path), mode, access, share));
+    }
+
+    /// <summary>
+    /// The phone's main thread: one thread runs the app's UI work in turn, as a platform's message
+    /// loop does. What the app posts to it, timers and the continuations of its awaits run there
+    /// after the work at hand; the person's actions run there too.
+    /// </summary>
+    public static class MainThread
+    {
+        static readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
+        static readonly Thread thread = Start();
+
+        public static bool IsCurrent => Thread.CurrentThread == thread;
+
+        public static void Post(Action action) => queue.Add(action);
+
+        public static T Invoke<T>(Func<T> func)
         {
-            _thread = new Thread(() =>
+            if (IsCurrent)
+                return func();
+            var done = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
+            Post(() =>
             {
-                SetSynchronizationContext(this);
-                foreach (var work in _work.GetConsumingEnumerable())
-                    work();
-            }) { IsBackground = true, Name = "main" };
-            _thread.Start();
+                try
+                {
+                    done.SetResult(func());
+                }
+                catch (Exception e)
+                {
+                    done.SetException(e);
+                }
+            });
+            return done.Task.GetAwaiter().GetResult();
         }
 
-        public bool IsCurrent => Thread.CurrentThread == _thread;
-
-        public override SynchronizationContext CreateCopy() => this;
-
-        public override void Post(SendOrPostCallback d, object state) => _work.Add(() => d(state));
-
-        public override void Send(SendOrPostCallback d, object state) => Run(() => d(state));
-
-        public void Run(Action action) => Run(() =>
+        public static void Invoke(Action action) => Invoke(() =>
         {
             action();
             return true;
         });
 
-        public T Run<T>(Func<T> func)
+        static Thread Start()
         {
-            if (IsCurrent)
-                return func();
-            var result = default(T);
-            ExceptionDispatchInfo error = null;
-            using (var done = new ManualResetEventSlim())
+            var loop = new Thread(() =>
             {
-                _work.Add(() =>
+                SynchronizationContext.SetSynchronizationContext(new MainThreadContext());
+                foreach (var action in queue.GetConsumingEnumerable())
                 {
                     try
                     {
-                        result = func();
+                        action();
                     }
                     catch (Exception e)
                     {
-                        error = ExceptionDispatchInfo.Capture(e);
+                        // What an async void handler throws: the app on a phone would stop here.
+                        PhoneHost.Record("crash " + e);
                     }
-                    done.Set();
-                });
-                done.Wait();
-            }
-            error?.Throw();
-            return result;
+                }
+            }) { IsBackground = true, Name = "main" };
+            loop.Start();
+            return loop;
+        }
+
+        class MainThreadContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) => MainThread.Post(() => d(state));
+
+            public override void Send(SendOrPostCallback d, object state) => Invoke(() => d(state));
+
+            public override SynchronizationContext CreateCopy() => this;
         }
     }
 
@@ -150,7 +167,7 @@ namespace DaltaLio.Host
 
         protected override void EnableTimer()
         {
-            _timer = new Timer(_ => HostMainThread.Current.Post(__ => SendSignals(), null), null, 0, 16);
+            _timer = new Timer(_ => MainThread.Post(() => SendSignals()), null, 0, 16);
         }
 
         protected override void DisableTimer()

@@ -40,7 +40,7 @@ namespace DaltaLio.Tests
             var name = "Batch " + Guid.NewGuid().ToString("N").Substring(0, 6);
             Assert.True(Phone.Tap("Claim Batch Control"));
             var list = Expect<BatchClaimListPage>();
-            Phone.Run(() => ((IMenuItemController)list.ToolbarItems[0]).Activate());
+            MainThread.Invoke(() => ((IMenuItemController)list.ToolbarItems[0]).Activate());
             Expect<ApplyBatchPage>();
             Phone.Type("0", name);
             Phone.Type("1", budget);
@@ -72,7 +72,7 @@ namespace DaltaLio.Tests
         {
             var view = form.FindByName<Picker>(picker);
             Assert.True(Phone.WaitFor(() => view.Items.Contains(item)), picker + ": " + string.Join(", ", view.Items));
-            Phone.Run(() => view.SelectedIndex = view.Items.IndexOf(item));
+            MainThread.Invoke(() => view.SelectedIndex = view.Items.IndexOf(item));
             Phone.Settle();
         }
 
@@ -183,7 +183,7 @@ namespace DaltaLio.Tests
             Choose(form, "ReasonPicker", "Client meeting");
             Assert.True(Phone.WaitFor(() => form.vm.GroupApprovers.Count == 1));
             var verifier = form.vm.GroupApprovers[0];
-            Phone.Run(() => verifier.SelectedUserApprover = verifier.ApproverList.First(a => a.Name == "Alex Tan"));
+            MainThread.Invoke(() => verifier.SelectedUserApprover = verifier.ApproverList.First(a => a.Name == "Alex Tan"));
             Assert.True(Phone.Tap("Submit"));
 
             Expect<ApplyClaimWithBatchPage>();
@@ -258,7 +258,7 @@ namespace DaltaLio.Tests
             OpenClaims();
             var draft = Parking("64.2", "Save as Draft");
 
-            Phone.Run(() => NotificationCenter.Current.Tap(new NotificationRequest { ReturningData = draft.Id + "<!!>2" }));
+            MainThread.Invoke(() => NotificationCenter.Current.Tap(new NotificationRequest { ReturningData = draft.Id + "<!!>2" }));
             Expect<ClaimDetailsPage>();
             See("Draft");
             See("64.20");
@@ -272,7 +272,7 @@ namespace DaltaLio.Tests
         {
             OpenClaims();
             var draft = Parking("18.9", "Save as Draft");
-            Phone.Run(() => NotificationCenter.Current.Tap(new NotificationRequest { ReturningData = draft.Id + "<!!>2" }));
+            MainThread.Invoke(() => NotificationCenter.Current.Tap(new NotificationRequest { ReturningData = draft.Id + "<!!>2" }));
             Expect<ClaimDetailsPage>();
             Assert.True(Phone.Tap("Edit Draft"));
             Expect<ApplyClaimPage>();
@@ -304,7 +304,7 @@ namespace DaltaLio.Tests
             var approve = Phone.Views().OfType<ImageButton>().First(b => (b.Source as FileImageSource)?.File == "act_approve.png" &&
                 ((ClaimApprovalStatusModel)b.BindingContext).ClaimDetails.Amount == 51.7m);
             Phone.Answers.Enqueue("Receipt checked");
-            Phone.Run(() => ((IButtonController)approve).SendClicked());
+            MainThread.Invoke(() => ((IButtonController)approve).SendClicked());
             SeeAlert("Claim approved.");
             Assert.True(Phone.WaitFor(() => !Phone.Describe().Contains("51.70")), Phone.Describe());
 
@@ -391,7 +391,7 @@ namespace DaltaLio.Tests
             Choose(form, "ClaimTypePicker", "Mileage");
             var mileage = form.FindByName<HRCreateItemView>("MileageField");
             var entry = Phone.Views().OfType<Entry>().First(e => Within(e, mileage));
-            Phone.Run(() => entry.Text = "120");
+            MainThread.Invoke(() => entry.Text = "120");
             See("72");
             Assert.True(Phone.Tap("Submit"));
             Expect<ApplyClaimWithBatchPage>();
