@@ -21,6 +21,8 @@ namespace DaltaLio.Tests
     /// </summary>
     public class ClaimTests : AppTest
     {
+        int _logMark;
+
         void OpenClaims(string user = "sam", string password = "sam123")
         {
             if (Phone != null)
@@ -28,6 +30,7 @@ namespace DaltaLio.Tests
                 Phone.Stop();
                 Start();
             }
+            _logMark = PhoneHost.Log.Count;
             LogIn(user, password);
             Phone.Menu();
             Assert.True(Phone.Tap("Claim"));
@@ -39,8 +42,8 @@ namespace DaltaLio.Tests
         {
             var name = "Batch " + Guid.NewGuid().ToString("N").Substring(0, 6);
             Assert.True(Phone.Tap("Claim Batch Control"));
-            var list = Expect<BatchClaimListPage>();
-            MainThread.Invoke(() => ((IMenuItemController)list.ToolbarItems[0]).Activate());
+            Expect<BatchClaimListPage>();
+            Assert.True(Phone.Tap("ic_top_add.png"));
             Expect<ApplyBatchPage>();
             Phone.Type("0", name);
             Phone.Type("1", budget);
@@ -94,7 +97,7 @@ namespace DaltaLio.Tests
         }
 
         // An outpatient claim with its clinic, illness, receipt and a picked file.
-        ApplyClaimAccordionView Outpatient(string amount)
+        void Outpatient(string amount)
         {
             var form = NewClaim();
             Fill(form, "Medical", "Outpatient", amount);
@@ -106,7 +109,6 @@ namespace DaltaLio.Tests
             Xamarin.Essentials.StandIn.PickedFiles.Enqueue(file);
             Assert.True(Phone.Tap("Attach File"));
             See("receipt.pdf");
-            return form;
         }
 
         T Item<T>(Func<T, bool> which)
@@ -136,7 +138,7 @@ namespace DaltaLio.Tests
 
         void SeeAlert(string text)
         {
-            Assert.True(Phone.WaitFor(() => PhoneHost.Log.Any(l => l.StartsWith("alert") && l.Contains(text))), string.Join("\n", PhoneHost.Log));
+            Assert.True(Phone.WaitFor(() => PhoneHost.Log.Skip(_logMark).Any(l => l.StartsWith("alert") && l.Contains(text))), string.Join("\n", PhoneHost.Log));
         }
 
         [Fact]
