@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using DaltaLio.CustomRenderer;
@@ -197,10 +198,21 @@ namespace DaltaLio.Host
             }
         }
 
+        static readonly ConditionalWeakTable<NavigationPage, object> stacks = new ConditionalWeakTable<NavigationPage, object>();
+
         static void Enable(Element element)
         {
             if (element is VisualElement visual)
                 visual.IsPlatformEnabled = true;
+            // A platform finishes a pop on its main thread after the work at hand, so the code that
+            // popped a page still navigates its stack (e.g. removes itself, then pushes the next page).
+            if (element is NavigationPage navigation && stacks.TryAdd(navigation, null))
+                ((INavigationPageController)navigation).PopRequested += (sender, args) =>
+                {
+                    var popped = new System.Threading.Tasks.TaskCompletionSource<bool>();
+                    MainThread.Post(() => popped.SetResult(true));
+                    args.Task = popped.Task;
+                };
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
                 Enable(child);
         }
