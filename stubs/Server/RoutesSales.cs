@@ -334,6 +334,8 @@ namespace DaltaLio.Server
 
         public static void DecorateSales(Call c, JsonObject v, Kind k)
         {
+            // IsDraft only asks a request to keep the document a draft; its state is its Status.
+            v.Remove("IsDraft");
             if (k.Name != "salesorder")
             {
                 return;

@@ -1,0 +1,152 @@
+using System;
+using System.Collections;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json.Nodes;
+using DaltaLio.Models.BusinessPartner.BusinessPartnerModel;
+using DaltaLio.Models.Common;
+using DaltaLio.Models.Sales.SalesOrder;
+using DaltaLio.Views.Sales;
+using DaltaLio.Views.Sales.SalesItems;
+using Xamarin.Forms;
+using Xunit;
+using static DaltaLio.Helpers.Enums.CustomerEnum;
+
+namespace DaltaLio.Tests
+{
+    /// <summary>
+    /// Helpers for the sales document tests (delivery orders, invoices, proforma invoices, credit
+    /// notes, purchase requisitions): the Sales home tiles, the customer and item pickers of the
+    /// create pages, and the backend's own routes for the other person's part of a job.
+    /// </summary>
+    public abstract class SalesDocumentTest : AppTest
+    {
+        static readonly HttpClient http = new HttpClient();
+
+        /// <summary>
+        /// Calls the backend as the user (password user + "123") and returns the envelope's data.
+        /// </summary>
+        protected static JsonNode Api(string user, string method, string path, string body = null)
+        {
+            var login = Send(null, "POST", "/auth/login", $"{{\"username\":\"{user}\",\"password\":\"{user}123\",\"database\":\"SelsaVik\"}}");
+            return Send(login["authToken"].ToString(), method, path, body);
+        }
+
+        static JsonNode Send(string token, string method, string path, string body)
+        {
+            var request = new HttpRequestMessage(new HttpMethod(method), ServerUrl + path);
+            if (token != null)
+                request.Headers.Add("Authorization", "Bearer " + token);
+            if (body != null)
+                request.Content = new StringContent(body, Encoding.UTF8, "application/json");
+            var reply = JsonNode.Parse(http.SendAsync(request).Result.Content.ReadAsStringAsync().Result);
+            Assert.True((bool)reply["success"], reply["message"]?.ToString());
+            return reply["data"];
+        }
+
+        /// <summary>
+        /// Adds a sales document as the user through the backend (a draft, or submitted), with
+        /// item lines of item code and quantity.
+        /// </summary>
+        protected static JsonNode NewDoc(string user, string path, bool draft, params (string Item, int Qty)[] lines)
+        {
+            var items = string.Join(",", lines.Select(l => $"{{\"ItemCode\":\"{l.Item}\",\"Qty\":{l.Qty}}}"));
+            return Api(user, "POST", path, $"{{\"CardCode\":\"C0001\",\"IsDraft\":{(draft ? "true" : "false")},\"DocItems\":[{items}]}}");
+        }
+
+        /// <summary>
+        /// The approver answers the pending approval of the document through the backend.
+        /// </summary>
+        protected static void Decide(string approver, string segment, JsonNode doc, string action = "approve")
+        {
+            var rows = Api(approver, "GET", $"/ess/approval/{segment}/self")["results"].AsArray();
+            var row = rows.First(r => r["DocId"].ToString() == doc["Id"].ToString());
+            Api(approver, "PUT", $"/ess/approval/{row["Id"]}/{action}", "{\"remarks\":\"ok\"}");
+        }
+
+        /// <summary>
+        /// Signs in to the SELSAVIK build and opens a Sales home tile (by its image) from the side menu.
+        /// </summary>
+        protected void OpenSales(string user, string tileImage)
+        {
+            LogIn(user, user + "123", CustomerEnumType.SELSAVIK);
+            Phone.Menu();
+            Assert.True(Phone.Tap("Sales"));
+            Expect<SalesHomePage>();
+            Assert.True(Phone.Tap(tileImage));
+            Phone.Settle();
+        }
+
+        protected void Tap(string text)
+        {
+            Assert.True(Phone.Tap(text), text + "\n" + Phone.Describe());
+            Phone.Settle();
+        }
+
+        /// <summary>
+        /// Taps the row of the first list on the screen whose item matches.
+        /// </summary>
+        protected void TapItemWhere<T>(Func<T, bool> match)
+        {
+            Assert.True(Phone.WaitFor(() => Index(match) >= 0), Phone.Describe());
+            Assert.True(Phone.TapItem(Index(match)));
+            Phone.Settle();
+        }
+
+        /// <summary>
+        /// Opens the more-options menu of the shown page (its toolbar item) and taps the entry.
+        /// </summary>
+        protected void Choose(string menuTitle)
+        {
+            Tap("");
+            var list = Phone.Views().OfType<ListView>().First(l => l.ItemsSource is IEnumerable items &&
+                items.OfType<NavigationMenuModel>().Any(m => m.MenuTitle == menuTitle));
+            var index = list.ItemsSource.Cast<NavigationMenuModel>().ToList().FindIndex(m => m.MenuTitle == menuTitle);
+            list.NotifyRowTapped(index, new TextCell { BindingContext = list.ItemsSource.Cast<object>().ElementAt(index) });
+            Phone.Settle();
+        }
+
+        int Index<T>(Func<T, bool> match)
+        {
+            var list = Phone.Views().OfType<ListView>().FirstOrDefault();
+            return list?.ItemsSource?.Cast<object>().ToList().FindIndex(item => item is T t && match(t)) ?? -1;
+        }
+
+        /// <summary>
+        /// From a document option page: My Submission, the month of the document, then the document.
+        /// </summary>
+        protected void OpenSubmitted<T>(JsonNode doc) where T : SalesOrderModel
+        {
+            var date = DateTime.Parse(doc["DocDate"].ToString());
+            Tap("My Submission");
+            TapItemWhere<SalesOrderMonthModel>(m => m.Month == date.Month && m.Year == date.Year);
+            TapItemWhere<T>(d => d.Id == doc["Id"].ToString());
+        }
+
+        /// <summary>
+        /// On a sales create page: chooses the customer from the customer list.
+        /// </summary>
+        protected void PickCustomer(string cardCode)
+        {
+            Tap("Customer Code / Name*");
+            Expect<CustomerListPage>();
+            TapItemWhere<BusinessPartnerModel>(bp => bp.CardCode == cardCode);
+        }
+
+        /// <summary>
+        /// On a sales create page: ticks the item rows of the item list with their quantities.
+        /// </summary>
+        protected void AddItems(params (int Row, int Qty)[] lines)
+        {
+            Tap("Create New Item");
+            Expect<SalesItemsListPage>();
+            foreach (var (row, qty) in lines)
+            {
+                Assert.True(Phone.TapItem(row));
+                Assert.True(Phone.Type((row + 1).ToString(), qty.ToString()));
+            }
+            Tap("ADD SELECTED");
+        }
+    }
+}
