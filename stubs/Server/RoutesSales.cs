@@ -67,7 +67,7 @@ namespace DaltaLio.Server
             foreach (var (path, name) in SalesDocs)
             {
                 var kind = Docs.K(name);
-                app.Get(path, c => Docs.List(c, kind));
+                app.Get(path, c => string.IsNullOrEmpty(c.Q("bpcode")) ? Docs.List(c, kind) : ForPartner(c, kind));
                 app.Get(path + "/monthly", c => Monthly(c, kind));
                 app.Post(path, c => Docs.Create(c, kind));
                 app.Get(path + "/{id}", c => Docs.Get(c, kind));
@@ -334,7 +334,7 @@ namespace DaltaLio.Server
 
         public static void DecorateSales(Call c, JsonObject v, Kind k)
         {
-            // IsDraft only asks a request to keep the document a draft; its state is its Status.
+            // IsDraft is only the request's wish (save or submit); the status tells a draft.
             v.Remove("IsDraft");
             if (k.Name != "salesorder")
             {
@@ -360,6 +360,12 @@ namespace DaltaLio.Server
                 v["docStatus"] = open ? "OPEN" : "CLOSED";
             }
         }
+
+        // GET /x?bpcode=: the caller's approved documents of that customer (the proforma invoices an
+        // invoice takes its prepayment from).
+        private static object ForPartner(Call c, Kind k) =>
+            Api.Page(c, Docs.Mine(c, k).Where(r => J.Is(r, "CardCode", c.Q("bpcode")) && J.Is(r, k.Status, Docs.Approved))
+                .OrderByDescending(r => J.I(r, "Id")).Select(r => Docs.View(c, k, r)));
 
         // GET /x/monthly: the caller's documents (after the query's filters) counted per month of their
         // document date, newest month first (SalesOrderMonthModel).

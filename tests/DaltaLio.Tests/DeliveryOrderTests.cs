@@ -158,8 +158,6 @@ namespace DaltaLio.Tests
             OpenSales("jordan", Tile);
             Tap("My Approval");
             Expect<DeliveryOrderApprovalPage>();
-            Assert.True(Phone.SetDate(0, DateTime.Today.AddMonths(-1)));
-            Phone.Settle();
             Phone.Answers.Enqueue("Not needed");
             Tap("act_reject.png");
             TapItemWhere<DeliveryOrderApprovalModel>(a => a.OrderDetails.Id == first["Id"].ToString());

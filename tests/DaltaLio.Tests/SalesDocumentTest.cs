@@ -107,6 +107,21 @@ namespace DaltaLio.Tests
             Phone.Settle();
         }
 
+        /// <summary>
+        /// Types into the entry of the list row whose item matches.
+        /// </summary>
+        protected void TypeInRow<T>(Func<T, bool> match, string text)
+        {
+            Phone.Views().OfType<Entry>().First(e => e.BindingContext is T t && match(t)).Text = text;
+            Phone.Settle();
+        }
+
+        /// <summary>
+        /// The amount as the sales pages show it: currency and two decimals.
+        /// </summary>
+        protected static string Money(JsonNode doc, string field = "TotalAmount") =>
+            doc["Currency"] + " " + ((decimal)doc[field]).ToString("N2", System.Globalization.CultureInfo.InvariantCulture);
+
         int Index<T>(Func<T, bool> match)
         {
             var list = Phone.Views().OfType<ListView>().FirstOrDefault();

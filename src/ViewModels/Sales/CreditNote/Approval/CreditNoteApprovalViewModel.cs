@@ -18,6 +18,7 @@ namespace DaltaLio.ViewModels.Sales.CreditNote.Approval
         public CreditNoteApprovalViewModel(DateTime? startFilterDate)
         {
             _creditNoteRepository = new CreditNoteRepository();
+            SetStartDateTime(startFilterDate);
         }
 
         /// <summary>

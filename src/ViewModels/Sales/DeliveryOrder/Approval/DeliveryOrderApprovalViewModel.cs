@@ -18,6 +18,7 @@ namespace DaltaLio.ViewModels.Sales.DeliveryOrder.Approval
         public DeliveryOrderApprovalViewModel(DateTime? startFilterDate)
         {
             _deliveryOrderRepository = new Repository.Sales.DeliveryOrderRepository();
+            SetStartDateTime(startFilterDate);
         }
 
         #region Functions Override

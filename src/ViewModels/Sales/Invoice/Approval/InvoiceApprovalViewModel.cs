@@ -20,6 +20,7 @@ namespace DaltaLio.ViewModels.Sales.Invoice.Approval
         public InvoiceApprovalViewModel(DateTime? startFilterDate)
         {
             _invoiceRepository = new InvoiceRepository();
+            SetStartDateTime(startFilterDate);
         }
 
         /// <summary>

@@ -23,6 +23,7 @@ namespace DaltaLio.ViewModels.Sales.ProfomaInvoice.Approval
         public ProfomaInvoiceApprovalViewModel(DateTime? startFilterDate)
         {
             _profomaInvoiceRepository = new ProfomaInvoiceRepository();
+            SetStartDateTime(startFilterDate);
         }
 
         public void DeleteItem(string approvalId)

@@ -20,6 +20,7 @@ namespace DaltaLio.ViewModels.Sales.PurchaseRequisition.Approval
         public PurchaseRequisitionApprovalViewModel(DateTime? startFilterDate)
         {
             _purchaseRequisitionRepository = new PurchaseRequisitionRepository();
+            SetStartDateTime(startFilterDate);
         }
 
         public void DeleteItem(string approvalId)

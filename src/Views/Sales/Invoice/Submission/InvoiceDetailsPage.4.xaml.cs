@@ -71,7 +71,7 @@ namespace DaltaLio.Views.Sales.Invoice.Submission
                     { ViewModel.OnDeleteApplication(); }
                     break;
 
-                case DaltaLio.Helpers.Enums.NavigationMenuEnum.MoreOptionsKeyEnum.CANCEL_DELIVERY_ORDER:
+                case DaltaLio.Helpers.Enums.NavigationMenuEnum.MoreOptionsKeyEnum.CANCEL_SALES_INVOICE:
                     if (await DisplayAlert("Cancel Application", "Are you sure to cancel this application?", "OK", "CANCEL"))
                         { ViewModel.OnCancelApplication(); }
                     break;

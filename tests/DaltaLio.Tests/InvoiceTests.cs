@@ -1,0 +1,195 @@
+using System;
+using System.Linq;
+using DaltaLio.Models.Sales.Invoice;
+using DaltaLio.Models.Sales.ProfomaInvoice;
+using DaltaLio.Models.Sales.SalesOrder;
+using DaltaLio.Views.Sales.CreditNote.Create;
+using DaltaLio.Views.Sales.Invoice;
+using DaltaLio.Views.Sales.Invoice.Approval;
+using DaltaLio.Views.Sales.Invoice.Create;
+using DaltaLio.Views.Sales.Invoice.Submission;
+using DaltaLio.Views.Sales.ProfomaInvoice.Selection;
+using Xunit;
+
+namespace DaltaLio.Tests
+{
+    public class InvoiceTests : SalesDocumentTest
+    {
+        const string Tile = "ic_sales_invoice_2x.png";
+
+        [Fact]
+        public void AnInvoiceIsCreatedWithItsLinesAndSubmitted()
+        {
+            OpenSales("sam", Tile);
+            Tap("Create Invoice");
+            Expect<CreateInvoicePage>();
+            PickCustomer("C0002");
+            AddItems((3, 2));
+            Phone.Answers.Enqueue("Cancel");
+            Tap("Submit");
+
+            Expect<InvoiceOptionPage>();
+            var doc = Api("sam", "GET", "/invoices")["results"][0];
+            Assert.Equal("P", doc["Status"].ToString());
+            Assert.Equal("C0002", doc["CardCode"].ToString());
+            OpenSubmitted<InvoiceModel>(doc);
+            Expect<InvoiceDetailsPage>();
+            See(Money(doc));
+            See("Desk lamp LED");
+        }
+
+        [Fact]
+        public void ProformaInvoicesPaidAheadAreTakenOffTheAmountToPay()
+        {
+            var proforma = Api("sam", "POST", "/proformainvoices", "{\"CardCode\":\"C0003\",\"DocItems\":[{\"ItemCode\":\"A100\",\"Qty\":1}]}");
+            Decide("jordan", "proformainvoices", proforma);
+            OpenSales("sam", Tile);
+            Tap("Create Invoice");
+            PickCustomer("C0003");
+            AddItems((0, 2));
+            See("SGD 800.00");
+            Tap("Proforma Invoices >");
+            Expect<ProformaInvoiceSelectPage>();
+            TapItemWhere<ProformaInvoiceModel>(p => p.Id == proforma["Id"].ToString());
+            TypeInRow<ProformaInvoiceModel>(p => p.Id == proforma["Id"].ToString(), "100");
+            Tap("OK");
+
+            Expect<CreateInvoicePage>();
+            See("SGD 100.00 >");
+            See("SGD 700.00");
+        }
+
+        [Fact]
+        public void ADraftIsEditedAndSavedWithTheNewQuantity()
+        {
+            var draft = NewDoc("sam", "/invoices", true, ("B200", 1));
+            OpenSales("sam", Tile);
+            OpenSubmitted<InvoiceModel>(draft);
+            Choose("Edit");
+            Expect<CreateInvoicePage>();
+            Tap("btn_edit.png");
+            Expect<CreateInvoiceItemPage>();
+            Assert.True(Phone.Type("1", "4"));
+            Tap("Save");
+            Tap("Save as Draft");
+
+            Expect<InvoiceDetailsPage>();
+            var saved = Api("sam", "GET", "/invoices/" + draft["Id"]);
+            Assert.Equal("X", saved["Status"].ToString());
+            Assert.Equal(4m, (decimal)saved["DocItems"][0]["Qty"]);
+            See(Money(saved));
+        }
+
+        [Fact]
+        public void DuplicatingAnInvoiceSavesACopyAsANewDraft()
+        {
+            var doc = NewDoc("sam", "/invoices", false, ("D400", 3));
+            OpenSales("sam", Tile);
+            OpenSubmitted<InvoiceModel>(doc);
+            Choose("Duplicate");
+            Expect<CreateInvoicePage>();
+            Phone.Answers.Enqueue("Cancel");
+            Tap("Save as Draft");
+
+            var copy = Api("sam", "GET", "/invoices")["results"][0];
+            Assert.NotEqual(doc["Id"].ToString(), copy["Id"].ToString());
+            Assert.Equal("X", copy["Status"].ToString());
+            Assert.Equal("D400", copy["DocItems"][0]["ItemCode"].ToString());
+            Assert.Equal(3m, (decimal)copy["DocItems"][0]["Qty"]);
+        }
+
+        [Fact]
+        public void MyInvoicesAreListedByMonth()
+        {
+            var doc = Api("sam", "POST", "/invoices", "{\"CardCode\":\"C0003\",\"DocDate\":\"2024-04-09\",\"DocItems\":[{\"ItemCode\":\"S900\",\"Qty\":1}]}");
+            OpenSales("sam", Tile);
+            Tap("My Submission");
+            Expect<InvoiceSubmissionMonthPage>();
+            See("April 2024");
+            TapItemWhere<SalesOrderMonthModel>(m => m.Year == 2024 && m.Month == 4);
+
+            Expect<InvoiceSubmissionPage>();
+            See(doc["DocumentNo"].ToString());
+        }
+
+        [Fact]
+        public void DetailsShowTheLinesAndEachLineOpens()
+        {
+            var doc = NewDoc("sam", "/invoices", false, ("A100", 2), ("C300", 1));
+            OpenSales("sam", Tile);
+            OpenSubmitted<InvoiceModel>(doc);
+
+            Expect<InvoiceDetailsPage>();
+            See("Ergo office chair");
+            See(Money(doc));
+            Tap("Monitor arm, dual");
+            Expect<InvoiceItemDetailsPage>();
+            See("ST#C300");
+        }
+
+        [Fact]
+        public void SubmittingADraftSendsItForApproval()
+        {
+            var draft = NewDoc("sam", "/invoices", true, ("A100", 1));
+            OpenSales("sam", Tile);
+            OpenSubmitted<InvoiceModel>(draft);
+            Tap("Submit");
+
+            See("Pending");
+            Assert.Equal("P", Api("sam", "GET", "/invoices/" + draft["Id"])["Status"].ToString());
+        }
+
+        [Fact]
+        public void ADraftIsDeletedAndAnApprovedInvoiceIsCancelled()
+        {
+            var draft = NewDoc("sam", "/invoices", true, ("A100", 1));
+            var approved = NewDoc("sam", "/invoices", false, ("B200", 1));
+            Decide("jordan", "invoices", approved);
+            OpenSales("sam", Tile);
+            OpenSubmitted<InvoiceModel>(draft);
+            Choose("Delete");
+            Expect<InvoiceSubmissionPage>();
+            TapItemWhere<InvoiceModel>(d => d.Id == approved["Id"].ToString());
+            Choose("Cancel Invoice");
+
+            Assert.DoesNotContain(Api("sam", "GET", "/invoices")["results"].AsArray(), d => d["Id"].ToString() == draft["Id"].ToString());
+            Assert.True((bool)Api("sam", "GET", "/invoices/" + approved["Id"])["IsPendingCancellation"]);
+        }
+
+        [Fact]
+        public void AnApprovedInvoiceIsCopiedToACreditNote()
+        {
+            var doc = NewDoc("sam", "/invoices", false, ("D400", 2));
+            Decide("jordan", "invoices", doc);
+            OpenSales("sam", Tile);
+            OpenSubmitted<InvoiceModel>(doc);
+            Choose("Copy to Credit Note");
+            Expect<CreateCreditNotePage>();
+            See("Desk lamp LED");
+            Phone.Answers.Enqueue("Cancel");
+            Tap("Submit");
+
+            var note = Api("sam", "GET", "/creditnotes")["results"][0];
+            Assert.Equal("P", note["Status"].ToString());
+            Assert.Equal("D400", note["DocItems"][0]["ItemCode"].ToString());
+        }
+
+        [Fact]
+        public void TheApproverApprovesOneInvoiceAndRejectsAnother()
+        {
+            var first = NewDoc("sam", "/invoices", false, ("A100", 1));
+            var second = NewDoc("sam", "/invoices", false, ("B200", 1));
+            OpenSales("jordan", Tile);
+            Tap("My Approval");
+            Expect<InvoiceApprovalPage>();
+            Phone.Answers.Enqueue("Not needed");
+            Tap("act_reject.png");
+            TapItemWhere<InvoiceApprovalModel>(a => a.OrderDetails.Id == first["Id"].ToString());
+            Assert.True(Phone.Type("0", "Fine"));
+            Tap("APPROVE");
+
+            Assert.Equal("A", Api("sam", "GET", "/invoices/" + first["Id"])["Status"].ToString());
+            Assert.Equal("D", Api("sam", "GET", "/invoices/" + second["Id"])["Status"].ToString());
+        }
+    }
+}
