@@ -347,11 +347,11 @@ namespace DaltaLio.Server
             rec["UpdatedAt"] = J.Fmt(DateTime.Now);
         }
 
-        // DELETE: a draft is removed; a pending or approved document is cancelled instead.
+        // DELETE: a draft or a rejected document is removed; a pending or approved one is cancelled instead.
         public static object Delete(Call c, Kind k)
         {
             var rec = Owned(c, k);
-            if (J.Is(rec, k.Status, Draft))
+            if (J.Is(rec, k.Status, Draft) || J.Is(rec, k.Status, Rejected))
             {
                 c.Store.T(k.Name).Remove(rec);
                 c.Store.T("approvals").RemoveAll(a => J.Is(a, "Kind", k.Name) && J.S(a, "DocId") == J.S(rec, "Id"));

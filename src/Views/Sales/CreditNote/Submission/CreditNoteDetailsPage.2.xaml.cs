@@ -24,13 +24,13 @@ namespace DaltaLio.Views.Sales.CreditNote.Submission
 
         /// <summary>
         /// Looks up a page-level resource first, then falls back to the app-wide dictionary; a key
-        /// missing from both throws from the Application indexer rather than returning null.
+        /// missing from both gives null.
         /// </summary>
         private object FindResource(string key)
         {
             if (Resources.TryGetValue(key, out var value))
                 return value;
-            return Application.Current.Resources[key];
+            return Application.Current.Resources.TryGetValue(key, out value) ? value : null;
         }
 
         /// <summary>

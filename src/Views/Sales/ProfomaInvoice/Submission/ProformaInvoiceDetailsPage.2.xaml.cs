@@ -27,6 +27,8 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
         private ApprovalLayoutGenerator ApprovalContainer;
         private NavigationMenu MenuItems;
 
+        private static object AppResource(string key) => Application.Current.Resources.TryGetValue(key, out var value) ? value : null;
+
         public ProformaInvoiceDetailsPage(DetailApprovalRouteModel routeModel) : base(new ProformaInvoiceDetailsViewModel(routeModel))
         {
             InitializeComponent();
@@ -70,7 +72,7 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
 
             var rootGrid = new Grid
             {
-                BackgroundColor = (Color)Application.Current.Resources["GrayBackground"]
+                BackgroundColor = (Color)AppResource("GrayBackground")
             };
             rootGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
             rootGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
@@ -92,7 +94,7 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
                 HorizontalOptions = LayoutOptions.FillAndExpand,
                 VerticalOptions = LayoutOptions.Start,
                 Spacing = 0,
-                BackgroundColor = (Color)Application.Current.Resources["GrayBackground"]
+                BackgroundColor = (Color)AppResource("GrayBackground")
             };
 
             // Header
@@ -111,7 +113,7 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
             var detailsFrame = new Frame
             {
                 Margin = new Thickness(15, 20, 15, 10),
-                Style = (Style)Application.Current.Resources["SalesDetailFrameStyle"]
+                Style = (Style)AppResource("SalesDetailFrameStyle")
             };
             var detailsLayout = new StackLayout { VerticalOptions = LayoutOptions.Start };
 
@@ -119,11 +121,11 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
             addressLayout.Children.Add(new Label
             {
                 Text = "Address",
-                Style = (Style)Application.Current.Resources["SalesTitleStyle"]
+                Style = (Style)AppResource("SalesTitleStyle")
             });
             var addressValue = new Label
             {
-                Style = (Style)Application.Current.Resources["SalesValueStyle"]
+                Style = (Style)AppResource("SalesValueStyle")
             };
             addressValue.SetBinding(Label.TextProperty, new Binding("InvoiceModel.Address", converter: nullConverter)
             {
@@ -191,7 +193,7 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
             {
                 HeightRequest = 1,
                 Margin = new Thickness(-20, 10, -20, 0),
-                BackgroundColor = (Color)Application.Current.Resources["ListSeparatorColor"]
+                BackgroundColor = (Color)AppResource("ListSeparatorColor")
             });
 
             var toggleLayout = new FlexLayout
@@ -210,7 +212,7 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
             var toggleLabel = new Label
             {
                 Text = "Expand",
-                TextColor = (Color)Application.Current.Resources["PositiveButtonColor"],
+                TextColor = (Color)AppResource("PositiveButtonColor"),
                 FontSize = 15,
                 BackgroundColor = Color.White,
                 Margin = new Thickness(5, 15),
@@ -252,19 +254,19 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
             // Items
             var itemsFrame = new Frame
             {
-                Style = (Style)Application.Current.Resources["SalesDetailFrameStyle"]
+                Style = (Style)AppResource("SalesDetailFrameStyle")
             };
             var itemsContent = new StackLayout { VerticalOptions = LayoutOptions.Start };
             itemsContent.Children.Add(new Label
             {
                 Text = "Items",
-                Style = (Style)Application.Current.Resources["SalesTitleStyle"]
+                Style = (Style)AppResource("SalesTitleStyle")
             });
             itemsContent.Children.Add(new BoxView
             {
                 HeightRequest = 2,
                 Margin = new Thickness(-20, 10, -20, 0),
-                BackgroundColor = (Color)Application.Current.Resources["GrayBackground"]
+                BackgroundColor = (Color)AppResource("GrayBackground")
             });
 
             var itemsLayout = new StackLayout();
@@ -274,7 +276,7 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
             {
                 Text = "No item(s) found.",
                 HorizontalOptions = LayoutOptions.Center,
-                Style = (Style)Application.Current.Resources["SalesTitleStyle"],
+                Style = (Style)AppResource("SalesTitleStyle"),
                 TextColor = Color.LightGray
             };
             BindableLayout.SetEmptyView(itemsLayout, itemEmpty);
@@ -284,7 +286,7 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
             {
                 HeightRequest = 2,
                 Margin = new Thickness(-20, 10, -20, 0),
-                BackgroundColor = (Color)Application.Current.Resources["GrayBackground"]
+                BackgroundColor = (Color)AppResource("GrayBackground")
             });
 
             var priceBreakdown = new SalesPriceBreakdownView();
@@ -306,7 +308,7 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
             // Approval progress
             var approvalFrame = new Frame
             {
-                Style = (Style)Application.Current.Resources["SalesDetailFrameStyle"],
+                Style = (Style)AppResource("SalesDetailFrameStyle"),
                 Padding = new Thickness(0)
             };
             approvalFrame.SetBinding(VisualElement.IsVisibleProperty, "IsApprovalProgressShown");
@@ -323,7 +325,7 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
             // Superior comments
             var commentsFrame = new Frame
             {
-                Style = (Style)Application.Current.Resources["SalesDetailFrameStyle"],
+                Style = (Style)AppResource("SalesDetailFrameStyle"),
                 Padding = new Thickness(0)
             };
             commentsFrame.SetBinding(VisualElement.IsVisibleProperty, "IsForApproval");
