@@ -137,9 +137,10 @@ namespace DaltaLio.Tests
             var invoices = Api("sam", "GET", "/invoices")["recordCount"].ToString();
             OpenSales("sam", Tile);
             OpenSubmitted<CreditNoteModel>(doc);
+            var seen = Host.PhoneHost.Log.Count;
             Choose("Copy to Sales Invoice");
 
-            Assert.Contains(Host.PhoneHost.Log, e => e.Contains("Copy To Sales Invoice: Feature On-going"));
+            Assert.Contains(Host.PhoneHost.Log.Skip(seen), e => e.Contains("Copy To Sales Invoice: Feature On-going"));
             Expect<CreditNoteDetailsPage>();
             Assert.Equal(invoices, Api("sam", "GET", "/invoices")["recordCount"].ToString());
         }
