@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Text.Json.Nodes;
+using DaltaLio.Host;
 using DaltaLio.Models.BusinessPartner.BusinessPartnerModel;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.Sales.SalesOrder;
@@ -100,10 +101,14 @@ namespace DaltaLio.Tests
         protected void Choose(string menuTitle)
         {
             Tap("");
-            var list = Phone.Views().OfType<ListView>().First(l => l.ItemsSource is IEnumerable items &&
-                items.OfType<NavigationMenuModel>().Any(m => m.MenuTitle == menuTitle));
-            var index = list.ItemsSource.Cast<NavigationMenuModel>().ToList().FindIndex(m => m.MenuTitle == menuTitle);
-            list.NotifyRowTapped(index, new TextCell { BindingContext = list.ItemsSource.Cast<object>().ElementAt(index) });
+            MainThread.Invoke(() =>
+            {
+                var list = Phone.Views().OfType<ListView>().First(l => l.ItemsSource is IEnumerable items &&
+                    items.OfType<NavigationMenuModel>().Any(m => m.MenuTitle == menuTitle));
+                var menu = list.ItemsSource.Cast<NavigationMenuModel>().ToList();
+                var index = menu.FindIndex(m => m.MenuTitle == menuTitle);
+                list.NotifyRowTapped(index, new TextCell { BindingContext = menu[index] });
+            });
             Phone.Settle();
         }
 
@@ -112,7 +117,7 @@ namespace DaltaLio.Tests
         /// </summary>
         protected void TypeInRow<T>(Func<T, bool> match, string text)
         {
-            Phone.Views().OfType<Entry>().First(e => e.BindingContext is T t && match(t)).Text = text;
+            MainThread.Invoke(() => Phone.Views().OfType<Entry>().First(e => e.BindingContext is T t && match(t)).Text = text);
             Phone.Settle();
         }
 
@@ -122,11 +127,8 @@ namespace DaltaLio.Tests
         protected static string Money(JsonNode doc, string field = "TotalAmount") =>
             doc["Currency"] + " " + ((decimal)doc[field]).ToString("N2", System.Globalization.CultureInfo.InvariantCulture);
 
-        int Index<T>(Func<T, bool> match)
-        {
-            var list = Phone.Views().OfType<ListView>().FirstOrDefault();
-            return list?.ItemsSource?.Cast<object>().ToList().FindIndex(item => item is T t && match(t)) ?? -1;
-        }
+        int Index<T>(Func<T, bool> match) => MainThread.Invoke(() =>
+            Phone.Views().OfType<ListView>().FirstOrDefault()?.ItemsSource?.Cast<object>().ToList().FindIndex(item => item is T t && match(t)) ?? -1);
 
         /// <summary>
         /// From a document option page: My Submission, the month of the document, then the document.
