@@ -22,16 +22,16 @@ namespace DaltaLio.Tests
             Expect<CreateCreditNotePage>();
             PickCustomer("C0002");
             AddItems((2, 1));
-            Phone.Answers.Enqueue("Cancel");
             Tap("Submit");
 
-            Expect<CreditNoteOptionPage>();
+            Expect<CreditNoteDetailsPage>();
             var doc = Api("sam", "GET", "/creditnotes")["results"][0];
             Assert.Equal("P", doc["Status"].ToString());
             Assert.Equal("C300", doc["DocItems"][0]["ItemCode"].ToString());
-            OpenSubmitted<CreditNoteModel>(doc);
-            Expect<CreditNoteDetailsPage>();
+            See(doc["DocumentNo"].ToString());
             See(Money(doc));
+            Phone.Back();
+            Expect<CreditNoteOptionPage>();
         }
 
         [Fact]

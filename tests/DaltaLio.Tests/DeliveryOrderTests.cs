@@ -23,17 +23,17 @@ namespace DaltaLio.Tests
             Expect<CreateDeliveryOrderPage>();
             PickCustomer("C0001");
             AddItems((0, 2), (1, 3));
-            Phone.Answers.Enqueue("Cancel");
             Tap("Submit");
 
-            Expect<DeliveryOrderOptionPage>();
+            Expect<DeliveryOrderDetailsPage>();
             var doc = Api("sam", "GET", "/deliveries")["results"][0];
             Assert.Equal("P", doc["Status"].ToString());
             Assert.Equal(2, doc["DocItems"].AsArray().Count);
-            OpenSubmitted<DeliveryOrderModel>(doc);
-            Expect<DeliveryOrderDetailsPage>();
+            See(doc["DocumentNo"].ToString());
             See("MYR 4,444.00");
             See("Standing desk 140cm");
+            Phone.Back();
+            Expect<DeliveryOrderOptionPage>();
         }
 
         [Fact]

@@ -25,17 +25,17 @@ namespace DaltaLio.Tests
             Expect<CreateInvoicePage>();
             PickCustomer("C0002");
             AddItems((3, 2));
-            Phone.Answers.Enqueue("Cancel");
             Tap("Submit");
 
-            Expect<InvoiceOptionPage>();
+            Expect<InvoiceDetailsPage>();
             var doc = Api("sam", "GET", "/invoices")["results"][0];
             Assert.Equal("P", doc["Status"].ToString());
             Assert.Equal("C0002", doc["CardCode"].ToString());
-            OpenSubmitted<InvoiceModel>(doc);
-            Expect<InvoiceDetailsPage>();
+            See(doc["DocumentNo"].ToString());
             See(Money(doc));
             See("Desk lamp LED");
+            Phone.Back();
+            Expect<InvoiceOptionPage>();
         }
 
         [Fact]

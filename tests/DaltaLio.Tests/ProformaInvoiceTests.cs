@@ -22,16 +22,16 @@ namespace DaltaLio.Tests
             Expect<CreateProformaInvoicePage>();
             PickCustomer("C0001");
             AddItems((1, 1), (2, 2));
-            Phone.Answers.Enqueue("Cancel");
             Tap("Submit");
 
-            Expect<ProfomaInvoiceOptionPage>();
+            Expect<ProformaInvoiceDetailsPage>();
             var doc = Api("sam", "GET", "/proformainvoices")["results"][0];
             Assert.Equal("P", doc["Status"].ToString());
             Assert.Equal(new[] { "B200", "C300" }, doc["DocItems"].AsArray().Select(l => l["ItemCode"].ToString()));
-            OpenSubmitted<ProformaInvoiceModel>(doc);
-            Expect<ProformaInvoiceDetailsPage>();
+            See(doc["DocumentNo"].ToString());
             See(Money(doc));
+            Phone.Back();
+            Expect<ProfomaInvoiceOptionPage>();
         }
 
         [Fact]

@@ -43,16 +43,16 @@ namespace DaltaLio.Tests
             Tap("ADD SELECTED");
             Expect<CreatePurchaseRequisitionPage>();
             See("Desk lamp LED");
-            Phone.Answers.Enqueue("Cancel");
             Tap("Submit");
 
-            Expect<PurchaseRequisitionOptionPage>();
+            Expect<PurchaseRequisitionDetailsPage>();
             var doc = Api("sam", "GET", "/purchases/submissions?documentStatus=open")["results"][0];
             Assert.Equal("P", doc["Status"].ToString());
             Assert.Equal(new[] { "A100:2", "D400:5" }, doc["DocItems"].AsArray().Select(l => l["ItemCode"] + ":" + (int)(decimal)l["Qty"]));
-            OpenRequisition(doc);
             See(doc["docNum"].ToString());
             See("Desk lamp LED");
+            Phone.Back();
+            Expect<PurchaseRequisitionOptionPage>();
         }
 
         [Fact]
