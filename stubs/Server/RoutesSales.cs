@@ -67,7 +67,7 @@ namespace DaltaLio.Server
             foreach (var (path, name) in SalesDocs)
             {
                 var kind = Docs.K(name);
-                app.Get(path, c => Docs.List(c, kind));
+                app.Get(path, c => string.IsNullOrEmpty(c.Q("bpcode")) ? Docs.List(c, kind) : ForPartner(c, kind));
                 app.Get(path + "/monthly", c => Monthly(c, kind));
                 app.Post(path, c => Docs.Create(c, kind));
                 app.Get(path + "/{id}", c => Docs.Get(c, kind));
@@ -90,17 +90,8 @@ namespace DaltaLio.Server
 
         }
 
-        // A rejected document is removed as a draft is; the sales clients show the data of the answer as its message.
-        private static object Delete(Call c, Kind k)
-        {
-            var rec = c.Store.Find(k.Name, c.Route("id"));
-            if (J.Is(rec, k.Status, Docs.Rejected) && Docs.Owner(rec) == c.Uid)
-            {
-                rec[k.Status] = Docs.Draft;
-            }
-            var reply = (Reply)Docs.Delete(c, k);
-            return new Reply(reply.Message, reply.Message);
-        }
+        // The sales clients show the data of a delete's answer as its message.
+        private static object Delete(Call c, Kind k) => Docs.Delete(c, k) is Reply r ? new Reply(r.Message, r.Message) : null;
 
         // ---- Business partners ----
 
@@ -364,6 +355,12 @@ namespace DaltaLio.Server
                 v["docStatus"] = open ? "OPEN" : "CLOSED";
             }
         }
+
+        // GET /x?bpcode=: the caller's approved documents of that customer (the proforma invoices an
+        // invoice takes its prepayment from).
+        private static object ForPartner(Call c, Kind k) =>
+            Api.Page(c, Docs.Mine(c, k).Where(r => J.Is(r, "CardCode", c.Q("bpcode")) && J.Is(r, k.Status, Docs.Approved))
+                .OrderByDescending(r => J.I(r, "Id")).Select(r => Docs.View(c, k, r)));
 
         // GET /x/monthly: the caller's documents (after the query's filters) counted per month of their
         // document date, newest month first (SalesOrderMonthModel).
