@@ -182,10 +182,21 @@ namespace DaltaLio.Host
             }
         }
 
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<NavigationPage, object> popping =
+            new System.Runtime.CompilerServices.ConditionalWeakTable<NavigationPage, object>();
+
         static void Enable(Element element)
         {
             if (element is VisualElement visual)
                 visual.IsPlatformEnabled = true;
+            // A platform's animated pop ends after its animation, so the page under way keeps its
+            // navigation until then (RemovePage of the current page, then PushAsync, relies on it).
+            if (element is NavigationPage navigation && !popping.TryGetValue(navigation, out _))
+            {
+                popping.Add(navigation, null);
+                ((INavigationPageController)navigation).PopRequested += (sender, args) =>
+                    args.Task = args.Animated ? System.Threading.Tasks.Task.Delay(250).ContinueWith(_ => true) : System.Threading.Tasks.Task.FromResult(true);
+            }
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
                 Enable(child);
         }

@@ -389,6 +389,12 @@ namespace DaltaLio.Server
         private static JsonObject Shift(Call c, string nameOrId) =>
             c.Store.T("shifts").FirstOrDefault(s => J.Is(s, "ShiftId", nameOrId) || J.Is(s, "shiftName", nameOrId));
 
+        // The day types the app offers (AttendanceShiftDayTypeModel).
+        private static readonly Dictionary<string, string> DayTypes = new()
+        {
+            ["OD"] = "Off Day", ["PH"] = "Public Holiday", ["RD"] = "Rest Day", ["WH"] = "Working Day"
+        };
+
         private static DateTime On(DateTime day, JsonObject shift, string field) => day.Date + (J.Dt(shift, field)?.TimeOfDay ?? TimeSpan.Zero);
 
         public static void PrepareShift(Call c, JsonObject rec, Kind k)
@@ -399,7 +405,7 @@ namespace DaltaLio.Server
             Api.Refuse(!J.B(rec, "IsDraft") && (day == null || shift == null), "Please choose the shift and its date.");
             if (shift != null && day != null)
             {
-                J.Set(rec, ("ShiftName", J.S(shift, "shiftName")), ("ShiftDescription", J.S(shift, "Description")),
+                J.Set(rec, ("ShiftName", J.S(shift, "ShiftId")), ("ShiftDescription", J.S(shift, "shiftName")), ("DayName", DayTypes.GetValueOrDefault(J.S(rec, "Day") ?? "")),
                     ("ShiftSpecification", J.S(shift, "DayType")), ("StartWorkTime", J.Fmt(On(day.Value, shift, "StartWorkTime"))),
                     ("EndWorkTime", J.Fmt(On(day.Value, shift, "EndWorkTime"))), ("LateOutOTTime", J.Fmt(On(day.Value, shift, "OtTime"))),
                     ("ChangeShiftType", "C"));
@@ -415,9 +421,18 @@ namespace DaltaLio.Server
                 rec.Remove("OvertimeDetails");
             }
             var items = J.Objs(rec, "OvertimeList").ToList();
-            if (!J.B(rec, "IsDraft") && (items.Count == 0 || items.Any(i => J.Dt(i, "ShiftDate") == null || J.D(i, "OtHour") <= 0)))
+            if (!J.B(rec, "IsDraft") && (items.Count == 0 || items.Any(i => J.Dt(i, "ShiftDate") == null || Shift(c, J.S(i, "ShiftCode")) == null)))
             {
-                throw new ApiError(400, "Please add the overtime days with their hours.");
+                throw new ApiError(400, "Please add the overtime days with their shifts.");
+            }
+            // Each day takes its shift's figures; the shift id is kept as ShiftName, as the app reads it back.
+            foreach (var i in items.Where(i => Shift(c, J.S(i, "ShiftCode")) != null && J.Dt(i, "ShiftDate") != null))
+            {
+                var shift = Shift(c, J.S(i, "ShiftCode"));
+                var day = J.Dt(i, "ShiftDate").Value;
+                J.Set(i, ("ShiftCode", J.S(shift, "ShiftId")), ("ShiftName", J.S(shift, "ShiftId")), ("ShiftDescription", J.S(shift, "shiftName")),
+                    ("Day", J.S(shift, "DayType")), ("ShiftSpecification", J.S(shift, "DayType")), ("RequiredInHour", J.D(shift, "RequiredInHour")),
+                    ("EarlyInOTTime", J.Fmt(On(day, shift, "StartWorkTime"))), ("LateOutOTTime", J.Fmt(On(day, shift, "OtTime"))));
             }
             var first = items.Select(i => J.Dt(i, "ShiftDate")).Where(d => d != null).DefaultIfEmpty(null).Min();
             if (first != null)
@@ -468,10 +483,10 @@ namespace DaltaLio.Server
         {
             v["ApprovalStatus"] = J.S(v, "Status");
             var day = J.Dt(v, "ShiftDate") ?? J.Dt(v, "ApplicationDate");
-            v["DayName"] = day?.ToString("dddd", CultureInfo.InvariantCulture);
+            v["DayName"] ??= day?.ToString("dddd", CultureInfo.InvariantCulture);
         }
 
-        // POST /ess/attendance/shifts/submit: each line becomes a change-shift request (when it names a
+        // POST /ess/attendance/shifts/submit: each line becomes a change-shift request (when it changes the
         // shift) and an overtime request (when it asks for OT hours).
         private static object ApplyOtShift(Call c)
         {
@@ -490,9 +505,9 @@ namespace DaltaLio.Server
                 employees.Add(J.S(user, "Code"));
                 foreach (var line in J.Objs(sheet, "Timesheet"))
                 {
-                    if (!string.IsNullOrEmpty(J.S(line, "ShiftCode")) || !string.IsNullOrEmpty(J.S(line, "ShiftName")))
+                    if (J.B(line, "HasChangeShiftApplication"))
                     {
-                        var doc = Docs.Insert(call, Docs.K("changeshift"), J.Obj(("ShiftDate", J.S(line, "ShiftDate")),
+                        var doc = Docs.Insert(call, Docs.K("changeshift"), J.Obj(("ShiftDate", J.S(line, "ShiftDate")), ("Day", J.S(line, "DayType")),
                             ("ShiftName", J.S(line, "ShiftCode") ?? J.S(line, "ShiftName")), ("Reason", J.S(line, "Reason")),
                             ("AdditionalComment", J.S(line, "AdditionalComment")), ("IsDraft", draft)));
                         J.Set(line, ("ChangeShiftApplicationId", J.I(doc, "Id")), ("ChangeShiftStatus", J.S(doc, "Status")),

@@ -446,7 +446,6 @@ namespace DaltaLio.Repository.HR
 
         public async Task<BaseResponse<AttendanceTimeSheetModel>> CancelProjectTimesheetRequest(string attendanceId)
         {
-            Constants.DEMO_GRADE = true;
             if (Constants.DEMO_GRADE)
             {
                 AttendanceTimeSheetModel attendanceTimeSheetModel = new AttendanceTimeSheetModel

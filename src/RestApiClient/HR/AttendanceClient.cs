@@ -44,6 +44,7 @@ namespace DaltaLio.RestApiClient.HR
         /// </summary>
         const string ProjectApply = "/Projects/timesheets";
         const string ChangeShiftCancelURL = "/ess/attendance/changeshift/{0}/cancel";
+        const string ProjectTimesheetCancelURL = "/Projects/timesheets/{0}/cancel";
         const string ChangeShiftSubmitURL = "/ess/attendance/changeshift/{0}/submit";
         const string ProjectTimesheetUpdateURL = "/Projects/timesheets/{0}/submit";
         const string OvertimeCancelURL = "/ess/attendance/overtime/{0}/cancel";
@@ -297,9 +298,7 @@ namespace DaltaLio.RestApiClient.HR
         }
         public async Task<BaseResponse<AttendanceTimeSheetModel>> CancelProjectTimesheetRequest(string attendanceId)
         {
-            // The id goes into the same cancel route that CancelShiftRequest uses. Only the type
-            // the reply is read into differs.
-            var response = await PutGenericAsync<BaseResponse<AttendanceTimeSheetModel>>(string.Format(ChangeShiftCancelURL, attendanceId), null);
+            var response = await PutGenericAsync<BaseResponse<AttendanceTimeSheetModel>>(string.Format(ProjectTimesheetCancelURL, attendanceId), null);
 
             if (response == null || response.Success == false)
             {
