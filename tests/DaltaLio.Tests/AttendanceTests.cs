@@ -34,7 +34,7 @@ namespace DaltaLio.Tests
 
         // What the person does to a view the Host cannot reach by its text (a hidden picker's choice,
         // a time dial, a button inside a list row), done on the phone's main thread.
-        static void OnPhone(Action action) => Device.InvokeOnMainThreadAsync(action).Wait();
+        static void OnPhone(Action action) => MainThread.Invoke(action);
 
         void TapImage(Func<object, bool> item, string image)
         {
