@@ -7,10 +7,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using DaltaLio.CustomRenderer;
 using DaltaLio.Helpers.Constants;
+using DaltaLio.Repository.General;
+using Plugin.LocalNotification;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using static DaltaLio.Helpers.Enums.CustomerEnum;
@@ -26,7 +29,6 @@ namespace DaltaLio.Host
 
     public class PhoneHost
     {
-        static readonly List<string> log = new List<string>();
         static bool platformReady;
 
         public static string DataFolder { get; private set; }
@@ -42,11 +44,15 @@ namespace DaltaLio.Host
 
         Page _shown;
 
+        /// <summary>
+        /// Kept in the Essentials stand-in's list of requests, so the log holds the device's
+        /// answers and requests in the order they happened.
+        /// </summary>
         public static void Record(string entry)
         {
-            lock (log)
+            lock (Xamarin.Essentials.StandIn.Requests)
             {
-                log.Add(entry);
+                Xamarin.Essentials.StandIn.Requests.Add(entry);
             }
             Console.Error.WriteLine("[device] " + entry);
         }
@@ -55,9 +61,9 @@ namespace DaltaLio.Host
         {
             get
             {
-                lock (log)
+                lock (Xamarin.Essentials.StandIn.Requests)
                 {
-                    return log.Concat(Xamarin.Essentials.StandIn.Requests).ToList();
+                    return Xamarin.Essentials.StandIn.Requests.ToList();
                 }
             }
         }
@@ -106,8 +112,8 @@ namespace DaltaLio.Host
         }
 
         /// <summary>
-        /// Switches the phone off: the app's process ends, and with it every subscription its pages
-        /// made, which would otherwise answer the next app's messages until collected.
+        /// Switches the phone off: the app's process ends, and with it every subscription it made to
+        /// messages and notification taps, which would otherwise answer the next app's.
         /// </summary>
         public void Stop()
         {
@@ -115,6 +121,8 @@ namespace DaltaLio.Host
             MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
             MessagingCenter.Unsubscribe<Page, PromptArguments>(this, Page.PromptSignalName);
             typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            foreach (var handler in new[] { "NotificationReceived", "NotificationTapped" })
+                typeof(NotificationCenter).GetField(handler, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(NotificationCenter.Current, null);
         }
 
         string NextAnswer()
@@ -190,21 +198,21 @@ namespace DaltaLio.Host
             }
         }
 
-        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<NavigationPage, object> popping =
-            new System.Runtime.CompilerServices.ConditionalWeakTable<NavigationPage, object>();
+        static readonly ConditionalWeakTable<NavigationPage, object> stacks = new ConditionalWeakTable<NavigationPage, object>();
 
         static void Enable(Element element)
         {
             if (element is VisualElement visual)
                 visual.IsPlatformEnabled = true;
-            // A platform's animated pop ends after its animation, so the page under way keeps its
-            // navigation until then (RemovePage of the current page, then PushAsync, relies on it).
-            if (element is NavigationPage navigation && !popping.TryGetValue(navigation, out _))
-            {
-                popping.Add(navigation, null);
+            // A platform finishes a pop on its main thread after the work at hand, so the code that
+            // popped a page still navigates its stack (e.g. removes itself, then pushes the next page).
+            if (element is NavigationPage navigation && stacks.TryAdd(navigation, null))
                 ((INavigationPageController)navigation).PopRequested += (sender, args) =>
-                    args.Task = args.Animated ? System.Threading.Tasks.Task.Delay(250).ContinueWith(_ => true) : System.Threading.Tasks.Task.FromResult(true);
-            }
+                {
+                    var popped = new System.Threading.Tasks.TaskCompletionSource<bool>();
+                    MainThread.Post(() => popped.SetResult(true));
+                    args.Task = popped.Task;
+                };
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
                 Enable(child);
         }
@@ -219,11 +227,10 @@ namespace DaltaLio.Host
             {
                 try
                 {
-                    if (MainThread.Invoke(() =>
-                    {
-                        _ = Shown;
-                        return condition();
-                    }))
+                    // The condition runs on the caller's thread: it may wait for the server, whose
+                    // answers the app's awaits bring back to the main thread.
+                    _ = Shown;
+                    if (condition())
                         return true;
                 }
                 catch (InvalidOperationException)
@@ -541,6 +548,12 @@ namespace DaltaLio.Host
             scanner.OnScanResult(text);
             return true;
         }
+
+        /// <summary>
+        /// The platform's push service issued a token: the platform head hands it to the app, which
+        /// keeps it and sends it to the server while signed in.
+        /// </summary>
+        public void PushToken(string token) => MainThread.Invoke(() => new WorkforceRepository().SaveFcmToken(token));
 
         /// <summary>
         /// Opens or closes the side menu of the main page.
