@@ -468,7 +468,7 @@ namespace DaltaLio.Server
             if (Wants("Shift"))
             {
                 events.AddRange(Docs.Mine(c, Docs.K("changeshift")).Where(r => Live(r, "Status") && J.Dt(r, "ShiftDate")?.Date == day)
-                    .Select(r => Event("Shift", J.S(r, "Id"), J.S(r, "ShiftName"), J.S(r, "Reason"), J.Dt(r, "StartWorkTime") ?? day,
+                    .Select(r => Event("Shift", J.S(r, "Id"), J.S(r, "ShiftDescription"), J.S(r, "Reason"), J.Dt(r, "StartWorkTime") ?? day,
                         J.Dt(r, "EndWorkTime") ?? day, day, me)));
             }
             if (Wants("Activity"))
