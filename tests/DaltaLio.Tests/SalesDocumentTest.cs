@@ -148,6 +148,7 @@ namespace DaltaLio.Tests
         {
             Tap("Customer Code / Name*");
             Expect<CustomerListPage>();
+            Assert.True(Phone.Type("Search Customer", cardCode));
             TapItemWhere<BusinessPartnerModel>(bp => bp.CardCode == cardCode);
         }
 
