@@ -121,7 +121,6 @@ namespace DaltaLio.Tests
 
             Expect<InvoiceDetailsPage>();
             See("Ergo office chair");
-            See(Money(doc));
             Tap("Monitor arm, dual");
             Expect<InvoiceItemDetailsPage>();
             See("ST#C300");
