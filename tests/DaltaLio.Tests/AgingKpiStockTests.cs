@@ -83,12 +83,17 @@ namespace DaltaLio.Tests
         /// <summary>
         /// The year-to-date sales percentage the server computes for the salesperson.
         /// </summary>
-        string Kpi(string salesPerson)
+        string Kpi(string salesPerson) =>
+            Server("/kpi/dashboard?salesPerson=" + salesPerson)["YTDSales"]["salesPercentage"].GetValue<decimal>().ToString(CultureInfo.CurrentCulture);
+
+        /// <summary>
+        /// What the server answers the signed-in person (other tests' documents change the computed figures).
+        /// </summary>
+        JsonNode Server(string path)
         {
             var http = new HttpClient();
             http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", SecureStorage.GetAsync("oauth_token").Result);
-            var data = JsonNode.Parse(http.GetStringAsync(ServerUrl + "/kpi/dashboard?salesPerson=" + salesPerson).Result)["data"];
-            return data["YTDSales"]["salesPercentage"].GetValue<decimal>().ToString(CultureInfo.CurrentCulture);
+            return JsonNode.Parse(http.GetStringAsync(ServerUrl + path).Result)["data"];
         }
 
         [Fact]
@@ -109,7 +114,7 @@ namespace DaltaLio.Tests
             Expect<StockAlertDetailsPage>();
             See("LiftCo");
             See("WHWH01");
-            See("1,080.00");
+            See(Server("/sales/items/stockalert/B200")["LastSalesPrice"].GetValue<decimal>().ToString("N2", CultureInfo.InvariantCulture));
         }
 
         [Fact]
