@@ -17,11 +17,12 @@ namespace DaltaLio.Tests
         [Fact]
         public void ACreditNoteIsCreatedWithItsLinesAndSubmitted()
         {
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             Tap("Create CN");
             Expect<CreateCreditNotePage>();
-            PickCustomer("C0002");
-            AddItems((2, 1));
+            PickCustomer("Borneo Retail Sdn Bhd", "Nur Aisyah");
+            Tap("Create New Item");
+            AddItems(("C300", 1));
             Tap("Submit");
 
             Expect<CreditNoteDetailsPage>();
@@ -38,9 +39,9 @@ namespace DaltaLio.Tests
         public void ADraftIsEditedAndSavedWithTheNewQuantity()
         {
             var draft = NewDoc("sam", "/creditnotes", true, ("D400", 1));
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<CreditNoteModel>(draft);
-            Choose("Edit");
+            Option("Edit");
             Expect<CreateCreditNotePage>();
             Tap("btn_edit.png");
             Expect<CreateCreditNoteItemPage>();
@@ -59,9 +60,9 @@ namespace DaltaLio.Tests
         public void DuplicatingACreditNoteSavesACopyAsANewDraft()
         {
             var doc = NewDoc("sam", "/creditnotes", false, ("A100", 2));
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<CreditNoteModel>(doc);
-            Choose("Duplicate");
+            Option("Duplicate");
             Expect<CreateCreditNotePage>();
             Phone.Answers.Enqueue("Cancel");
             Tap("Save as Draft");
@@ -76,7 +77,7 @@ namespace DaltaLio.Tests
         public void MyCreditNotesAreListedByMonth()
         {
             var doc = Api("sam", "POST", "/creditnotes", "{\"CardCode\":\"C0001\",\"DocDate\":\"2024-06-11\",\"DocItems\":[{\"ItemCode\":\"C300\",\"Qty\":1}]}");
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             Tap("My Submission");
             Expect<CreditNoteSubmissionMonthPage>();
             See("June 2024");
@@ -90,7 +91,7 @@ namespace DaltaLio.Tests
         public void DetailsShowTheLinesAndEachLineOpens()
         {
             var doc = NewDoc("sam", "/creditnotes", false, ("B200", 1), ("S900", 1));
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<CreditNoteModel>(doc);
 
             Expect<CreditNoteDetailsPage>();
@@ -104,7 +105,7 @@ namespace DaltaLio.Tests
         public void SubmittingADraftSendsItForApproval()
         {
             var draft = NewDoc("sam", "/creditnotes", true, ("A100", 1));
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<CreditNoteModel>(draft);
             Tap("Submit");
 
@@ -118,12 +119,12 @@ namespace DaltaLio.Tests
             var draft = NewDoc("sam", "/creditnotes", true, ("A100", 1));
             var approved = NewDoc("sam", "/creditnotes", false, ("B200", 1));
             Decide("jordan", "creditnotes", approved);
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<CreditNoteModel>(draft);
-            Choose("Delete");
+            Option("Delete");
             Expect<CreditNoteSubmissionPage>();
             TapItemWhere<CreditNoteModel>(d => d.Id == approved["Id"].ToString());
-            Choose("Cancel DO");
+            Option("Cancel DO");
 
             Assert.DoesNotContain(Api("sam", "GET", "/creditnotes")["results"].AsArray(), d => d["Id"].ToString() == draft["Id"].ToString());
             Assert.True((bool)Api("sam", "GET", "/creditnotes/" + approved["Id"])["IsPendingCancellation"]);
@@ -135,10 +136,10 @@ namespace DaltaLio.Tests
             var doc = NewDoc("sam", "/creditnotes", false, ("A100", 1));
             Decide("jordan", "creditnotes", doc);
             var invoices = Api("sam", "GET", "/invoices")["recordCount"].ToString();
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<CreditNoteModel>(doc);
             var seen = Host.PhoneHost.Log.Count;
-            Choose("Copy to Sales Invoice");
+            Option("Copy to Sales Invoice");
 
             Assert.Contains(Host.PhoneHost.Log.Skip(seen), e => e.Contains("Copy To Sales Invoice: Feature On-going"));
             Expect<CreditNoteDetailsPage>();
@@ -150,7 +151,7 @@ namespace DaltaLio.Tests
         {
             var first = NewDoc("sam", "/creditnotes", false, ("A100", 1));
             var second = NewDoc("sam", "/creditnotes", false, ("B200", 1));
-            OpenSales("jordan", Tile);
+            OpenSales(Tile, "jordan", "jordan123");
             Tap("My Approval");
             Expect<CreditNoteApprovalPage>();
             Phone.Answers.Enqueue("Not needed");

@@ -18,11 +18,12 @@ namespace DaltaLio.Tests
         [Fact]
         public void ADeliveryOrderIsCreatedWithItsLinesAndSubmitted()
         {
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             Tap("Create DO");
             Expect<CreateDeliveryOrderPage>();
-            PickCustomer("C0001");
-            AddItems((0, 2), (1, 3));
+            PickCustomer("Acme Trading Sdn Bhd", "Lee Wei");
+            Tap("Create New Item");
+            AddItems(("A100", 2), ("B200", 3));
             Tap("Submit");
 
             Expect<DeliveryOrderDetailsPage>();
@@ -40,9 +41,9 @@ namespace DaltaLio.Tests
         public void ADraftIsEditedAndSavedWithTheNewQuantity()
         {
             var draft = NewDoc("sam", "/deliveries", true, ("A100", 2));
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<DeliveryOrderModel>(draft);
-            Choose("Edit");
+            Option("Edit");
             Expect<CreateDeliveryOrderPage>();
             Tap("btn_edit.png");
             Expect<CreateDeliveryOrderItemPage>();
@@ -61,9 +62,9 @@ namespace DaltaLio.Tests
         public void DuplicatingADeliveryOrderSavesACopyAsANewDraft()
         {
             var doc = NewDoc("sam", "/deliveries", false, ("B200", 1), ("C300", 4));
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<DeliveryOrderModel>(doc);
-            Choose("Duplicate");
+            Option("Duplicate");
             Expect<CreateDeliveryOrderPage>();
             Phone.Answers.Enqueue("Cancel");
             Tap("Save as Draft");
@@ -79,7 +80,7 @@ namespace DaltaLio.Tests
         public void MyDeliveryOrdersAreListedByMonth()
         {
             var doc = Api("sam", "POST", "/deliveries", "{\"CardCode\":\"C0002\",\"DocDate\":\"2024-03-05\",\"DocItems\":[{\"ItemCode\":\"D400\",\"Qty\":1}]}");
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             Tap("My Submission");
             Expect<DeliveryOrderSubmissionMonthPage>();
             See("March 2024");
@@ -97,7 +98,7 @@ namespace DaltaLio.Tests
             Decide("jordan", "sales", order);
             var soNo = order["DocumentNo"].ToString();
             var doc = Api("sam", "POST", "/deliveries", "{\"CardCode\":\"C0001\",\"DocItems\":[{\"ItemCode\":\"A100\",\"Qty\":3,\"SONo\":\"" + soNo + "\"}]}");
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<DeliveryOrderModel>(doc);
 
             Expect<DeliveryOrderDetailsPage>();
@@ -111,7 +112,7 @@ namespace DaltaLio.Tests
         public void SubmittingADraftSendsItForApproval()
         {
             var draft = NewDoc("sam", "/deliveries", true, ("A100", 1));
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<DeliveryOrderModel>(draft);
             Tap("Submit");
 
@@ -123,9 +124,9 @@ namespace DaltaLio.Tests
         public void DeletingADraftRemovesIt()
         {
             var draft = NewDoc("sam", "/deliveries", true, ("A100", 1));
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<DeliveryOrderModel>(draft);
-            Choose("Delete");
+            Option("Delete");
 
             Expect<DeliveryOrderSubmissionPage>();
             Assert.DoesNotContain(Api("sam", "GET", "/deliveries")["results"].AsArray(), d => d["Id"].ToString() == draft["Id"].ToString());
@@ -137,9 +138,9 @@ namespace DaltaLio.Tests
         {
             var doc = NewDoc("sam", "/deliveries", false, ("C300", 2));
             Decide("jordan", "deliveries", doc);
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<DeliveryOrderModel>(doc);
-            Choose("Copy to Sales Invoice");
+            Option("Copy to Sales Invoice");
             Expect<CreateInvoicePage>();
             See("Monitor arm, dual");
             Phone.Answers.Enqueue("Cancel");
@@ -155,7 +156,7 @@ namespace DaltaLio.Tests
         {
             var first = NewDoc("sam", "/deliveries", false, ("A100", 1));
             var second = NewDoc("sam", "/deliveries", false, ("B200", 1));
-            OpenSales("jordan", Tile);
+            OpenSales(Tile, "jordan", "jordan123");
             Tap("My Approval");
             Expect<DeliveryOrderApprovalPage>();
             Phone.Answers.Enqueue("Not needed");

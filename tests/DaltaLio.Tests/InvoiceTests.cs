@@ -20,11 +20,12 @@ namespace DaltaLio.Tests
         [Fact]
         public void AnInvoiceIsCreatedWithItsLinesAndSubmitted()
         {
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             Tap("Create Invoice");
             Expect<CreateInvoicePage>();
-            PickCustomer("C0002");
-            AddItems((3, 2));
+            PickCustomer("Borneo Retail Sdn Bhd", "Nur Aisyah");
+            Tap("Create New Item");
+            AddItems(("D400", 2));
             Tap("Submit");
 
             Expect<InvoiceDetailsPage>();
@@ -43,10 +44,11 @@ namespace DaltaLio.Tests
         {
             var proforma = Api("sam", "POST", "/proformainvoices", "{\"CardCode\":\"C0003\",\"DocItems\":[{\"ItemCode\":\"A100\",\"Qty\":1}]}");
             Decide("jordan", "proformainvoices", proforma);
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             Tap("Create Invoice");
-            PickCustomer("C0003");
-            AddItems((0, 2));
+            PickCustomer("Straits Office Supplies Pte Ltd", "Tan Mei Ling");
+            Tap("Create New Item");
+            AddItems(("A100", 2));
             See("SGD 800.00");
             Tap("Proforma Invoices >");
             Expect<ProformaInvoiceSelectPage>();
@@ -63,9 +65,9 @@ namespace DaltaLio.Tests
         public void ADraftIsEditedAndSavedWithTheNewQuantity()
         {
             var draft = NewDoc("sam", "/invoices", true, ("B200", 1));
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<InvoiceModel>(draft);
-            Choose("Edit");
+            Option("Edit");
             Expect<CreateInvoicePage>();
             Tap("btn_edit.png");
             Expect<CreateInvoiceItemPage>();
@@ -84,9 +86,9 @@ namespace DaltaLio.Tests
         public void DuplicatingAnInvoiceSavesACopyAsANewDraft()
         {
             var doc = NewDoc("sam", "/invoices", false, ("D400", 3));
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<InvoiceModel>(doc);
-            Choose("Duplicate");
+            Option("Duplicate");
             Expect<CreateInvoicePage>();
             Phone.Answers.Enqueue("Cancel");
             Tap("Save as Draft");
@@ -102,7 +104,7 @@ namespace DaltaLio.Tests
         public void MyInvoicesAreListedByMonth()
         {
             var doc = Api("sam", "POST", "/invoices", "{\"CardCode\":\"C0003\",\"DocDate\":\"2024-04-09\",\"DocItems\":[{\"ItemCode\":\"S900\",\"Qty\":1}]}");
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             Tap("My Submission");
             Expect<InvoiceSubmissionMonthPage>();
             See("April 2024");
@@ -116,7 +118,7 @@ namespace DaltaLio.Tests
         public void DetailsShowTheLinesAndEachLineOpens()
         {
             var doc = NewDoc("sam", "/invoices", false, ("A100", 2), ("C300", 1));
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<InvoiceModel>(doc);
 
             Expect<InvoiceDetailsPage>();
@@ -130,7 +132,7 @@ namespace DaltaLio.Tests
         public void SubmittingADraftSendsItForApproval()
         {
             var draft = NewDoc("sam", "/invoices", true, ("A100", 1));
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<InvoiceModel>(draft);
             Tap("Submit");
 
@@ -144,12 +146,12 @@ namespace DaltaLio.Tests
             var draft = NewDoc("sam", "/invoices", true, ("A100", 1));
             var approved = NewDoc("sam", "/invoices", false, ("B200", 1));
             Decide("jordan", "invoices", approved);
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<InvoiceModel>(draft);
-            Choose("Delete");
+            Option("Delete");
             Expect<InvoiceSubmissionPage>();
             TapItemWhere<InvoiceModel>(d => d.Id == approved["Id"].ToString());
-            Choose("Cancel Invoice");
+            Option("Cancel Invoice");
 
             Assert.DoesNotContain(Api("sam", "GET", "/invoices")["results"].AsArray(), d => d["Id"].ToString() == draft["Id"].ToString());
             Assert.True((bool)Api("sam", "GET", "/invoices/" + approved["Id"])["IsPendingCancellation"]);
@@ -160,9 +162,9 @@ namespace DaltaLio.Tests
         {
             var doc = NewDoc("sam", "/invoices", false, ("D400", 2));
             Decide("jordan", "invoices", doc);
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<InvoiceModel>(doc);
-            Choose("Copy to Credit Note");
+            Option("Copy to Credit Note");
             Expect<CreateCreditNotePage>();
             See("Desk lamp LED");
             Phone.Answers.Enqueue("Cancel");
@@ -178,7 +180,7 @@ namespace DaltaLio.Tests
         {
             var first = NewDoc("sam", "/invoices", false, ("A100", 1));
             var second = NewDoc("sam", "/invoices", false, ("B200", 1));
-            OpenSales("jordan", Tile);
+            OpenSales(Tile, "jordan", "jordan123");
             Tap("My Approval");
             Expect<InvoiceApprovalPage>();
             Phone.Answers.Enqueue("Not needed");

@@ -17,11 +17,12 @@ namespace DaltaLio.Tests
         [Fact]
         public void AProformaInvoiceIsCreatedWithItsLinesAndSubmitted()
         {
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             Tap("Create Proforma Invoice");
             Expect<CreateProformaInvoicePage>();
-            PickCustomer("C0001");
-            AddItems((1, 1), (2, 2));
+            PickCustomer("Acme Trading Sdn Bhd", "Lee Wei");
+            Tap("Create New Item");
+            AddItems(("B200", 1), ("C300", 2));
             Tap("Submit");
 
             Expect<ProformaInvoiceDetailsPage>();
@@ -38,9 +39,9 @@ namespace DaltaLio.Tests
         public void ADraftIsEditedAndSavedWithTheNewQuantity()
         {
             var draft = NewDoc("sam", "/proformainvoices", true, ("C300", 1));
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<ProformaInvoiceModel>(draft);
-            Choose("Edit");
+            Option("Edit");
             Expect<CreateProformaInvoicePage>();
             Tap("btn_edit.png");
             Expect<CreateProformaInvoiceItemPage>();
@@ -59,9 +60,9 @@ namespace DaltaLio.Tests
         public void DuplicatingAProformaInvoiceSavesACopyAsANewDraft()
         {
             var doc = NewDoc("sam", "/proformainvoices", false, ("S900", 2));
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<ProformaInvoiceModel>(doc);
-            Choose("Duplicate");
+            Option("Duplicate");
             Expect<CreateProformaInvoicePage>();
             Phone.Answers.Enqueue("Cancel");
             Tap("Save as Draft");
@@ -76,7 +77,7 @@ namespace DaltaLio.Tests
         public void MyProformaInvoicesAreListedByMonth()
         {
             var doc = Api("sam", "POST", "/proformainvoices", "{\"CardCode\":\"C0002\",\"DocDate\":\"2024-05-20\",\"DocItems\":[{\"ItemCode\":\"D400\",\"Qty\":5}]}");
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             Tap("My Submission");
             Expect<ProformaInvoiceSubmissionMonthPage>();
             See("May 2024");
@@ -90,7 +91,7 @@ namespace DaltaLio.Tests
         public void DetailsShowTheLinesAndEachLineOpens()
         {
             var doc = NewDoc("sam", "/proformainvoices", false, ("A100", 1), ("D400", 2));
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<ProformaInvoiceModel>(doc);
 
             Expect<ProformaInvoiceDetailsPage>();
@@ -104,7 +105,7 @@ namespace DaltaLio.Tests
         public void SubmittingADraftSendsItForApproval()
         {
             var draft = NewDoc("sam", "/proformainvoices", true, ("A100", 1));
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<ProformaInvoiceModel>(draft);
             Tap("Submit");
 
@@ -118,12 +119,12 @@ namespace DaltaLio.Tests
             var draft = NewDoc("sam", "/proformainvoices", true, ("A100", 1));
             var rejected = NewDoc("sam", "/proformainvoices", false, ("B200", 1));
             Decide("jordan", "proformainvoices", rejected, "reject");
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<ProformaInvoiceModel>(draft);
-            Choose("Delete");
+            Option("Delete");
             Expect<ProformaInvoiceSubmissionPage>();
             TapItemWhere<ProformaInvoiceModel>(d => d.Id == rejected["Id"].ToString());
-            Choose("Delete");
+            Option("Delete");
 
             Expect<ProformaInvoiceSubmissionPage>();
             var left = Api("sam", "GET", "/proformainvoices")["results"].AsArray().Select(d => d["Id"].ToString()).ToList();
@@ -136,9 +137,9 @@ namespace DaltaLio.Tests
         {
             var doc = NewDoc("sam", "/proformainvoices", false, ("C300", 3));
             Decide("jordan", "proformainvoices", doc);
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<ProformaInvoiceModel>(doc);
-            Choose("Copy to Credit Note");
+            Option("Copy to Credit Note");
             Expect<CreateCreditNotePage>();
             See("Monitor arm, dual");
             Phone.Answers.Enqueue("Cancel");
@@ -154,7 +155,7 @@ namespace DaltaLio.Tests
         {
             var first = NewDoc("sam", "/proformainvoices", false, ("A100", 1));
             var second = NewDoc("sam", "/proformainvoices", false, ("B200", 1));
-            OpenSales("jordan", Tile);
+            OpenSales(Tile, "jordan", "jordan123");
             Tap("My Approval");
             Expect<ProformaInvoiceApprovalPage>();
             Phone.Answers.Enqueue("Not needed");

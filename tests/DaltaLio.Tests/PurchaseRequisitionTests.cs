@@ -31,7 +31,7 @@ namespace DaltaLio.Tests
         [Fact]
         public void ARequisitionIsCreatedWithItemLinesAndSubmitted()
         {
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             Tap("Create PR");
             Expect<CreatePurchaseRequisitionPage>();
             Tap("Create New Item");
@@ -59,9 +59,9 @@ namespace DaltaLio.Tests
         public void ADraftIsEditedAndSavedWithTheNewQuantity()
         {
             var draft = NewRequisition("sam", true);
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenRequisition(draft);
-            Choose("Edit");
+            Option("Edit");
             Expect<CreatePurchaseRequisitionPage>();
             Tap("btn_edit.png");
             Expect<CreatePurchaseRequisitionItemPage>();
@@ -79,9 +79,9 @@ namespace DaltaLio.Tests
         public void DuplicatingARequisitionSavesACopyAsANewDraft()
         {
             var doc = NewRequisition("sam", false, 3);
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenRequisition(doc);
-            Choose("Duplicate");
+            Option("Duplicate");
             Expect<CreatePurchaseRequisitionPage>();
             Phone.Answers.Enqueue("Cancel");
             Tap("Save as Draft");
@@ -100,7 +100,7 @@ namespace DaltaLio.Tests
             var approved = NewRequisition("morgan", false);
             Decide("jordan", "purchases", approved);
             Decide("alex", "purchases", approved);
-            OpenSales("morgan", Tile);
+            OpenSales(Tile, "morgan", "morgan123");
             Tap("My Submission");
             Expect<PurchaseRequisitionSubmissionPage>();
             See(draft["docNum"].ToString());
@@ -130,7 +130,7 @@ namespace DaltaLio.Tests
         public void DetailsShowTheLinesAndEachLineOpens()
         {
             var doc = NewRequisition("sam", false, 4);
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenRequisition(doc);
 
             See("Monitor arm, dual");
@@ -144,7 +144,7 @@ namespace DaltaLio.Tests
         public void SubmittingADraftSendsItForApproval()
         {
             var draft = NewRequisition("sam", true);
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenRequisition(draft);
             Tap("Submit");
 
@@ -156,9 +156,9 @@ namespace DaltaLio.Tests
         public void DeletingADraftRemovesIt()
         {
             var draft = NewRequisition("sam", true);
-            OpenSales("sam", Tile);
+            OpenSales(Tile, "sam", "sam123");
             OpenRequisition(draft);
-            Choose("Delete");
+            Option("Delete");
 
             Expect<PurchaseRequisitionSubmissionPage>();
             Assert.DoesNotContain(Api("sam", "GET", "/purchases/submissions")["results"].AsArray(), d => d["Id"].ToString() == draft["Id"].ToString());
@@ -170,7 +170,7 @@ namespace DaltaLio.Tests
         {
             var first = NewRequisition("sam", false);
             var second = NewRequisition("sam", false);
-            OpenSales("jordan", Tile);
+            OpenSales(Tile, "jordan", "jordan123");
             Tap("My Approval");
             Expect<PurchaseRequisitionApprovalPage>();
             Phone.Answers.Enqueue("Not needed");

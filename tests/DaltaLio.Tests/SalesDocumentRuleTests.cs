@@ -24,9 +24,9 @@ namespace DaltaLio.Tests
             var invoices = Count("sam", "/invoices");
             var requisitions = Count("sam", "/purchases/submissions");
             var seen = Host.PhoneHost.Log.Count;
-            OpenSales("sam", "ic_sales_do_2x.png");
+            OpenSales("ic_sales_do_2x.png", "sam", "sam123");
             Tap("Create DO");
-            PickCustomer("C0001");
+            PickCustomer("Acme Trading Sdn Bhd", "Lee Wei");
             Tap("Submit");
             Expect<CreateDeliveryOrderPage>();
             Phone.Back();
@@ -57,10 +57,10 @@ namespace DaltaLio.Tests
         public void DeletingAsksFirstAndCancellingKeepsTheDraft()
         {
             var draft = NewDoc("sam", "/invoices", true, ("A100", 1));
-            OpenSales("sam", "ic_sales_invoice_2x.png");
+            OpenSales("ic_sales_invoice_2x.png", "sam", "sam123");
             OpenSubmitted<InvoiceModel>(draft);
             Phone.Answers.Enqueue("CANCEL");
-            Choose("Delete");
+            Option("Delete");
 
             Expect<InvoiceDetailsPage>();
             Assert.Equal("X", Api("sam", "GET", "/invoices/" + draft["Id"])["Status"].ToString());
@@ -70,7 +70,7 @@ namespace DaltaLio.Tests
         public void AnApprovalTheServerNoLongerHoldsShowsItsRefusal()
         {
             var doc = NewDoc("sam", "/deliveries", false, ("A100", 1));
-            OpenSales("jordan", "ic_sales_do_2x.png");
+            OpenSales("ic_sales_do_2x.png", "jordan", "jordan123");
             Tap("My Approval");
             TapItemWhere<DeliveryOrderApprovalModel>(a => a.OrderDetails.Id == doc["Id"].ToString());
             Api("sam", "DELETE", "/deliveries/" + doc["Id"]);

@@ -1,27 +1,21 @@
 using System;
-using System.Collections;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Text.Json.Nodes;
 using DaltaLio.Host;
-using DaltaLio.Models.BusinessPartner.BusinessPartnerModel;
-using DaltaLio.Models.Common;
 using DaltaLio.Models.Sales.SalesOrder;
-using DaltaLio.Views.Sales;
-using DaltaLio.Views.Sales.SalesItems;
 using Xamarin.Forms;
 using Xunit;
-using static DaltaLio.Helpers.Enums.CustomerEnum;
 
 namespace DaltaLio.Tests
 {
     /// <summary>
     /// Helpers for the sales document tests (delivery orders, invoices, proforma invoices, credit
-    /// notes, purchase requisitions): the Sales home tiles, the customer and item pickers of the
-    /// create pages, and the backend's own routes for the other person's part of a job.
+    /// notes, purchase requisitions): list rows by their item, and the backend's own routes for the
+    /// other person's part of a job.
     /// </summary>
-    public abstract class SalesDocumentTest : AppTest
+    public abstract class SalesDocumentTest : SalesFlow
     {
         static readonly HttpClient http = new HttpClient();
 
@@ -66,19 +60,6 @@ namespace DaltaLio.Tests
             Api(approver, "PUT", $"/ess/approval/{row["Id"]}/{action}", "{\"remarks\":\"ok\"}");
         }
 
-        /// <summary>
-        /// Signs in to the SELSAVIK build and opens a Sales home tile (by its image) from the side menu.
-        /// </summary>
-        protected void OpenSales(string user, string tileImage)
-        {
-            LogIn(user, user + "123", CustomerEnumType.SELSAVIK);
-            Phone.Menu();
-            Assert.True(Phone.Tap("Sales"));
-            Expect<SalesHomePage>();
-            Assert.True(Phone.Tap(tileImage));
-            Phone.Settle();
-        }
-
         protected void Tap(string text)
         {
             Assert.True(Phone.Tap(text), text + "\n" + Phone.Describe());
@@ -92,23 +73,6 @@ namespace DaltaLio.Tests
         {
             Assert.True(Phone.WaitFor(() => Index(match) >= 0), Phone.Describe());
             Assert.True(Phone.TapItem(Index(match)));
-            Phone.Settle();
-        }
-
-        /// <summary>
-        /// Opens the more-options menu of the shown page (its toolbar item) and taps the entry.
-        /// </summary>
-        protected void Choose(string menuTitle)
-        {
-            Tap("");
-            MainThread.Invoke(() =>
-            {
-                var list = Phone.Views().OfType<ListView>().First(l => l.ItemsSource is IEnumerable items &&
-                    items.OfType<NavigationMenuModel>().Any(m => m.MenuTitle == menuTitle));
-                var menu = list.ItemsSource.Cast<NavigationMenuModel>().ToList();
-                var index = menu.FindIndex(m => m.MenuTitle == menuTitle);
-                list.NotifyRowTapped(index, new TextCell { BindingContext = menu[index] });
-            });
             Phone.Settle();
         }
 
@@ -139,32 +103,6 @@ namespace DaltaLio.Tests
             Tap("My Submission");
             TapItemWhere<SalesOrderMonthModel>(m => m.Month == date.Month && m.Year == date.Year);
             TapItemWhere<T>(d => d.Id == doc["Id"].ToString());
-        }
-
-        /// <summary>
-        /// On a sales create page: chooses the customer from the customer list.
-        /// </summary>
-        protected void PickCustomer(string cardCode)
-        {
-            Tap("Customer Code / Name*");
-            Expect<CustomerListPage>();
-            Assert.True(Phone.Type("Search Customer", cardCode));
-            TapItemWhere<BusinessPartnerModel>(bp => bp.CardCode == cardCode);
-        }
-
-        /// <summary>
-        /// On a sales create page: ticks the item rows of the item list with their quantities.
-        /// </summary>
-        protected void AddItems(params (int Row, int Qty)[] lines)
-        {
-            Tap("Create New Item");
-            Expect<SalesItemsListPage>();
-            foreach (var (row, qty) in lines)
-            {
-                Assert.True(Phone.TapItem(row));
-                Assert.True(Phone.Type((row + 1).ToString(), qty.ToString()));
-            }
-            Tap("ADD SELECTED");
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Linq;
 using DaltaLio.Controls.Create.Sales;
 using DaltaLio.Host;
+using DaltaLio.Models.Common;
 using DaltaLio.Models.Filter;
 using DaltaLio.Models.Sales.SalesOrder;
 using DaltaLio.Views.Filter;
@@ -87,7 +88,16 @@ namespace DaltaLio.Tests
                 Pull();
             }
             Assert.True(Phone.WaitFor(() => Phone.Shown.ToolbarItems.Count > 0) && Phone.Tap(""), Phone.Describe());
-            Row(title);
+            ListView menu = null;
+            Assert.True(Phone.WaitFor(() => (menu = Phone.Views().OfType<ListView>().FirstOrDefault(l => l.ItemsSource is IEnumerable items &&
+                items.OfType<NavigationMenuModel>().Any(m => m.MenuTitle == title))) != null), Phone.Describe());
+            MainThread.Invoke(() =>
+            {
+                var entries = menu.ItemsSource.Cast<NavigationMenuModel>().ToList();
+                var index = entries.FindIndex(m => m.MenuTitle == title);
+                menu.NotifyRowTapped(index, new TextCell { BindingContext = entries[index] });
+            });
+            Phone.Settle();
         }
 
         /// <summary>
