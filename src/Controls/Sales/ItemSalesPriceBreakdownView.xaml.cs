@@ -1,9 +1,7 @@
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace DaltaLio.Controls.Sales
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ItemSalesPriceBreakdownView : Frame
 	{
 		public ItemSalesPriceBreakdownView()

@@ -1,10 +1,8 @@
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace DaltaLio.Controls.Sales
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SalesHeaderItem : Frame
     {
         public static readonly BindableProperty ItemImageProperty = BindableProperty.Create(nameof(ItemImage), typeof(ImageSource), typeof(SalesHeaderItem), default(ImageSource));

@@ -1,9 +1,7 @@
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace DaltaLio.ListItems.HR.Leave
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LeaveSummaryCell : ViewCell
     {
         /// <summary>

@@ -2,11 +2,9 @@ using DaltaLio.Models.Sales.CreditNote;
 using DaltaLio.ViewModels.Sales.CreditNote.Approval;
 using System;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace DaltaLio.ListItems.Sales.CreditNote
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CreditNoteApprovalCell : ViewCell
     {
         /// <summary>

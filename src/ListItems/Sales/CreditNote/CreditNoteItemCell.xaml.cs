@@ -1,12 +1,10 @@
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 using DaltaLio.ViewModels.Sales.CreditNote.Create;
 using DaltaLio.ViewModels.Sales.Invoice.Create;
 
 namespace DaltaLio.ListItems.Sales.CreditNote
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CreditNoteItemCell : Frame
     {
         public CreditNoteItemCell()

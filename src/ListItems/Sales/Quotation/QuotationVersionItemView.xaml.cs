@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 using FFImageLoading;
 using FFImageLoading.Work;
 using FFImageLoading.Forms;
@@ -12,7 +11,6 @@ using DaltaLio.Models.Sales.Quotation;
 
 namespace DaltaLio.ListItems.Sales.Quotation
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class QuotationVersionItemView : Frame
     {
         #region Properties

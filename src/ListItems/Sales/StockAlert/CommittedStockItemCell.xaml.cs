@@ -1,9 +1,7 @@
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace DaltaLio.ListItems.Sales.StockAlert
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CommittedStockItemCell : Frame
     {
         public CommittedStockItemCell()

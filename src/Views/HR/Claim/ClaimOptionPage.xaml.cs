@@ -9,11 +9,9 @@ using DaltaLio.Views.HR.Claim.Approval;
 using DaltaLio.Views.HR.Claim.Create.BatchClaim;
 using DaltaLio.Views.HR.Claim.Submission;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace DaltaLio.Views.HR.Claim
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ClaimOptionPage : ContentPage
     {
         private bool _canNavigate = true;

@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DaltaLio.Views.Sales.KPI
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class KpiPage : ContentPage
     {
         readonly KpiViewModel vm;

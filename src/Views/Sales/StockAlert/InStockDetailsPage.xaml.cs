@@ -8,7 +8,6 @@ using DaltaLio.ListItems.Sales.StockAlert;
 
 namespace DaltaLio.Views.Sales.StockAlert
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class InStockDetailsPage : ContentPage
     {
         readonly InStockViewModel vm;

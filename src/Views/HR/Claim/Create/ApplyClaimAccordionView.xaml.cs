@@ -14,7 +14,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DaltaLio.Views.HR.Claim.Create
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ApplyClaimAccordionView : Frame
     {
         private bool isForDismissLoading;

@@ -1,7 +1,6 @@
 using DaltaLio.ViewModels.Sales.BusinessPartner.Listing;
 using System;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 using DaltaLio.Views.Filter;
 using DaltaLio.Models.Common;
 using DaltaLio.Views.Sales.BusinessPartner;
@@ -10,7 +9,6 @@ using DaltaLio.Views.Sales.BusinessPartner.Create;
 
 namespace DaltaLio.Views.Sales.BusinesPartner.Listing
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BusinessPartnerPage : ContentPage
     {
         private readonly BusinessPartnerViewModel vm;

@@ -10,11 +10,9 @@ using DaltaLio.Views.Common;
 using DaltaLio.Views.Sales.CreditNote.Submission;
 using System;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace DaltaLio.Views.Sales.CreditNote.Approval
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CreditNoteApprovalPage : BaseListViewPage<CreditNoteApprovalViewModel>
     {
         public CreditNoteApprovalPage(DateTime? startFilterDate) : base(new CreditNoteApprovalViewModel(startFilterDate))

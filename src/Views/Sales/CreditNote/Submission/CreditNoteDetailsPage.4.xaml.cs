@@ -29,43 +29,46 @@ namespace DaltaLio.Views.Sales.CreditNote.Submission
             return cell;
         });
 
-        async void OnMoreOptionMenuTapped(NavigationMenuModel menu)
+        async void OnMoreOptionMenuTapped(NavigationMenuModel tapped)
         {
-            switch (menu.MenuKey)
+            if (tapped is NavigationMenuModel menu)
             {
-                case NavigationMenuEnum.MoreOptionsKeyEnum.DELETE:
-                    var isContinue = await DisplayAlert(StringConstants.DELETE_APPLICATION_POPUP_TITLE, StringConstants.DELETE_APPLICATION_CONFIRMATION, "OK", "CANCEL");
-                    if (isContinue) ViewModel.OnDeleteApplication();
-                    break;
+                switch (menu.MenuKey)
+                {
+                    case NavigationMenuEnum.MoreOptionsKeyEnum.DELETE:
+                        var isContinue = await DisplayAlert(StringConstants.DELETE_APPLICATION_POPUP_TITLE, StringConstants.DELETE_APPLICATION_CONFIRMATION, "OK", "CANCEL");
+                        if (isContinue) ViewModel.OnDeleteApplication();
+                        break;
 
-                case NavigationMenuEnum.MoreOptionsKeyEnum.CANCEL_DELIVERY_ORDER:
-                    var isCanceled = await DisplayAlert("Cancel Application", "Are you sure to cancel this application?", "OK", "CANCEL");
-                    if (isCanceled) ViewModel.OnCancelApplication();
-                    break;
+                    case NavigationMenuEnum.MoreOptionsKeyEnum.CANCEL_DELIVERY_ORDER:
+                        var isCanceled = await DisplayAlert("Cancel Application", "Are you sure to cancel this application?", "OK", "CANCEL");
+                        if (isCanceled) ViewModel.OnCancelApplication();
+                        break;
 
-                case NavigationMenuEnum.MoreOptionsKeyEnum.DUPLICATE:
-                case NavigationMenuEnum.MoreOptionsKeyEnum.EDIT:
-                    // The short delay gives the loading indicator time to render before the
-                    // create page is built and pushed.
-                    OnShowLoadingAsync();
+                    case NavigationMenuEnum.MoreOptionsKeyEnum.DUPLICATE:
+                    case NavigationMenuEnum.MoreOptionsKeyEnum.EDIT:
+                        // The short delay gives the loading indicator time to render before the
+                        // create page is built and pushed.
+                        OnShowLoadingAsync();
 
-                    await Task.Delay(100);
+                        await Task.Delay(100);
 
-                    // EDIT and DUPLICATE open the same page. The two booleans tell it which
-                    // mode to use, and the current credit note model is passed to it.
-                    await Navigation.PushAsync(new CreateCreditNotePage(_routeModel.DetailId, menu.MenuKey == NavigationMenuEnum.MoreOptionsKeyEnum.EDIT, menu.MenuKey == NavigationMenuEnum.MoreOptionsKeyEnum.DUPLICATE, ViewModel.CreditNoteModel));
+                        // EDIT and DUPLICATE open the same page. The two booleans tell it which
+                        // mode to use, and the current credit note model is passed to it.
+                        await Navigation.PushAsync(new CreateCreditNotePage(_routeModel.DetailId, menu.MenuKey == NavigationMenuEnum.MoreOptionsKeyEnum.EDIT, menu.MenuKey == NavigationMenuEnum.MoreOptionsKeyEnum.DUPLICATE, ViewModel.CreditNoteModel));
 
-                    OnDismissLoadingAsync();
-                    break;
+                        OnDismissLoadingAsync();
+                        break;
 
-                case NavigationMenuEnum.MoreOptionsKeyEnum.COPY_TO_SALES_INVOICE:
-                    await DisplayAlert("Copy To Sales Invoice", "Feature On-going", "OK");
-                    break;
+                    case NavigationMenuEnum.MoreOptionsKeyEnum.COPY_TO_SALES_INVOICE:
+                        await DisplayAlert("Copy To Sales Invoice", "Feature On-going", "OK");
+                        break;
+                }
+
+                // The menu is closed after every handled key, including when a confirmation is
+                // declined.
+                ViewModel.IsMoreOptionsShown = false;
             }
-
-            // The menu is closed after every handled key, including when a confirmation is
-            // declined.
-            ViewModel.IsMoreOptionsShown = false;
         }
     }
 }

@@ -13,11 +13,9 @@ using DaltaLio.Views.Common;
 using DaltaLio.Views.Filter.SalesOrder;
 using DaltaLio.Views.Sales.DeliveryOrder.Create;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace DaltaLio.Views.Sales.DeliveryOrder.Submission
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DeliveryOrderSubmissionMonthPage : BaseListViewPage<DeliveryOrderSubmissionMonthViewModel>
     {
         public DeliveryOrderSubmissionMonthPage() : base(new DeliveryOrderSubmissionMonthViewModel())

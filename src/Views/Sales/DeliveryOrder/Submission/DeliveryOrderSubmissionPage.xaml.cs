@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 using MvvmHelpers.Commands;
 using DaltaLio.ListItems.Sales.DeliveryOrder;
@@ -19,7 +18,6 @@ using DaltaLio.ViewModels.Common;
 
 namespace DaltaLio.Views.Sales.DeliveryOrder.Submission
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DeliveryOrderSubmissionPage : BaseListViewPage<DeliveryOrderSubmissionViewModel>
     {
         public DeliveryOrderSubmissionPage(SalesOrderMonthModel salesOrderMonthModel, QueryModel queryModel)

@@ -5,7 +5,6 @@ using DaltaLio.RestApiClient;
 using DaltaLio.Models.Common;
 using DaltaLio.Views.Sales.Invoice.Submission;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 using Message = Xamarin.Forms.MessagingCenter;
 using System;
 using DaltaLio.ViewModels.Filter;
@@ -17,7 +16,6 @@ using DaltaLio.Views.Common;
 namespace DaltaLio.Views.Sales.Invoice.Approval
 {
     // InvoiceApprovalPage
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class InvoiceApprovalPage : BaseListViewPage<InvoiceApprovalViewModel>
     {
         public InvoiceApprovalPage(DateTime? startFilterDate) : base(new InvoiceApprovalViewModel(startFilterDate))

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 using DaltaLio.Views.Common;
 using DaltaLio.Helpers.Enums;
 using DaltaLio.Controls.Search;
@@ -17,7 +16,6 @@ using DaltaLio.Views.Filter.SalesOrder;
 
 namespace DaltaLio.Views.Sales.Invoice.Submission
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class InvoiceSubmissionMonthPage : BaseListViewPage<InvoiceSubmissionMonthViewModel>
     {
         public InvoiceSubmissionMonthPage() : base(new InvoiceSubmissionMonthViewModel())

@@ -11,7 +11,6 @@ using DaltaLio.Views.Sales.ProfomaInvoice.Submission;
 
 namespace DaltaLio.Views.Sales.ProfomaInvoice.Create
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CreateProformaInvoicePage : CreateSalesViewPage<CreateProformaInvoiceViewModel, InvoiceApplicationModel, InvoiceItemModel>
     {
         /// <summary>

@@ -7,11 +7,9 @@ using DaltaLio.RestApiClient;
 using DaltaLio.Views.Sales.SalesItems;
 using System;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace DaltaLio.Views.Sales.ProfomaInvoice.Create
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class CreateProformaInvoiceItemPage : CreateSalesItemViewPage<ViewModels.Sales.ProfomaInvoice.Create.CreateProformaInvoiceItemViewModel, InvoiceItemModel>
     {
         /// <summary>

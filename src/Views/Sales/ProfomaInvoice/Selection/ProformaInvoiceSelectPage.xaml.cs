@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace DaltaLio.Views.Sales.ProfomaInvoice.Selection
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ProformaInvoiceSelectPage : BaseListViewPage<ProformaInvoiceSelectionViewModel>
     {
         public Action<List<ProformaInvoiceModel>> MultipleItemSelected;
