@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -72,6 +73,26 @@ namespace DaltaLio.Tests
         protected void See(string text)
         {
             Assert.True(Phone.WaitFor(() => Phone.Describe().Contains(text)), Phone.Describe());
+        }
+
+        /// <summary>
+        /// Where the first list on the screen holds a row whose item matches; -1 while none does.
+        /// </summary>
+        protected int RowIndex<T>(Func<T, bool> match) => MainThread.Invoke(() =>
+        {
+            var list = Phone.Views().OfType<ListView>().FirstOrDefault();
+            var items = list?.IsGroupingEnabled == true ? list.ItemsSource.Cast<IEnumerable>().SelectMany(g => g.Cast<object>()) : list?.ItemsSource?.Cast<object>();
+            return items?.ToList().FindIndex(o => o is T t && match(t)) ?? -1;
+        });
+
+        /// <summary>
+        /// Taps the row of the first list on the screen whose item matches, once one does.
+        /// </summary>
+        protected void TapRow<T>(Func<T, bool> match)
+        {
+            Assert.True(Phone.WaitFor(() => RowIndex(match) >= 0), Phone.Describe());
+            Assert.True(Phone.TapItem(RowIndex(match)));
+            Phone.Settle();
         }
 
         public void Dispose()

@@ -44,19 +44,6 @@ namespace DaltaLio.Tests
             OnPhone(() => ((IButtonController)button).SendClicked());
         }
 
-        // The row of the first list on the screen whose item matches, tapped as a finger does.
-        void TapRow<T>(Func<T, bool> match)
-        {
-            Assert.True(Phone.WaitFor(() => Index(match) >= 0), Phone.Describe());
-            Assert.True(Phone.TapItem(Index(match)));
-        }
-
-        int Index<T>(Func<T, bool> match)
-        {
-            var list = Phone.Views().OfType<ListView>().FirstOrDefault();
-            return list?.ItemsSource?.Cast<object>().ToList().FindIndex(o => o is T t && match(t)) ?? -1;
-        }
-
         [Fact]
         public void GpsClockInAndOutListsTodaysPunchesWithTheLocation()
         {
@@ -294,7 +281,7 @@ namespace DaltaLio.Tests
             Expect<TForm>();
             Assert.True(Phone.Tap("ic_delete_2.png"));
             Expect<AttendanceSubmissionPage>();
-            Assert.True(Phone.WaitFor(() => Index<AttendanceModel>(m => m.Id == dropped) < 0), Phone.Describe());
+            Assert.True(Phone.WaitFor(() => RowIndex<AttendanceModel>(m => m.Id == dropped) < 0), Phone.Describe());
 
             TapRow<AttendanceModel>(m => m.Id == kept);
             Expect<TForm>();

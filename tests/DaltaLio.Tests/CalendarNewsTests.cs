@@ -43,21 +43,6 @@ namespace DaltaLio.Tests
             return since;
         }
 
-        /// <summary>
-        /// Taps the first row of the first list on the screen whose item matches, once one does.
-        /// </summary>
-        protected void TapRow<T>(Func<T, bool> match)
-        {
-            List<T> Rows()
-            {
-                var list = Phone.Views().OfType<ListView>().First();
-                var items = list.IsGroupingEnabled ? list.ItemsSource.Cast<IEnumerable>().SelectMany(g => g.Cast<object>()) : list.ItemsSource.Cast<object>();
-                return items.Cast<T>().ToList();
-            }
-            Assert.True(Phone.WaitFor(() => Rows().Any(match)), Phone.Describe());
-            Assert.True(Phone.TapItem(Rows().FindIndex(row => match(row))));
-        }
-
         protected TapGestureRecognizer Day(DateTime day) => Phone.Views().OfType<Frame>()
             .SelectMany(frame => frame.GestureRecognizers.OfType<TapGestureRecognizer>())
             .FirstOrDefault(tap => tap.CommandParameter is CalendarEventModel cell && cell.IsCurrentMonth && cell.ApplicationDate.Date == day.Date);

@@ -119,13 +119,6 @@ namespace DaltaLio.Tests
             return found;
         }
 
-        void TapRow<T>(Func<T, bool> which)
-        {
-            var item = Item(which);
-            var items = Phone.Views().OfType<ListView>().First().ItemsSource.Cast<object>().ToList();
-            Assert.True(Phone.TapItem(items.IndexOf(item)));
-        }
-
         static bool Within(Element element, Element ancestor)
         {
             for (; element != null; element = element.Parent)

@@ -81,7 +81,7 @@ namespace DaltaLio.Tests
             Tap("My Submission");
             Expect<CreditNoteSubmissionMonthPage>();
             See("June 2024");
-            TapItemWhere<SalesOrderMonthModel>(m => m.Year == 2024 && m.Month == 6);
+            TapRow<SalesOrderMonthModel>(m => m.Year == 2024 && m.Month == 6);
 
             Expect<CreditNoteSubmissionPage>();
             See(doc["DocumentNo"].ToString());
@@ -123,7 +123,7 @@ namespace DaltaLio.Tests
             OpenSubmitted<CreditNoteModel>(draft);
             Option("Delete");
             Expect<CreditNoteSubmissionPage>();
-            TapItemWhere<CreditNoteModel>(d => d.Id == approved["Id"].ToString());
+            TapRow<CreditNoteModel>(d => d.Id == approved["Id"].ToString());
             Option("Cancel DO");
 
             Assert.DoesNotContain(Api("sam", "GET", "/creditnotes")["results"].AsArray(), d => d["Id"].ToString() == draft["Id"].ToString());
@@ -156,7 +156,7 @@ namespace DaltaLio.Tests
             Expect<CreditNoteApprovalPage>();
             Phone.Answers.Enqueue("Not needed");
             Tap("act_reject.png");
-            TapItemWhere<CreditNoteApprovalModel>(a => a.OrderDetails.Id == first["Id"].ToString());
+            TapRow<CreditNoteApprovalModel>(a => a.OrderDetails.Id == first["Id"].ToString());
             Assert.True(Phone.Type("0", "Fine"));
             Tap("APPROVE");
 

@@ -84,7 +84,7 @@ namespace DaltaLio.Tests
             Tap("My Submission");
             Expect<DeliveryOrderSubmissionMonthPage>();
             See("March 2024");
-            TapItemWhere<Models.Sales.SalesOrder.SalesOrderMonthModel>(m => m.Year == 2024 && m.Month == 3);
+            TapRow<Models.Sales.SalesOrder.SalesOrderMonthModel>(m => m.Year == 2024 && m.Month == 3);
 
             Expect<DeliveryOrderSubmissionPage>();
             See(doc["DocumentNo"].ToString());
@@ -161,7 +161,7 @@ namespace DaltaLio.Tests
             Expect<DeliveryOrderApprovalPage>();
             Phone.Answers.Enqueue("Not needed");
             Tap("act_reject.png");
-            TapItemWhere<DeliveryOrderApprovalModel>(a => a.OrderDetails.Id == first["Id"].ToString());
+            TapRow<DeliveryOrderApprovalModel>(a => a.OrderDetails.Id == first["Id"].ToString());
             Assert.True(Phone.Type("0", "Fine"));
             Tap("APPROVE");
 

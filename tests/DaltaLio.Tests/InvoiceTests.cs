@@ -52,7 +52,7 @@ namespace DaltaLio.Tests
             See("SGD 800.00");
             Tap("Proforma Invoices >");
             Expect<ProformaInvoiceSelectPage>();
-            TapItemWhere<ProformaInvoiceModel>(p => p.Id == proforma["Id"].ToString());
+            TapRow<ProformaInvoiceModel>(p => p.Id == proforma["Id"].ToString());
             TypeInRow<ProformaInvoiceModel>(p => p.Id == proforma["Id"].ToString(), "100");
             Tap("OK");
 
@@ -108,7 +108,7 @@ namespace DaltaLio.Tests
             Tap("My Submission");
             Expect<InvoiceSubmissionMonthPage>();
             See("April 2024");
-            TapItemWhere<SalesOrderMonthModel>(m => m.Year == 2024 && m.Month == 4);
+            TapRow<SalesOrderMonthModel>(m => m.Year == 2024 && m.Month == 4);
 
             Expect<InvoiceSubmissionPage>();
             See(doc["DocumentNo"].ToString());
@@ -150,7 +150,7 @@ namespace DaltaLio.Tests
             OpenSubmitted<InvoiceModel>(draft);
             Option("Delete");
             Expect<InvoiceSubmissionPage>();
-            TapItemWhere<InvoiceModel>(d => d.Id == approved["Id"].ToString());
+            TapRow<InvoiceModel>(d => d.Id == approved["Id"].ToString());
             Option("Cancel Invoice");
 
             Assert.DoesNotContain(Api("sam", "GET", "/invoices")["results"].AsArray(), d => d["Id"].ToString() == draft["Id"].ToString());
@@ -185,7 +185,7 @@ namespace DaltaLio.Tests
             Expect<InvoiceApprovalPage>();
             Phone.Answers.Enqueue("Not needed");
             Tap("act_reject.png");
-            TapItemWhere<InvoiceApprovalModel>(a => a.OrderDetails.Id == first["Id"].ToString());
+            TapRow<InvoiceApprovalModel>(a => a.OrderDetails.Id == first["Id"].ToString());
             Assert.True(Phone.Type("0", "Fine"));
             Tap("APPROVE");
 

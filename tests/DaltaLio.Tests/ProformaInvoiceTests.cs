@@ -81,7 +81,7 @@ namespace DaltaLio.Tests
             Tap("My Submission");
             Expect<ProformaInvoiceSubmissionMonthPage>();
             See("May 2024");
-            TapItemWhere<SalesOrderMonthModel>(m => m.Year == 2024 && m.Month == 5);
+            TapRow<SalesOrderMonthModel>(m => m.Year == 2024 && m.Month == 5);
 
             Expect<ProformaInvoiceSubmissionPage>();
             See(doc["DocumentNo"].ToString());
@@ -123,7 +123,7 @@ namespace DaltaLio.Tests
             OpenSubmitted<ProformaInvoiceModel>(draft);
             Option("Delete");
             Expect<ProformaInvoiceSubmissionPage>();
-            TapItemWhere<ProformaInvoiceModel>(d => d.Id == rejected["Id"].ToString());
+            TapRow<ProformaInvoiceModel>(d => d.Id == rejected["Id"].ToString());
             Option("Delete");
 
             Expect<ProformaInvoiceSubmissionPage>();
@@ -160,7 +160,7 @@ namespace DaltaLio.Tests
             Expect<ProformaInvoiceApprovalPage>();
             Phone.Answers.Enqueue("Not needed");
             Tap("act_reject.png");
-            TapItemWhere<ProformaInvoiceApprovalModel>(a => a.OrderDetails.Id == first["Id"].ToString());
+            TapRow<ProformaInvoiceApprovalModel>(a => a.OrderDetails.Id == first["Id"].ToString());
             Assert.True(Phone.Type("0", "Fine"));
             Tap("APPROVE");
 

@@ -24,7 +24,7 @@ namespace DaltaLio.Tests
         {
             Tap("My Submission");
             Expect<PurchaseRequisitionSubmissionPage>();
-            TapItemWhere<PurchaseRequisitionSubmissionModel>(p => p.Id == doc["Id"].ToString());
+            TapRow<PurchaseRequisitionSubmissionModel>(p => p.Id == doc["Id"].ToString());
             Expect<PurchaseRequisitionDetailsPage>();
         }
 
@@ -120,7 +120,7 @@ namespace DaltaLio.Tests
             See(draft["docNum"].ToString());
             Tap("ic_top_filter.png");
             Expect<ReusableFilterPage>();
-            TapItemWhere<Models.Filter.FilterModel>(f => f.FilterTitle == "Draft");
+            TapRow<Models.Filter.FilterModel>(f => f.FilterTitle == "Draft");
             Tap("OK");
             Assert.True(Phone.WaitFor(() => !Phone.Describe().Contains(draft["docNum"].ToString())), Phone.Describe());
             See(pending["docNum"].ToString());
@@ -175,7 +175,7 @@ namespace DaltaLio.Tests
             Expect<PurchaseRequisitionApprovalPage>();
             Phone.Answers.Enqueue("Not needed");
             Tap("act_reject.png");
-            TapItemWhere<PurchaseRequisitionApprovalModel>(a => a.PRDetails.Id == first["Id"].ToString());
+            TapRow<PurchaseRequisitionApprovalModel>(a => a.PRDetails.Id == first["Id"].ToString());
             Expect<PurchaseRequisitionDetailsPage>();
             Assert.True(Phone.Type("0", "Fine"));
             Tap("APPROVE");

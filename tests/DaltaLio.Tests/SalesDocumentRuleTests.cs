@@ -72,7 +72,7 @@ namespace DaltaLio.Tests
             var doc = NewDoc("sam", "/deliveries", false, ("A100", 1));
             OpenSales("ic_sales_do_2x.png", "jordan", "jordan123");
             Tap("My Approval");
-            TapItemWhere<DeliveryOrderApprovalModel>(a => a.OrderDetails.Id == doc["Id"].ToString());
+            TapRow<DeliveryOrderApprovalModel>(a => a.OrderDetails.Id == doc["Id"].ToString());
             Api("sam", "DELETE", "/deliveries/" + doc["Id"]);
             var seen = Host.PhoneHost.Log.Count;
             Tap("APPROVE");

@@ -67,16 +67,6 @@ namespace DaltaLio.Tests
         }
 
         /// <summary>
-        /// Taps the row of the first list on the screen whose item matches.
-        /// </summary>
-        protected void TapItemWhere<T>(Func<T, bool> match)
-        {
-            Assert.True(Phone.WaitFor(() => Index(match) >= 0), Phone.Describe());
-            Assert.True(Phone.TapItem(Index(match)));
-            Phone.Settle();
-        }
-
-        /// <summary>
         /// Types into the entry of the list row whose item matches.
         /// </summary>
         protected void TypeInRow<T>(Func<T, bool> match, string text)
@@ -91,9 +81,6 @@ namespace DaltaLio.Tests
         protected static string Money(JsonNode doc, string field = "TotalAmount") =>
             doc["Currency"] + " " + ((decimal)doc[field]).ToString("N2", System.Globalization.CultureInfo.InvariantCulture);
 
-        int Index<T>(Func<T, bool> match) => MainThread.Invoke(() =>
-            Phone.Views().OfType<ListView>().FirstOrDefault()?.ItemsSource?.Cast<object>().ToList().FindIndex(item => item is T t && match(t)) ?? -1);
-
         /// <summary>
         /// From a document option page: My Submission, the month of the document, then the document.
         /// </summary>
@@ -101,8 +88,8 @@ namespace DaltaLio.Tests
         {
             var date = DateTime.Parse(doc["DocDate"].ToString());
             Tap("My Submission");
-            TapItemWhere<SalesOrderMonthModel>(m => m.Month == date.Month && m.Year == date.Year);
-            TapItemWhere<T>(d => d.Id == doc["Id"].ToString());
+            TapRow<SalesOrderMonthModel>(m => m.Month == date.Month && m.Year == date.Year);
+            TapRow<T>(d => d.Id == doc["Id"].ToString());
         }
     }
 }
