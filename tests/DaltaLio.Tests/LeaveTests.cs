@@ -445,13 +445,11 @@ namespace DaltaLio.Tests
             Assert.False(form.IsHalfDayIndicatorAllowed);
 
             OnPhone(() => form.ToggleHalfDayCommand.Execute(null));
-            Assert.True(Phone.WaitFor(() => form.DurationTaken == 0.5m));
-            Assert.True(form.IsHalfDayIndicatorAllowed);
+            Assert.True(Phone.WaitFor(() => form.DurationTaken == 0.5m && form.IsHalfDayIndicatorAllowed));
             OnPhone(() => form.ToggleHalfDayCommand.Execute(null));
             Assert.True(Phone.WaitFor(() => form.DurationTaken == 1));
             OnPhone(() => form.LeaveEndDate = friday.AddDays(3));
-            Assert.True(Phone.WaitFor(() => form.DurationTaken == 2));
-            Assert.False(form.IsHalfDayAllowed);
+            Assert.True(Phone.WaitFor(() => form.DurationTaken == 2 && !form.IsHalfDayAllowed));
 
             OnPhone(() => form.LeaveType = form.LeaveTypes.First(t => t.LeaveType == "ML"));
             Assert.True(Phone.WaitFor(() => form.DurationTaken == 4));
