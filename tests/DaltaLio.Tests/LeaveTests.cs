@@ -441,7 +441,7 @@ namespace DaltaLio.Tests
             while (friday.DayOfWeek != DayOfWeek.Friday)
                 friday = friday.AddDays(1);
             var form = FillLeave(friday, "Long weekend");
-            Assert.True(form.IsHalfDayAllowed);
+            Assert.True(Phone.WaitFor(() => form.IsHalfDayAllowed));
             Assert.False(form.IsHalfDayIndicatorAllowed);
 
             OnPhone(() => form.ToggleHalfDayCommand.Execute(null));
