@@ -9,7 +9,9 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
+using DaltaLio.Controls.Buttons;
 using DaltaLio.CustomRenderer;
 using DaltaLio.Helpers.Constants;
 using DaltaLio.Repository.General;
@@ -45,17 +47,18 @@ namespace DaltaLio.Host
         Page _shown;
 
         /// <summary>
+        /// The picker whose dialog is up: a Focus on a picker opens it, as a phone does, until a
+        /// value is chosen or the back button closes it.
+        /// </summary>
+        static VisualElement open;
+
+        static int pushes = 1000;
+
+        /// <summary>
         /// Kept in the Essentials stand-in's list of requests, so the log holds the device's
         /// answers and requests in the order they happened.
         /// </summary>
-        public static void Record(string entry)
-        {
-            lock (Xamarin.Essentials.StandIn.Requests)
-            {
-                Xamarin.Essentials.StandIn.Requests.Add(entry);
-            }
-            Console.Error.WriteLine("[device] " + entry);
-        }
+        public static void Record(string entry) => Xamarin.Essentials.StandIn.Record(entry);
 
         public static List<string> Log
         {
@@ -101,6 +104,7 @@ namespace DaltaLio.Host
             }
 
             var host = new PhoneHost();
+            open = null;
             MessagingCenter.Subscribe<Page, AlertArguments>(host, Page.AlertSignalName, (page, args) => host.Answer(args));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(host, Page.ActionSheetSignalName, (page, args) => host.Answer(args));
             MessagingCenter.Subscribe<Page, PromptArguments>(host, Page.PromptSignalName, (page, args) => host.Answer(args));
@@ -175,6 +179,7 @@ namespace DaltaLio.Host
                     Enable(modal);
                 if (shown != _shown)
                 {
+                    Close();
                     _shown?.SendDisappearing();
                     _shown = shown;
                     shown.SendAppearing();
@@ -198,7 +203,7 @@ namespace DaltaLio.Host
             }
         }
 
-        static readonly ConditionalWeakTable<NavigationPage, object> stacks = new ConditionalWeakTable<NavigationPage, object>();
+        static readonly ConditionalWeakTable<Element, object> hooked = new ConditionalWeakTable<Element, object>();
 
         static void Enable(Element element)
         {
@@ -206,12 +211,21 @@ namespace DaltaLio.Host
                 visual.IsPlatformEnabled = true;
             // A platform finishes a pop on its main thread after the work at hand, so the code that
             // popped a page still navigates its stack (e.g. removes itself, then pushes the next page).
-            if (element is NavigationPage navigation && stacks.TryAdd(navigation, null))
+            if (element is NavigationPage navigation && hooked.TryAdd(navigation, null))
                 ((INavigationPageController)navigation).PopRequested += (sender, args) =>
                 {
                     var popped = new System.Threading.Tasks.TaskCompletionSource<bool>();
                     MainThread.Post(() => popped.SetResult(true));
                     args.Task = popped.Task;
+                };
+            if ((element is Picker || element is DatePicker || element is TimePicker) && hooked.TryAdd(element, null))
+                ((VisualElement)element).FocusChangeRequested += (sender, args) =>
+                {
+                    args.Result = true;
+                    if (args.Focus)
+                        Open((VisualElement)sender);
+                    else if (sender == open)
+                        Close();
                 };
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
                 Enable(child);
@@ -346,16 +360,16 @@ namespace DaltaLio.Host
                 return "(no page)";
             var text = new StringBuilder($"== {page.GetType().Name} \"{page.Title}\"\n");
             foreach (var item in page.ToolbarItems)
-                text.Append($"  [toolbar] {item.Text}\n");
+                text.Append($"  [toolbar] {(string.IsNullOrEmpty(item.Text) ? File(item.IconImageSource) : item.Text)}\n");
             foreach (var element in Views())
             {
                 switch (element)
                 {
-                    case Label label when !string.IsNullOrWhiteSpace(label.Text ?? label.FormattedText?.ToString()):
-                        text.Append($"  {label.Text ?? label.FormattedText.ToString()}\n");
+                    case Label label when !string.IsNullOrWhiteSpace(Text(label)):
+                        text.Append($"  {Text(label)}\n");
                         break;
                     case Button button:
-                        text.Append($"  [button] {button.Text}\n");
+                        text.Append($"  [button] {(string.IsNullOrEmpty(button.Text) ? File(button.ImageSource) : Flat(button.Text))}\n");
                         break;
                     case Entry entry:
                         text.Append($"  [entry {entry.Placeholder}] {entry.Text}\n");
@@ -369,105 +383,197 @@ namespace DaltaLio.Host
                     case DatePicker date:
                         text.Append($"  [date] {date.Date:yyyy-MM-dd}\n");
                         break;
+                    case TimePicker time:
+                        text.Append($"  [time] {time.Time:hh\\:mm}\n");
+                        break;
+                    case ImageButton _:
+                    case Image _ when Untitled(element):
+                        var name = Names(element).Take(2).FirstOrDefault(n => !string.IsNullOrEmpty(n));
+                        text.Append($"  [image{(name == null ? "" : " " + name)}] {Names(element)[2]}\n");
+                        break;
+                    case CustomCheckboxView box:
+                        text.Append($"  [check {Names(box).First(name => !string.IsNullOrEmpty(name))}] {(box.IsSelected ? "on" : "off")}\n");
+                        break;
                 }
+            }
+            switch (open)
+            {
+                case Picker picker:
+                    text.Append($"  [open picker {picker.Title}] {string.Join(" | ", picker.Items)}\n");
+                    break;
+                case DatePicker date:
+                    text.Append($"  [open date] {date.Date:yyyy-MM-dd}\n");
+                    break;
+                case TimePicker time:
+                    text.Append($"  [open time] {time.Time:hh\\:mm}\n");
+                    break;
             }
             return text.ToString();
         }
 
         /// <summary>
+        /// A text as the screen shows it on one line: line breaks read as spaces.
+        /// </summary>
+        static string Flat(string text) => text?.Replace("\r\n", " ").Replace('\n', ' ').Trim();
+
+        static string Text(Label label) => Flat(label.Text ?? label.FormattedText?.ToString());
+
+        static string File(ImageSource source) => (source as FileImageSource)?.File;
+
+        /// <summary>
+        /// The names a view with no text of its own goes by: its ClassId, its x:Name, the file it shows
+        /// (or "checkbox").
+        /// </summary>
+        static string[] Names(Element element) => new[] { element.ClassId, element.StyleId, element is CustomCheckboxView ? "checkbox" : File((element as Image)?.Source ?? (element as ImageButton)?.Source ?? (element as Button)?.ImageSource) };
+
+        /// <summary>
+        /// An image a finger can tap whose tap covers no text that would name it.
+        /// </summary>
+        static bool Untitled(Element element)
+        {
+            for (var current = element; current != null && !(current is Page) && !(current is ItemsView) && !(current is ListView); current = current.Parent)
+            {
+                if (current is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+                    return !HasText(view);
+            }
+            return false;
+        }
+
+        static bool HasText(Element element)
+        {
+            if (element is VisualElement visual && !visual.IsVisible)
+                return false;
+            return element is Label label && !string.IsNullOrWhiteSpace(Text(label)) || ((IElementController)element).LogicalChildren.Any(HasText);
+        }
+
+        /// <summary>
         /// Taps what shows the text: a toolbar item (by text or icon file), a button, the nearest
-        /// tappable view around a label, an image showing that file, or a view of that x:Name or
-        /// ClassId. False when nothing on the screen shows it.
+        /// tappable view or list row around a label, an image showing that file, or a view of that
+        /// x:Name or ClassId; "name#2" takes the second of that name. False when nothing on the
+        /// screen shows it.
         /// </summary>
         public bool Tap(string text)
         {
             if (!MainThread.IsCurrent)
                 return MainThread.Invoke(() => Tap(text));
             var page = Shown;
-            var toolbar = page?.ToolbarItems.FirstOrDefault(item => item.Text == text || (item.IconImageSource as FileImageSource)?.File == text);
+            var toolbar = page?.ToolbarItems.FirstOrDefault(item => item.Text == text || File(item.IconImageSource) == text);
             if (toolbar != null)
             {
                 ((IMenuItemController)toolbar).Activate();
                 return true;
             }
             var views = Views();
-            foreach (var element in views)
-            {
-                if (element is Button button && (button.Text == text || (button.ImageSource as FileImageSource)?.File == text))
-                {
-                    ((IButtonController)button).SendClicked();
-                    return true;
-                }
-                if (element is ImageButton imageButton && (imageButton.Source as FileImageSource)?.File == text)
-                {
-                    ((IButtonController)imageButton).SendClicked();
-                    return true;
-                }
-                if (element is Label label && label.Text == text && TapAround(label))
-                    return true;
-            }
-            foreach (var element in views)
-            {
-                var named = element is VisualElement visual && (visual.ClassId == text || (visual as Image)?.Source is FileImageSource file && file.File == text);
-                if ((named || (page.FindByName(text) == element && element != null)) && TapAround(element))
-                    return true;
-            }
-            return false;
-        }
-
-        static bool TapAround(Element element)
-        {
-            for (var current = element; current != null; current = current.Parent)
-            {
-                if (current is View view)
-                {
-                    var tap = view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
-                    if (tap != null)
-                    {
-                        tap.SendTapped(view);
-                        return true;
-                    }
-                }
-                if (current is Page)
-                    break;
-            }
-            return false;
+            text = Flat(text);
+            var nth = Regex.Match(text, @"^(.+)#(\d+)$");
+            var target = (nth.Success ? Targets(views, nth.Groups[1].Value, page).ElementAtOrDefault(int.Parse(nth.Groups[2].Value) - 1) : null) ?? Targets(views, text, page).FirstOrDefault();
+            target?.Invoke();
+            return target != null;
         }
 
         /// <summary>
-        /// Taps the item at the index of the first list on the screen, as a finger on its row does.
+        /// What a finger reaches on the views that show the text: those showing it as their text
+        /// first, then those of that name.
         /// </summary>
-        public bool TapItem(int index)
+        static List<Action> Targets(List<Element> views, string text, Page page)
         {
-            if (!MainThread.IsCurrent)
-                return MainThread.Invoke(() => TapItem(index));
-            foreach (var element in Views())
+            var shown = new List<Action>();
+            var named = new List<Action>();
+            foreach (var element in views)
             {
-                if (element is ListView list)
+                switch (element)
                 {
-                    var items = Items(list.ItemsSource, list.IsGroupingEnabled).ToList();
-                    if (index >= items.Count)
-                        return false;
-                    var cell = list.ItemTemplate?.CreateContent() as Cell ?? new TextCell();
-                    cell.BindingContext = items[index];
-                    list.NotifyRowTapped(index, cell);
-                    return true;
-                }
-                if (element is SelectableItemsView selectable)
-                {
-                    var items = Items(selectable.ItemsSource, false).ToList();
-                    if (index >= items.Count)
-                        return false;
-                    if (selectable.SelectionMode != SelectionMode.None)
-                    {
-                        selectable.SelectedItem = items[index];
-                        return true;
-                    }
-                    var view = Realize(selectable.ItemTemplate, items[index], selectable);
-                    return TapAround(view) || ((IElementController)view).LogicalChildren.Any(TapAround);
+                    case Button button when Flat(button.Text) == text || File(button.ImageSource) == text:
+                        shown.Add(() => ((IButtonController)button).SendClicked());
+                        break;
+                    case ImageButton imageButton when Names(imageButton).Contains(text):
+                        shown.Add(() => ((IButtonController)imageButton).SendClicked());
+                        break;
+                    case Label label when Text(label) == text:
+                        shown.Add(TapAround(label));
+                        break;
+                    default:
+                        if (Names(element).Contains(text) || (page?.FindByName(text) == element && element != null))
+                            named.Add(TapAround(element));
+                        break;
                 }
             }
-            return false;
+            return shown.Concat(named).Where(target => target != null).ToList();
+        }
+
+        /// <summary>
+        /// The tap that a finger on the element makes: the nearest tap around it, or the list row it
+        /// stands in; null where nothing answers.
+        /// </summary>
+        static Action TapAround(Element element)
+        {
+            for (var current = element; current != null && !(current is Page); current = current.Parent)
+            {
+                var view = current as View;
+                var item = current.BindingContext;
+                var tap = view?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+                if (tap != null)
+                    return () => tap.SendTapped(view);
+                if (current.Parent is ListView list)
+                    return () => TapRow(list, item);
+                if (current.Parent is SelectableItemsView selectable)
+                    return selectable.SelectionMode == SelectionMode.None ? null : (Action)(() => Select(selectable, item));
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// A tap on a row of a selecting list selects it; in a multiple selection it toggles.
+        /// </summary>
+        static void Select(SelectableItemsView list, object item)
+        {
+            if (list.SelectionMode == SelectionMode.Single)
+                list.SelectedItem = item;
+            else if (!list.SelectedItems.Remove(item))
+                list.SelectedItems.Add(item);
+        }
+
+        static void TapRow(ListView list, object item)
+        {
+            var cell = list.ItemTemplate?.CreateContent() as Cell ?? new TextCell();
+            cell.BindingContext = item;
+            list.NotifyRowTapped(Items(list.ItemsSource, list.IsGroupingEnabled).ToList().IndexOf(item), cell);
+        }
+
+        /// <summary>
+        /// Taps the item at the index of the first list on the screen, as a finger on its row does;
+        /// with a name, the button or icon of that name inside the row.
+        /// </summary>
+        public bool TapItem(int index, string name = null)
+        {
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => TapItem(index, name));
+            var list = Views().FirstOrDefault(element => element is ListView || element is SelectableItemsView);
+            var items = list is ListView listView ? Items(listView.ItemsSource, listView.IsGroupingEnabled).ToList() : Items((list as ItemsView)?.ItemsSource, false).ToList();
+            if (index >= items.Count)
+                return false;
+            var row = Realize((list as ListView)?.ItemTemplate ?? ((ItemsView)list).ItemTemplate, items[index], list);
+            if (name != null)
+            {
+                var views = new List<Element>();
+                Collect(row, views);
+                var target = Targets(views, name, null).FirstOrDefault();
+                target?.Invoke();
+                return target != null;
+            }
+            if (list is ListView rows)
+            {
+                TapRow(rows, items[index]);
+                return true;
+            }
+            if (((SelectableItemsView)list).SelectionMode != SelectionMode.None)
+            {
+                Select((SelectableItemsView)list, items[index]);
+                return true;
+            }
+            var tap = TapAround(row) ?? ((IElementController)row).LogicalChildren.Select(TapAround).FirstOrDefault(target => target != null);
+            tap?.Invoke();
+            return tap != null;
         }
 
         IEnumerable<T> Visible<T>() => Views().OfType<T>();
@@ -490,29 +596,59 @@ namespace DaltaLio.Host
         }
 
         /// <summary>
-        /// Picks the item showing the text in the nth picker of the screen.
+        /// Picks the item showing the text in the open picker, else in the nth picker of the screen.
         /// </summary>
-        public bool Pick(int pickerIndex, string itemText)
+        public bool Pick(int pickerIndex, string itemText) => Choose<Picker>(pickerIndex, picker =>
+        {
+            var index = picker.Items.IndexOf(itemText);
+            if (index >= 0)
+                picker.SelectedIndex = index;
+            return index >= 0;
+        });
+
+        public bool SetDate(int datePickerIndex, DateTime date) => Choose<DatePicker>(datePickerIndex, picker =>
+        {
+            picker.Date = date;
+            return true;
+        });
+
+        public bool SetTime(int timePickerIndex, TimeSpan time) => Choose<TimePicker>(timePickerIndex, picker =>
+        {
+            picker.Time = time;
+            return true;
+        });
+
+        /// <summary>
+        /// A finger on a picker: its dialog opens (or is open already), the value is chosen and the
+        /// dialog closes; a value the dialog does not offer leaves it open.
+        /// </summary>
+        bool Choose<T>(int index, Func<T, bool> choose) where T : VisualElement
         {
             if (!MainThread.IsCurrent)
-                return MainThread.Invoke(() => Pick(pickerIndex, itemText));
-            var picker = Visible<Picker>().ElementAtOrDefault(pickerIndex);
-            var index = picker?.Items.IndexOf(itemText) ?? -1;
-            if (index < 0)
+                return MainThread.Invoke(() => Choose(index, choose));
+            var picker = open as T ?? Visible<T>().ElementAtOrDefault(index);
+            if (picker == null)
                 return false;
-            picker.SelectedIndex = index;
+            if (picker != open)
+                Open(picker);
+            if (!choose(picker))
+                return false;
+            Close();
             return true;
         }
 
-        public bool SetDate(int datePickerIndex, DateTime date)
+        static void Open(VisualElement picker)
         {
-            if (!MainThread.IsCurrent)
-                return MainThread.Invoke(() => SetDate(datePickerIndex, date));
-            var picker = Visible<DatePicker>().ElementAtOrDefault(datePickerIndex);
-            if (picker == null)
-                return false;
-            picker.Date = date;
-            return true;
+            Close();
+            open = picker;
+            picker.SetValue(VisualElement.IsFocusedPropertyKey, true);
+        }
+
+        static void Close()
+        {
+            var picker = open;
+            open = null;
+            picker?.SetValue(VisualElement.IsFocusedPropertyKey, false);
         }
 
         /// <summary>
@@ -527,6 +663,11 @@ namespace DaltaLio.Host
                 return;
             }
             var page = Shown;
+            if (open != null)
+            {
+                Close();
+                return;
+            }
             if (page == null || page.SendBackButtonPressed())
                 return;
             var navigation = Application.Current.NavigationProxy;
@@ -554,6 +695,57 @@ namespace DaltaLio.Host
         /// keeps it and sends it to the server while signed in.
         /// </summary>
         public void PushToken(string token) => MainThread.Invoke(() => new WorkforceRepository().SaveFcmToken(token));
+
+        /// <summary>
+        /// Scrolls the first list on the screen to its end: its last row appears, or the remaining
+        /// items reach the list's threshold.
+        /// </summary>
+        public bool More()
+        {
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => More());
+            switch (Views().FirstOrDefault(element => element is ListView || element is ItemsView))
+            {
+                case ListView list:
+                    var last = Items(list.ItemsSource, list.IsGroupingEnabled).LastOrDefault();
+                    if (last != null)
+                        list.SendCellAppearing(new TextCell { BindingContext = last });
+                    return last != null;
+                case ItemsView items when items.RemainingItemsThreshold >= 0:
+                    items.SendRemainingItemsThresholdReached();
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Pulls the page's refresh view, or its first list that can be pulled, as a finger does.
+        /// </summary>
+        public bool Refresh()
+        {
+            if (!MainThread.IsCurrent)
+                return MainThread.Invoke(() => Refresh());
+            switch (Views().FirstOrDefault(element => element is RefreshView || element is ListView list && list.IsPullToRefreshEnabled))
+            {
+                case RefreshView refresh when refresh.IsEnabled:
+                    refresh.IsRefreshing = true;
+                    return true;
+                case ListView list:
+                    list.BeginRefresh();
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// The platform's push receiver got a message: it shows it as a notification whose data the
+        /// app reads when it is tapped.
+        /// </summary>
+        public void Push(string title, string data) => MainThread.Invoke(() =>
+        {
+            NotificationCenter.Current.Show(new NotificationRequest { NotificationId = ++pushes, Title = title, Description = title, ReturningData = data });
+            Record($"notification {NotificationCenter.Current.Shown.Count - 1}: {title}");
+        });
 
         /// <summary>
         /// Opens or closes the side menu of the main page.

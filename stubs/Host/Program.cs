@@ -1,6 +1,7 @@
 // The program's start: sets up the phone stand-in, starts the app and prints the page shown, then
 // reads the user's actions from standard input, one per line (help lists them), until it ends.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Plugin.LocalNotification;
@@ -10,8 +11,10 @@ namespace DaltaLio.Host
 {
     public static class Program
     {
-        const string Help = @"show | tap <text> | item <n> | type <placeholder or n> = <text> | pick <n> = <item> | date <n> <yyyy-MM-dd>
-back | menu | close | scan <text> | answer <text> | file <path> | photo <path> | notification <n> | token <text> | log | wait <ms> | quit";
+        const string Help = @"show | tap <text or name>[#n] | item <n> [= <name>] | more | refresh | type <placeholder or n> = <text>
+pick [<n> =] <item> | date [<n>] <yyyy-MM-dd> | time [<n>] <HH:mm> (an open picker takes the next one; back closes it)
+back | menu | close | scan <text> | answer <text> | file <path> | photo <path> | location <lat> <lng> | deny <permission>
+push <title> = <data> | notification <n> | token <text> | log | wait <ms> | quit";
 
         public static int Main(string[] args)
         {
@@ -53,7 +56,8 @@ back | menu | close | scan <text> | answer <text> | file <path> | photo <path> |
                 var done = Run(host, command, rest);
                 if (!done)
                     Console.WriteLine($"?? {line}");
-                host.Settle();
+                // Longer than the half-second pauses the app makes before it shows a page or a list.
+                host.Settle(1000);
                 Console.WriteLine(host.Describe());
             }
             host.Stop();
@@ -63,6 +67,7 @@ back | menu | close | scan <text> | answer <text> | file <path> | photo <path> |
         static bool Run(PhoneHost host, string command, string rest)
         {
             var (key, value) = Split(rest);
+            var parts = rest.Split(' ');
             switch (command)
             {
                 case "show":
@@ -73,14 +78,19 @@ back | menu | close | scan <text> | answer <text> | file <path> | photo <path> |
                 case "tap":
                     return host.Tap(rest);
                 case "item":
-                    return host.TapItem(int.Parse(rest));
+                    return host.TapItem(int.Parse(key), value == "" ? null : value);
+                case "more":
+                    return host.More();
+                case "refresh":
+                    return host.Refresh();
                 case "type":
                     return host.Type(key, value);
                 case "pick":
-                    return host.Pick(int.Parse(key), value);
+                    return value == "" ? host.Pick(0, key) : host.Pick(int.Parse(key), value);
                 case "date":
-                    var parts = rest.Split(' ');
-                    return host.SetDate(int.Parse(parts[0]), DateTime.Parse(parts[1]));
+                    return host.SetDate(parts.Length > 1 ? int.Parse(parts[0]) : 0, DateTime.Parse(parts.Last()));
+                case "time":
+                    return host.SetTime(parts.Length > 1 ? int.Parse(parts[0]) : 0, TimeSpan.Parse(parts.Last()));
                 case "back":
                     host.Back();
                     return true;
@@ -98,6 +108,15 @@ back | menu | close | scan <text> | answer <text> | file <path> | photo <path> |
                     return true;
                 case "photo":
                     Xamarin.Essentials.StandIn.CameraPhotos.Enqueue(Path.GetFullPath(rest));
+                    return true;
+                case "location":
+                    Xamarin.Essentials.StandIn.Location = new Xamarin.Essentials.Location { Latitude = double.Parse(parts[0], CultureInfo.InvariantCulture), Longitude = double.Parse(parts[1], CultureInfo.InvariantCulture) };
+                    return true;
+                case "deny":
+                    Xamarin.Essentials.StandIn.RefuseNext.Add(rest);
+                    return true;
+                case "push":
+                    host.Push(key, value);
                     return true;
                 case "notification":
                     var shown = NotificationCenter.Current.Shown.ElementAtOrDefault(int.Parse(rest));

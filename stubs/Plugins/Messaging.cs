@@ -1,5 +1,5 @@
 // Stand-in for Plugin.Messaging (Xam.Plugins.Messaging): the phone dialer records each call it is
-// asked to place; CanMakePhoneCall is a setting of the device.
+// asked to place, with the device's other requests; CanMakePhoneCall is a setting of the device.
 using System.Collections.Generic;
 
 namespace Plugin.Messaging
@@ -18,6 +18,7 @@ namespace Plugin.Messaging
         public void MakePhoneCall(string number, string name = null)
         {
             Calls.Add(number);
+            Xamarin.Essentials.StandIn.Record("dial " + number);
         }
     }
 

@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.Essentials Permissions: answers from StandIn.PermissionAnswers (granted unless
-// the start or a test says otherwise) and records each request.
+// the start or a test says otherwise; a permission in StandIn.RefuseNext is refused at its next
+// request) and records each request.
 using System;
 using System.Threading.Tasks;
 
@@ -46,8 +47,10 @@ namespace Xamarin.Essentials
 
         public static Task<PermissionStatus> RequestAsync<TPermission>() where TPermission : BasePermission, new()
         {
+            var status = Answer<TPermission>();
+            StandIn.RefuseNext.Remove(typeof(TPermission).Name);
             StandIn.Record("permission " + typeof(TPermission).Name);
-            return Task.FromResult(Answer<TPermission>());
+            return Task.FromResult(status);
         }
 
         public static bool ShouldShowRationale<TPermission>() where TPermission : BasePermission, new()
@@ -57,7 +60,9 @@ namespace Xamarin.Essentials
 
         static PermissionStatus Answer<TPermission>()
         {
-            return StandIn.PermissionAnswers.TryGetValue(typeof(TPermission).Name, out var status) ? status : PermissionStatus.Granted;
+            if (StandIn.PermissionAnswers.TryGetValue(typeof(TPermission).Name, out var status))
+                return status;
+            return StandIn.RefuseNext.Contains(typeof(TPermission).Name) ? PermissionStatus.Denied : PermissionStatus.Granted;
         }
     }
 }
