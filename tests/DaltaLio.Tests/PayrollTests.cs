@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using DaltaLio.Host;
+using DaltaLio.Repository.HR;
 using DaltaLio.Views.HR.Payroll;
 using Plugin.LocalNotification;
 using Xamarin.Essentials;
@@ -54,6 +55,34 @@ namespace DaltaLio.Tests
             Assert.StartsWith("%PDF", text);
             Assert.Contains(SamNetPay, text);
             Assert.Contains(NotificationCenter.Current.Shown, n => n.Title == "Download complete" && n.Description.StartsWith("Payslip-"));
+        }
+
+        [Fact]
+        public void TheStatutoryTabsShowTheYearToDateRows()
+        {
+            OpenPayroll();
+
+            See("561.00");
+            See("663.00");
+            Assert.True(Phone.Tap("SOCSO"));
+            See("89.25");
+            Assert.True(Phone.Tap("EIS"));
+            See("10.20");
+            Assert.True(Phone.Tap("TAX"));
+            See("185.00");
+        }
+
+        [Fact]
+        public void AYearsEAFormIsDownloadedFromTheServer()
+        {
+            OpenPayroll();
+
+            Assert.True(Phone.Tap("2023"));
+
+            var folder = Path.Combine(PhoneHost.DataFolder, "downloads");
+            Assert.True(Phone.WaitFor(() => Directory.Exists(folder) && Directory.GetFiles(folder, "EAForm-2023_*.pdf").Any()));
+            Assert.Equal(new PayrollRepository().DownloadEAForm("2023").Result.Data, File.ReadAllBytes(Directory.GetFiles(folder).Single()));
+            Assert.Contains("61,200.00", File.ReadAllText(Directory.GetFiles(folder).Single()));
         }
 
         [Fact]

@@ -60,6 +60,9 @@ namespace DaltaLio.Views.HR.Payroll
             {
                 await DisplayAlert("Permission Denied", msg, "OK");
             };
+
+            content_eaform.DownloadEAFormStarted += ShowToastForDownload;
+            content_eaform.ShowNoPermission += async (msg) => await DisplayAlert("Permission Denied", msg, "OK");
             PermissionManager.Instance.RequestNotificationPermissions();
         }
 
