@@ -158,6 +158,22 @@ namespace DaltaLio.Server
                 ("Balance", invoices.Sum(i => i.Open)), ("Amount", invoices.Sum(i => i.Open)),
                 ("TaxPercent", J.D(c.Store.T("taxCodes").FirstOrDefault(t => J.Is(t, "code", J.S(v, "TaxCode"))), "rate")));
             v["CustomerEmail"] = J.Node(new[] { J.S(v, "e_Mail") }.Where(e => !string.IsNullOrEmpty(e)));
+            // A partner given its addresses and contacts after it was created shows its first of each.
+            foreach (var (type, key) in new[] { ("ship", "shipping_Add"), ("bill", "billing_Add") })
+            {
+                var address = J.Objs(v, "Addresses").FirstOrDefault(a => J.Is(a, "AddressType", type));
+                if (J.At(v, key) == null && address != null)
+                {
+                    var state = J.S(c.Store.T("states").FirstOrDefault(s => J.Is(s, "code", J.S(address, "State"))), "name") ?? J.S(address, "State");
+                    v[key] = string.Join(", ", new[] { J.S(address, "Street"), (J.S(address, "ZipCode") + " " + J.S(address, "City")).Trim(), state }
+                        .Where(part => !string.IsNullOrEmpty(part)));
+                }
+            }
+            var contact = J.Objs(v, "Contacts").FirstOrDefault();
+            if (J.At(v, "cntctPrsn") == null && contact != null)
+            {
+                J.Set(v, ("cntctPrsn", J.S(contact, "Name")), ("Position", J.S(contact, "Positon")), ("cntcteL1", J.S(contact, "telephone")));
+            }
         }
 
         private static object AddToPartner(Call c, string field, string bodyList, string label)

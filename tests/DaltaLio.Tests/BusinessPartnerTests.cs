@@ -1,4 +1,5 @@
 using System.Linq;
+using DaltaLio.Host;
 using DaltaLio.Views.Sales.BusinesPartner.Listing;
 using DaltaLio.Views.Sales.BusinessPartner;
 using DaltaLio.Views.Sales.BusinessPartner.Create;
@@ -96,13 +97,25 @@ namespace DaltaLio.Tests
             Choose("State", "Selangor");
             Assert.True(Phone.Tap("SAVE"));
             See("HQ");
+            // The contact's add button shows the same image as the address's, below it.
+            var addContact = Phone.Views().OfType<Image>().Where(i => (i.Source as FileImageSource)?.File == "btn_addnew.png").ElementAt(1);
+            MainThread.Invoke(() => addContact.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(addContact));
+            Expect<PopupAddNewContact>();
+            Phone.Type("Name", "Lim Siew Ling");
+            Phone.Type("Position", "Buyer");
+            Phone.Type("Contact No.", "+60 5-241 7788");
+            Assert.True(Phone.Tap("SAVE"));
+            See("Lim Siew Ling");
             Assert.True(Phone.Tap("Submit"));
             Told("Business partner submitted.");
 
             Phone.Back();
             Expect<BusinessPartnerPage>();
             Assert.True(Phone.Tap("Lead"));
-            See("Kinta Valley Traders");
+            Row("Kinta Valley Traders");
+            Expect<BusinessPartnerDetails>();
+            See("1 Jalan Ipoh, Selangor");
+            See("Lim Siew Ling");
         }
 
         [Fact]

@@ -348,6 +348,8 @@ namespace DaltaLio.ViewModels.Sales.BusinessPartner.Create
                 if (_applicationId == "")
                 {
                     resBusinessPartner = await _businessPartnerRepository.ApplyBusinessPartner(request);
+                    await _businessPartnerRepository.AddBusinessPartnerAddress(resBusinessPartner.Data.Id, BusinessPartnerAllAddresses.ToList());
+                    await _businessPartnerRepository.AddBusinessPartnerContacts(resBusinessPartner.Data.Id, BusinessPartnerContacts.ToList());
                     // A new partner is announced on a channel chosen by its returned card type.
                     // "L" or "l" goes to the lead screens, and every other type goes to the
                     // customer screens.
