@@ -77,6 +77,10 @@ namespace DaltaLio.Tests
             Assert.True(Phone.Tap("GPS Clock In"));
             Expect<GpsClockInPage>();
             Assert.True(Phone.Tap("QR"));
+            Expect<QrCodeClockOptions>();
+            Phone.Back();
+            Expect<GpsClockInPage>();
+            Assert.True(Phone.Tap("QR"));
             var options = Expect<QrCodeClockOptions>();
             var indicators = ((ViewModels.HR.Attendance.ClockIn.AttendanceQrClockInViewModel)options.BindingContext).Indicators;
             Assert.True(Phone.WaitFor(() => indicators.Any(i => i.IsEnabled)), Phone.Describe());
@@ -84,10 +88,13 @@ namespace DaltaLio.Tests
 
             TapRow<ClockIndicatorModel>(i => i.Code == chosen.Code);
             Assert.Equal(chosen.Code, Expect<QrCheckInPage>().FindByName<Label>("codeLabel").Text);
+            var seen = PhoneHost.Log.Count;
             Assert.True(Phone.Scan(chosen.Code));
 
             Assert.True(Phone.WaitFor(() => PhoneHost.Log.Any(l => l.StartsWith($"alert Success: {chosen.Description} recorded at"))), string.Join("\n", PhoneHost.Log));
             Assert.True(Phone.WaitFor(() => indicators.Count == 4 && !indicators.Single(i => i.Code == chosen.Code).IsEnabled), Phone.Describe());
+            Phone.Settle();
+            Assert.Single(PhoneHost.Log.Skip(seen), l => l.StartsWith("alert "));
         }
 
         [Fact]

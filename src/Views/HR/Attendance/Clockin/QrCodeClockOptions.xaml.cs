@@ -16,6 +16,7 @@ namespace DaltaLio.Views.HR.Attendance.Clockin
         bool _canNavigate = true;
         readonly AttendanceQrClockInViewModel vm;
         bool isForDismissLoading;
+        QrCheckInPage _scanner;
 
         System.Timers.Timer timer;
         public QrCodeClockOptions()
@@ -32,7 +33,8 @@ namespace DaltaLio.Views.HR.Attendance.Clockin
             MessagingCenter.Subscribe<QrCheckInPage, string>(this, "QRCodeResult",
                 (sender, arg) =>
                 {
-                    vm.ProcessRequest(arg);
+                    if (sender == _scanner)
+                        vm.ProcessRequest(arg);
                 });
         }
 
@@ -81,7 +83,7 @@ namespace DaltaLio.Views.HR.Attendance.Clockin
             if (_canNavigate)
             {
                 _canNavigate = false;
-                await Navigation.PushAsync(new QrCheckInPage(item.Code));
+                await Navigation.PushAsync(_scanner = new QrCheckInPage(item.Code));
                 ((ListView)sender).SelectedItem = null;
                 _canNavigate = true;
             }
@@ -151,7 +153,7 @@ namespace DaltaLio.Views.HR.Attendance.Clockin
             await view.ScaleTo(0.8, 50);
             view.Scale = 1;
 
-            await Navigation.PushAsync(new QrCheckInPage("CLOCKIN"));
+            await Navigation.PushAsync(_scanner = new QrCheckInPage("CLOCKIN"));
 
         }
     }
