@@ -173,6 +173,9 @@ namespace DaltaLio.Tests
         {
             OpenClaims();
             var form = NewClaim();
+            Choose(form, "ClaimCategoryPicker", "Travel");
+            Assert.True(Phone.Tap("ic_close_1.png"));
+            Assert.Null(form.vm.SelectedClaimCategory);
             Fill(form, "General", "Client Entertainment", "180");
             Choose(form, "ProjectPicker", "Alpha ERP rollout");
             Choose(form, "ReasonPicker", "Client meeting");

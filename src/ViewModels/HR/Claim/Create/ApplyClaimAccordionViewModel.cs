@@ -145,7 +145,7 @@ namespace DaltaLio.ViewModels.HR.Claim.Create
             {
                 SetProperty(ref _selectedClaimCategory, value);
                 hasChanges = true;
-                ClaimModelObj.ClaimCategory = _selectedClaimCategory.CategoryName;
+                ClaimModelObj.ClaimCategory = _selectedClaimCategory?.CategoryName ?? "";
                 var reason = ClaimCategoryItems.Where(p => p == value).FirstOrDefault();
                 if (reason != null)
                 {
