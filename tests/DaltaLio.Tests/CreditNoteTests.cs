@@ -2,6 +2,7 @@ using System.Linq;
 using DaltaLio.Models.Sales.CreditNote;
 using DaltaLio.Models.Sales.CreditNote.Create;
 using DaltaLio.Models.Sales.SalesOrder;
+using DaltaLio.ViewModels.Sales.CreditNote.Approval;
 using DaltaLio.Views.Sales.CreditNote;
 using DaltaLio.Views.Sales.CreditNote.Approval;
 using DaltaLio.Views.Sales.CreditNote.Create;
@@ -162,6 +163,9 @@ namespace DaltaLio.Tests
 
             Assert.Equal("A", Api("sam", "GET", "/creditnotes/" + first["Id"])["Status"].ToString());
             Assert.Equal("D", Api("sam", "GET", "/creditnotes/" + second["Id"])["Status"].ToString());
+            Phone.Back();
+            var rows = ((CreditNoteApprovalViewModel)Expect<CreditNoteApprovalPage>().BindingContext).Items;
+            Assert.True(Phone.WaitFor(() => rows.All(a => a != null && a.OrderDetails.Id != first["Id"].ToString() && a.OrderDetails.Id != second["Id"].ToString())), Phone.Describe());
         }
     }
 }

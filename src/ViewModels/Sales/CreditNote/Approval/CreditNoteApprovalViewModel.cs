@@ -37,9 +37,8 @@ namespace DaltaLio.ViewModels.Sales.CreditNote.Approval
         public void DeleteItem(string approvalId)
         {
             var toBeDeletedItem = Items.FirstOrDefault(i => i.Id == approvalId);
-            // Passing null with the item, through OnEditItem, is how the processed entry is taken
-            // out of the list.
-            OnEditItem(null, toBeDeletedItem);
+            // Action 1 of OnEditItem takes the processed entry out of the list.
+            OnEditItem(null, toBeDeletedItem, 1);
         }
 
         public async void OnRejectApplicationCommand(string approvalId, string remarks)
