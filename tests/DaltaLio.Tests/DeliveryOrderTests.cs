@@ -121,9 +121,11 @@ namespace DaltaLio.Tests
         }
 
         [Fact]
-        public void DeletingADraftRemovesIt()
+        public void ADraftIsDeletedAndAnApprovedDeliveryOrderIsCancelled()
         {
             var draft = NewDoc("sam", "/deliveries", true, ("A100", 1));
+            var approved = NewDoc("sam", "/deliveries", false, ("B200", 1));
+            Decide("jordan", "deliveries", approved);
             OpenSales(Tile, "sam", "sam123");
             OpenSubmitted<DeliveryOrderModel>(draft);
             Option("Delete");
@@ -131,6 +133,9 @@ namespace DaltaLio.Tests
             Expect<DeliveryOrderSubmissionPage>();
             Assert.DoesNotContain(Api("sam", "GET", "/deliveries")["results"].AsArray(), d => d["Id"].ToString() == draft["Id"].ToString());
             Assert.DoesNotContain(draft["DocumentNo"].ToString(), Phone.Describe());
+            TapRow<DeliveryOrderModel>(d => d.Id == approved["Id"].ToString());
+            Option("Cancel DO");
+            Assert.True(Phone.WaitFor(() => (bool)Api("sam", "GET", "/deliveries/" + approved["Id"])["IsPendingCancellation"]));
         }
 
         [Fact]

@@ -153,7 +153,7 @@ namespace DaltaLio.ViewModels.Sales.DeliveryOrder.Submission
 
         public async void OnCancelApplication()
         {
-            await SubmitRunner(ProcessRequest(DetailActionEnum.CANCEL));
+            await SubmitRunner(ProcessRequest(DetailActionEnum.DELETE));
         }
 
         public async void OnDeleteApplication()
@@ -196,8 +196,8 @@ namespace DaltaLio.ViewModels.Sales.DeliveryOrder.Submission
                     break;
             }
 
-            // Cancel, approve and reject all clear the approval buttons and tell the approval list
-            // that this approval id changed.
+            // Approve and reject clear the approval buttons and tell the approval list that this
+            // approval id changed.
             if (action != DetailActionEnum.SUBMIT)
             {
                 IsForApproval = false;
