@@ -366,6 +366,10 @@ namespace DaltaLio.Tests
             Assert.True(Phone.Type("0", "Wrong project"));
             Assert.True(Phone.Tap("REJECT"));
             See("Rejected");
+            Phone.Back();
+
+            Expect<AttendanceApprovalListPage>();
+            Assert.True(Phone.WaitFor(() => RowIndex<AttendanceApprovalStatusModel>(r => r.AttendanceDetails?.Id == approved || r.AttendanceDetails?.Id == rejected) < 0), Phone.Describe());
         }
 
         [Fact]

@@ -169,9 +169,10 @@ namespace DaltaLio.ViewModels.HR.Attendance.Submission
                     break;
             }
 
-            // Every action ends by reloading the detail; unlike the shift screen, approver lists
-            // are not told to refresh here.
+            // Every action ends by reloading the detail; approvals and rejections also tell the
+            // approver list, as the shift screen does.
             IsRefreshing = true;
+            if (action != DetailActionEnum.CANCEL) MessagingCenter.Send<BaseViewModel, string>(this, "UpdateAttendanceApprovalDetailChanges", _routeModel.ApprovalId);
 
             return message;
         }
