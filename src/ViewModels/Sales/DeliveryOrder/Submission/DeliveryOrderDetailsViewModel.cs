@@ -153,7 +153,7 @@ namespace DaltaLio.ViewModels.Sales.DeliveryOrder.Submission
 
         public async void OnCancelApplication()
         {
-            await SubmitRunner(ProcessRequest(DetailActionEnum.DELETE));
+            await SubmitRunner(ProcessRequest(DetailActionEnum.DELETE), false);
         }
 
         public async void OnDeleteApplication()
