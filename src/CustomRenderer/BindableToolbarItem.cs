@@ -28,16 +28,19 @@ namespace DaltaLio.CustomRenderer
             // Assumes the parent is a ContentPage; any other parent gives null and throws here.
             var toolbarItems = (item.Parent as ContentPage).ToolbarItems;
 
-            // The Contains checks stop duplicate adds and removes of a missing item; the change
-            // itself is queued to the main thread.
-            if ((bool)newvalue == true && toolbarItems.Contains(item) == false)
+            // The change is queued to the main thread; its Contains checks run there, after the
+            // changes queued before it, and stop duplicate adds and removes of a missing item.
+            Device.BeginInvokeOnMainThread(() =>
             {
-                Device.BeginInvokeOnMainThread(() => toolbarItems.Add(item));
-            }
-            else if ((bool)newvalue == false && toolbarItems.Contains(item) == true)
-            {
-                Device.BeginInvokeOnMainThread(() => toolbarItems.Remove(item));
-            }
+                if ((bool)newvalue == true && toolbarItems.Contains(item) == false)
+                {
+                    toolbarItems.Add(item);
+                }
+                else if ((bool)newvalue == false && toolbarItems.Contains(item) == true)
+                {
+                    toolbarItems.Remove(item);
+                }
+            });
         }
     }
 }

@@ -78,6 +78,9 @@ namespace DaltaLio.Tests
             Choose("All", "Jordan Blake");
             See("Jordan Blake");
             See(Kpi("2") + "%");
+            // Both charts show the salesperson's own top entries, a zero figure as an empty bar.
+            var topItem = Server("/kpi/dashboard?salesPerson=2")["TopItems"]["name"].ToString();
+            Assert.True(Phone.WaitFor(() => Phone.Describe().Split("Top 5 Best Selling Items")[1].Contains("  " + topItem + "\n")), Phone.Describe());
         }
 
         /// <summary>

@@ -81,12 +81,7 @@ namespace DaltaLio.Tests
         /// </summary>
         protected void Option(string title)
         {
-            // The menu button shows once the details are loaded; a page that lost it (its toolbar
-            // item hides and shows itself through posted calls) gets it back when pulled down.
-            if (!Phone.WaitFor(() => Phone.Shown.ToolbarItems.Count > 0, 3000))
-            {
-                Pull();
-            }
+            // The menu button shows once the details are loaded.
             Assert.True(Phone.WaitFor(() => Phone.Shown.ToolbarItems.Count > 0) && Phone.Tap(""), Phone.Describe());
             ListView menu = null;
             Assert.True(Phone.WaitFor(() => (menu = Phone.Views().OfType<ListView>().FirstOrDefault(l => l.ItemsSource is IEnumerable items &&

@@ -148,6 +148,9 @@ namespace DaltaLio.Tests
             Assert.True(Phone.Tap("View Details >"));
             Expect<ApprovalProgressDetailPage>();
             See("Jordan Blake");
+            Phone.Back();
+            Expect<SalesOrderDetailsPage>();
+            Assert.True(Phone.WaitFor(() => Phone.Shown.ToolbarItems.Count > 0), Phone.Describe());
         }
 
         [Fact]

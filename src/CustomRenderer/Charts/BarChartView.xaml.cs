@@ -151,7 +151,9 @@ namespace DaltaLio.CustomRenderer.Charts
                 int columnSpan = Convert.ToInt32(data.XValue / rowUnit);
 
                 Grid.SetColumn(boxView, 1);
-                Grid.SetColumnSpan(boxView, columnSpan);
+                // A zero figure spans no column: its bar is empty.
+                boxView.IsVisible = columnSpan > 0;
+                Grid.SetColumnSpan(boxView, Math.Max(columnSpan, 1));
                 Grid.SetRow(boxView, row);
                 chartGrid.Children.Add(boxView);
                 row++;
