@@ -1,5 +1,4 @@
 using System.Linq;
-using DaltaLio.Host;
 using DaltaLio.Views.Sales.BusinesPartner.Listing;
 using DaltaLio.Views.Sales.BusinessPartner;
 using DaltaLio.Views.Sales.BusinessPartner.Create;
@@ -98,8 +97,7 @@ namespace DaltaLio.Tests
             Assert.True(Phone.Tap("SAVE"));
             See("HQ");
             // The contact's add button shows the same image as the address's, below it.
-            var addContact = Phone.Views().OfType<Image>().Where(i => (i.Source as FileImageSource)?.File == "btn_addnew.png").ElementAt(1);
-            MainThread.Invoke(() => addContact.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(addContact));
+            Assert.True(Phone.Tap("btn_addnew.png#2"));
             Expect<PopupAddNewContact>();
             Phone.Type("Name", "Lim Siew Ling");
             Phone.Type("Position", "Buyer");
