@@ -131,6 +131,7 @@ namespace DaltaLio.Tests
             Option("Delete");
 
             Expect<DeliveryOrderSubmissionPage>();
+            Assert.Single(Asked, entry => entry.Contains("deleted", StringComparison.OrdinalIgnoreCase));
             Assert.DoesNotContain(Api("sam", "GET", "/deliveries")["results"].AsArray(), d => d["Id"].ToString() == draft["Id"].ToString());
             Assert.DoesNotContain(draft["DocumentNo"].ToString(), Phone.Describe());
             TapRow<DeliveryOrderModel>(d => d.Id == approved["Id"].ToString());

@@ -174,8 +174,9 @@ namespace DaltaLio.Tests
             var number = Number("SO");
 
             Option("Delete");
-            Told("Sales order deleted.");
+            Told("Sales Order Deleted");
             Expect<SalesOrderOptionPage>();
+            Assert.Single(Asked, entry => entry.Contains("deleted", StringComparison.OrdinalIgnoreCase));
             Assert.True(Phone.Tap("SUBMISSION"));
             Expect<SalesOrderListingPage>();
             if (Phone.WaitFor(() => Phone.Describe().Contains(DateTime.Today.ToString("MMMM yyyy")), 2000))

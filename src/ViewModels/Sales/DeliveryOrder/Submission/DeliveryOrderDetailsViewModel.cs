@@ -158,7 +158,7 @@ namespace DaltaLio.ViewModels.Sales.DeliveryOrder.Submission
 
         public async void OnDeleteApplication()
         {
-            await SubmitRunner(ProcessRequest(DetailActionEnum.DELETE));
+            await SubmitRunner(ProcessRequest(DetailActionEnum.DELETE), false);
         }
 
         /// <summary>

@@ -202,7 +202,7 @@ namespace DaltaLio.ViewModels.Sales.SalesOrder.Submission
 		/// </summary>
 		public async void OnDeleteApplication()
 		{
-			await SubmitRunner(ProcessRequest(DetailActionEnum.DELETE));
+			await SubmitRunner(ProcessRequest(DetailActionEnum.DELETE), false);
 		}
 
 		public async void OnCheckDocStatus()
