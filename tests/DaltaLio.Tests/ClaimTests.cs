@@ -151,6 +151,21 @@ namespace DaltaLio.Tests
         }
 
         [Fact]
+        public void ABatchMadeFromTheEmptyPickListShowsThereWithoutARefresh()
+        {
+            OpenClaims("morgan", "morgan123");
+            Assert.True(Phone.Tap("Apply Claim"));
+            Expect<SelectBatchPage>();
+            Assert.True(Phone.Tap("Create New Batch"));
+            Expect<ApplyBatchPage>();
+            Phone.Type("0", "Site visits");
+            Phone.Type("1", "400");
+            Assert.True(Phone.Tap("Save"));
+            Expect<SelectBatchPage>();
+            See("Site visits");
+        }
+
+        [Fact]
         public void PickedBatchOpensWithItsBudgetAndClaims()
         {
             OpenClaims();

@@ -157,9 +157,9 @@ namespace DaltaLio.ViewModels.HR.Claim.Create.BatchClaim
                     var response = await _claimRepository.CreateBatch(batchClaimModel);
                     BatchClaimModel batchClaim = response.Data;
 
-                    // Sent as BaseViewModel so subscribers registered on the base type receive it;
-                    // the created batch itself is not passed on.
-                    MessagingCenter.Send(this as BaseViewModel, "CreateBatchChanges");
+                    // Sent as BaseViewModel so subscribers registered on the base type receive it,
+                    // with the created batch for lists that add it.
+                    MessagingCenter.Send(this as BaseViewModel, "CreateBatchChanges", new System.Collections.Generic.List<BatchClaimModel> { batchClaim });
 
                     SubmitActions(ResourceClient<dynamic>.Success(null, response.Message));
                 }

@@ -42,7 +42,7 @@ namespace DaltaLio.Views.HR.Claim.Create.BatchClaim
         // to subscribed page whenever they need to know about changes made in another viewmodel
         public void InitializeSubscriber(bool isFromAppearing = false)
         {
-            MessagingCenter.Subscribe<BaseViewModel>(this, "CreateBatchChanges", (sender) =>
+            MessagingCenter.Subscribe<BaseViewModel, System.Collections.Generic.List<BatchClaimModel>>(this, "CreateBatchChanges", (sender, arg) =>
             {
                 vm.IsRefreshing = true;
             });

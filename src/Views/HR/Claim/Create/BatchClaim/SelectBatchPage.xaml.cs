@@ -36,6 +36,7 @@ namespace DaltaLio.Views.HR.Claim.Create.BatchClaim
 
             BindingContext = vm = new BatchListViewModel();
             SetupInfiniteListview();
+            InitializeSubscriber();
             // OR-ed in, so a page built for reselect stays in reselect mode.
             _isFromReselect |= isFromReselect;
         }
