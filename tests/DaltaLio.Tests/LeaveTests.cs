@@ -61,23 +61,17 @@ namespace DaltaLio.Tests
 
         /// <summary>
         /// Opens Apply Leave from the Absence page and fills a one-day leave of the default type
-        /// (Annual Leave) with a comment; the form's date and type pickers only open on a device,
-        /// so the dates are set on its view model.
+        /// (Annual Leave) with a comment; each date is picked in the dialog its label opens.
         /// </summary>
         ApplyLeaveViewModel FillLeave(DateTime day, string comment, string shortcut = "Apply Leave")
         {
             Assert.True(Phone.Tap(shortcut));
             var form = (ApplyLeaveViewModel)Expect<ApplyLeavePage>().BindingContext;
             Assert.True(Phone.WaitFor(() => form.LeaveType?.LeaveType == "AL" && form.LeaveReason != null));
-            OnPhone(() => form.LeaveStartDate = form.LeaveEndDate = day);
-            if (!Phone.WaitFor(() => form.DurationTaken == 1, 3000))
-            {
-                // The answers to the two date changes came back in the other order, so the form
-                // shows the first one's duration: the person picks the end date again.
-                OnPhone(() => form.LeaveEndDate = day.AddDays(7));
-                Phone.Settle();
-                OnPhone(() => form.LeaveEndDate = day);
-            }
+            // The start date (which moves the end date along), its duration, then the end date.
+            Assert.True(Phone.Tap("fromDateLabel") && Phone.SetDate(0, day));
+            Assert.True(Phone.WaitFor(() => form.DurationTaken == 1));
+            Assert.True(Phone.Tap("toDateLabel") && Phone.SetDate(0, day));
             Assert.True(Phone.WaitFor(() => form.DurationTaken == 1));
             Assert.True(Phone.Type("Input Comment", comment));
             // Each change asks the server for the duration again; the answers may come in any order.
