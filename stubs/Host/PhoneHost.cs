@@ -321,7 +321,11 @@ namespace DaltaLio.Host
             if (element is ItemsView items)
             {
                 foreach (var item in Items(items.ItemsSource, false))
-                    Collect(Realize(items.ItemTemplate, item, items), views);
+                {
+                    var row = Realize(items.ItemTemplate, item, items);
+                    row.SetValue(SelectedRowProperty, items is SelectableItemsView selectable && (Equals(selectable.SelectedItem, item) || selectable.SelectedItems?.Contains(item) == true));
+                    Collect(row, views);
+                }
                 return;
             }
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
@@ -363,6 +367,8 @@ namespace DaltaLio.Host
                 text.Append($"  [toolbar] {(string.IsNullOrEmpty(item.Text) ? File(item.IconImageSource) : item.Text)}\n");
             foreach (var element in Views())
             {
+                if ((bool)element.GetValue(SelectedRowProperty))
+                    text.Append("  [selected]\n");
                 switch (element)
                 {
                     case Label label when !string.IsNullOrWhiteSpace(Text(label)):
@@ -391,6 +397,9 @@ namespace DaltaLio.Host
                         var name = Names(element).Take(2).FirstOrDefault(n => !string.IsNullOrEmpty(n));
                         text.Append($"  [image{(name == null ? "" : " " + name)}] {Names(element)[2]}\n");
                         break;
+                    case Image image when isBound(image, VisualElement.IsVisibleProperty):
+                        text.Append($"  [mark] {Names(image)[2]}\n");
+                        break;
                     case CustomCheckboxView box:
                         text.Append($"  [check {Names(box).First(name => !string.IsNullOrEmpty(name))}] {(box.IsSelected ? "on" : "off")}\n");
                         break;
@@ -417,6 +426,17 @@ namespace DaltaLio.Host
         static string Flat(string text) => text?.Replace("\r\n", " ").Replace('\n', ' ').Trim();
 
         static string Text(Label label) => Flat(label.Text ?? label.FormattedText?.ToString());
+
+        /// <summary>
+        /// A list row that its CollectionView holds as selected, as a phone shows by its Selected state.
+        /// </summary>
+        static readonly BindableProperty SelectedRowProperty = BindableProperty.CreateAttached("SelectedRow", typeof(bool), typeof(PhoneHost), false);
+
+        /// <summary>
+        /// Whether a property follows a binding: an image shown by its row's state is a mark, not decoration.
+        /// </summary>
+        static readonly Func<BindableObject, BindableProperty, bool> isBound = (Func<BindableObject, BindableProperty, bool>)typeof(BindableObject)
+            .GetMethod("GetIsBound", BindingFlags.NonPublic | BindingFlags.Instance).CreateDelegate(typeof(Func<BindableObject, BindableProperty, bool>));
 
         static string File(ImageSource source) => (source as FileImageSource)?.File;
 
