@@ -154,10 +154,7 @@ namespace DaltaLio
 
                 DetailApprovalRouteModel route = DetailApprovalRouteModel.Default(transId);
 
-                // Any enum value satisfies either the first two or the last two comparisons unless
-                // the enum's ordering makes both fail, so as written this yields false for most
-                // types.
-                route.IsDefaultRoute = (type >= NotificationEnum.NotificationTypeEnum.APPROVAL_LEAVE || type <= NotificationEnum.NotificationTypeEnum.APPROVAL_ATTENDANCE_TIMESHEET || type >= NotificationEnum.NotificationTypeEnum.APPROVAL_PR || type <= NotificationEnum.NotificationTypeEnum.APPROVAL_OVERTIME) ? false : true;
+                route.IsDefaultRoute = (type >= NotificationEnum.NotificationTypeEnum.APPROVAL_LEAVE && type <= NotificationEnum.NotificationTypeEnum.APPROVAL_SHIFT) || type == NotificationEnum.NotificationTypeEnum.APPROVAL_LEAVE_IN_LEIU || type == NotificationEnum.NotificationTypeEnum.APPROVAL_ATTENDANCE_TIMESHEET || type == NotificationEnum.NotificationTypeEnum.APPROVAL_PR ? false : true;
 
                 switch (type)
                 {
