@@ -88,7 +88,7 @@ namespace DaltaLio.Controls.Create.HR
                 {
                     if (((HRTimeSheetCellView)data[i]).GuId.Equals(GuId))
                     {
-                        this.Children.RemoveAt(i);
+                        this.Children.Remove(data[i]);
                     }
                 }
             }
