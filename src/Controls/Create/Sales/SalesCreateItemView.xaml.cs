@@ -95,14 +95,14 @@ namespace DaltaLio.Controls.Create.Sales
         }
 
         /// <summary>
-        /// This default collection is created once and shared by every instance that never sets
-        /// PickerView, so adding views to it on one row shows up in all such rows.
+        /// Each instance that never sets PickerView gets its own default collection, so views
+        /// added to it on one row stay in that row.
         /// </summary>
         public static readonly BindableProperty PickerViewProperty = BindableProperty.Create(
             propertyName: "PickerView",
             returnType: typeof(ObservableCollection<View>),
             declaringType: typeof(SalesCreateItemView),
-            defaultValue: new ObservableCollection<View>(),
+            defaultValueCreator: bindable => new ObservableCollection<View>(),
             defaultBindingMode: BindingMode.OneWay);
 
         public ObservableCollection<View> PickerView
