@@ -33,8 +33,7 @@ namespace DaltaLio.Controls.Sales
 
         /// <summary>
         /// True disables the add button and the machine entry and greys the entry text; false
-        /// enables both and sets the text to black. Only a value set through this property runs the
-        /// callback; the IncludeTax CLR property below stores its own field.
+        /// enables both and sets the text to black.
         /// </summary>
         public static readonly BindableProperty IncludeTaxProperty = BindableProperty.Create(nameof(IncludeTax), typeof(bool), typeof(SalesDetailsItemView), false, propertyChanged: (bindable, oldValue, newValue) =>
         {
@@ -91,7 +90,11 @@ namespace DaltaLio.Controls.Sales
             set { SetValue(IsThirdPartProperty, value); }
         }
         
-        public bool IncludeTax { get; set; }
+        public bool IncludeTax
+        {
+            get { return (bool)GetValue(IncludeTaxProperty); }
+            set { SetValue(IncludeTaxProperty, value); }
+        }
 
         public ImageSource DetailImage
         {
