@@ -53,16 +53,16 @@ namespace DaltaLio.Controls.Sales
             );
 
         /// <summary>
-        /// This default collection is created once, when the type is initialised. Every header that
-        /// never sets CustomView shares that same instance, so items added to it appear on all of
-        /// them.
+        /// This default collection is created per header, on first access. Every header that
+        /// never sets CustomView gets its own instance, so items added to it appear only on that
+        /// header.
         /// </summary>
         public static readonly BindableProperty CustomViewProperty =
                BindableProperty.Create(
                     propertyName: nameof(CustomView),
                     returnType: typeof(ObservableCollection<View>),
                     declaringType: typeof(SalesHeaderView),
-                    defaultValue: new ObservableCollection<View>()
+                    defaultValueCreator: bindable => new ObservableCollection<View>()
                 );
 
         /// <summary>
@@ -212,7 +212,7 @@ namespace DaltaLio.Controls.Sales
             );
 
         /// <summary>
-        /// As with CustomView, one default collection is shared by every instance that leaves
+        /// Unlike CustomView, one default collection is shared by every instance that leaves
         /// VersionsList unset.
         /// </summary>
         public static readonly BindableProperty VersionsListProperty =
