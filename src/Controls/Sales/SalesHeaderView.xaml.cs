@@ -120,10 +120,9 @@ namespace DaltaLio.Controls.Sales
 
         private static void OnBoxCountChanged(BindableObject bindable, object oldvalue, object newvalue)
         {
-            // The Parent check skips the handler while the view is not yet attached, so a BoxCount
-            // set before the view is placed in a parent leaves the box layouts unchanged until the
-            // value changes again.
-            if (bindable is SalesHeaderView view && view.Parent != null)
+            // The handler runs whether or not the view is attached yet, since the inner layouts
+            // exist once the constructor has run.
+            if (bindable is SalesHeaderView view)
             {
                 // Any box count hides the custom frame, even a count with no matching layout;
                 // values other than 2, 3 or 4 show no box layout at all.
@@ -195,10 +194,10 @@ namespace DaltaLio.Controls.Sales
 
         private static void OnStatusChanged(BindableObject bindable, object oldvalue, object newvalue)
         {
-            // As with BoxCount, a status set before the view has a parent does not update the
+            // As with BoxCount, a status set before the view has a parent still updates the
             // badge; the default APPROVED never runs this handler, since the callback fires only
             // on a change.
-            if (bindable is SalesHeaderView view && view.Parent != null)
+            if (bindable is SalesHeaderView view)
             {
                 // ApprovalStatusEnum.NULL hides the status badge; every other value shows it.
                 view.StatusFrame.IsVisible = newvalue is not null && !((ApprovalStatusEnum)newvalue is ApprovalStatusEnum.NULL);
