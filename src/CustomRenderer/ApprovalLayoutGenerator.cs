@@ -221,7 +221,7 @@ namespace DaltaLio.CustomRenderer
                     };
                     Grid.SetRow(pendingLine, 0);
                     Grid.SetColumn(pendingLine, 1);
-                    Grid.SetColumnSpan(pendingLine, columnSpan);
+                    Grid.SetColumnSpan(pendingLine, 2);
                     approvalLevelDot.Children.Add(pendingLine);
                 }
                 approvalLevelDot.Children.Add(

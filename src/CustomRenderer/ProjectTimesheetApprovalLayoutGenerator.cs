@@ -333,7 +333,7 @@ namespace DaltaLio.CustomRenderer
 
                     Grid.SetRow(boxView1, 0);
                     Grid.SetColumn(boxView1, 1);
-                    Grid.SetColumnSpan(boxView1, columnSpan);
+                    Grid.SetColumnSpan(boxView1, 2);
 
                     parentGridView.Children.Add(boxView1);
                 }
