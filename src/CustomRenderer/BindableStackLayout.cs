@@ -13,15 +13,20 @@ namespace DaltaLio.CustomRenderer
     class BindableStackLayout : StackLayout
     {
         /// <summary>
-        /// The default collection is one shared instance created once for every
-        /// BindableStackLayout.
+        /// Each BindableStackLayout assigns its own collection when it is constructed.
         /// </summary>
         public static readonly BindableProperty ItemsProperty = BindableProperty.Create("Items",
             typeof(ObservableCollection<View>), typeof(BindableStackLayout), new ObservableCollection<View>(), BindingMode.OneWay,
             null,
             (BindableObject b, object o, object n) =>
             {
-                (n as ObservableCollection<View>).CollectionChanged += (coll, arg) =>
+                var layout = b as BindableStackLayout;
+                var newItems = n as ObservableCollection<View>;
+                if (newItems == null)
+                    return;
+                foreach (var v in newItems)
+                    layout.Children.Add(v);
+                newItems.CollectionChanged += (coll, arg) =>
                 {
                     switch (arg.Action)
                     {
@@ -40,6 +45,11 @@ namespace DaltaLio.CustomRenderer
                 };
             }
         );
+
+        public BindableStackLayout()
+        {
+            Items = new ObservableCollection<View>();
+        }
 
         public ObservableCollection<View> Items
         {
