@@ -108,8 +108,11 @@ namespace DaltaLio.CustomRenderer.Fab
                     // Closing through a shortcut fades the items instead of collapsing them. The
                     // icon is reset so the next open starts from the closed look.
                     await FadeOutAsync(AnimationTime);
+                    await MainButton.RotateTo(0, 400, Easing.CubicIn);
 
                     isRevealed = false;
+                    OpenFabMenu(isRevealed);
+                    MenuOptions.IsVisible = isRevealed;
                     MainButton.IconSrc = OpenIcon;
                 });
             }   
