@@ -99,7 +99,7 @@ namespace DaltaLio.CustomRenderer
                 listCount = data.Sum(x => x.Count()) + data.Count;
             }
             else
-                listCount = (ItemsSource as System.Collections.IList).Count;
+                listCount = (ItemsSource as System.Collections.IList)?.Count ?? ItemsSource.Cast<object>().Count();
 
             // Runs only on the final row, with index -1 and empty lists ignored; CanExecute is how
             // the command keeps repeat calls out while a page loads.
