@@ -75,7 +75,7 @@ namespace DaltaLio.CustomRenderer
                 listCount = data.Sum(x => x.Count()) + data.Count;
             }
             else
-                listCount = (AssociatedObject.ItemsSource as System.Collections.IList).Count;
+                listCount = AssociatedObject.ItemsSource?.Cast<object>().Count() ?? 0;
 
             // Loads only on the last row; CanExecute must return false while a page is loading, or
             // each reappearance of that row requests again.
