@@ -422,7 +422,7 @@ namespace DaltaLio.CustomRenderer
                         BackgroundColor = Color.LightGray,
                         HeightRequest = 1,
                         VerticalOptions = LayoutOptions.Center,
-                    }, 1, 1 + colNoWidth, 0, 1);
+                    }, 1, colNoWidth, 0, 1);
                 }
 
                 horizLineGrid.Children.Add(new Ellipse
