@@ -217,7 +217,7 @@ namespace DaltaLio.Helpers
             {
                 if(bytes != null && bytes.Length != 0)
                 {
-                    var name = string.Format("Attachment_{0:yyyyMMdd_HHmmss}", DateTime.Now) + "." + fileType;
+                    var name = string.Format("Attachment_{0:yyyyMMdd_HHmmss}_{1}", DateTime.Now, n) + "." + fileType;
                     result.Add(new AttachmentFile()
                     {
                         Name = name,
