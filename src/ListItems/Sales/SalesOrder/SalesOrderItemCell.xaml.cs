@@ -31,8 +31,11 @@ namespace DaltaLio.ListItems.Sales.SalesOrder
             lblQuoNo.IsVisible = data;
         }
 
+        private readonly bool _showDeliveredQty;
+
         public SalesOrderItemCell(bool showDeliveredQty = false)
         {
+            _showDeliveredQty = showDeliveredQty;
             InitializeComponent();
             checkIfInvoice();
 
@@ -42,6 +45,12 @@ namespace DaltaLio.ListItems.Sales.SalesOrder
             // The delivered quantity shows only when the caller asks for it and the line is not in
             // edit mode.
             delQtyLabel.IsVisible = showDeliveredQty && salesOrderItem?.IsEdit == false;
+        }
+
+        protected override void OnBindingContextChanged()
+        {
+            base.OnBindingContextChanged();
+            delQtyLabel.IsVisible = _showDeliveredQty && (BindingContext as SalesOrderItemModel)?.IsEdit == false;
         }
 
         void checkIfInvoice()
