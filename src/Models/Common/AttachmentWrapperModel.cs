@@ -25,11 +25,11 @@ namespace DaltaLio.Models.Common
 
         public AttachmentWrapperModel(AttachmentFile attachment)
         {
-            // For non-byte files the links are set first, but the code below still marks the
-            // wrapper as bytes and overwrites Name.
+            // For non-byte files only the links are set, and the byte setup below is skipped.
             if (!attachment.IsBytes)
             {
                 SetDownloadable(attachment);
+                return;
             }
 
             StreamBytes = attachment.StreamBytes;
@@ -92,10 +92,10 @@ namespace DaltaLio.Models.Common
         }
 
         /// <summary>
-        /// Example: "a.PNG" gives "PNG", which IsImage does not match. Type is lowercased only on
-        /// the link path.
+        /// Example: "a.PNG" gives "png", which IsImage matches. Type is lowercased on the link
+        /// path.
         /// </summary>
-        public string FileType => IsBytes ? Path.GetExtension(Name).Replace(".", "") : Type.ToLower();
+        public string FileType => IsBytes ? Path.GetExtension(Name).Replace(".", "").ToLower() : Type.ToLower();
         public bool IsImage => FileType == "jpeg" || FileType == "jpg" || FileType == "png";
         public bool IsPdf => FileType == "pdf";
 
@@ -150,7 +150,7 @@ namespace DaltaLio.Models.Common
             //if from download
             DownloadableLink = attachment.DownloadableLink;
             Name = attachment.Name;
-            Type = attachment.FileType;
+            Type = attachment.FileType.Replace(".", "");
 
             if (IsImage)
             {
