@@ -149,12 +149,12 @@ namespace DaltaLio.Models.HR.Attendance {
             }
             if (CancellationStatusList.Count > 0) {
                 foreach (var app in CancellationStatusList) {
-                    // Unlike the approver list above, cancellation entries always use
-                    // EmployeeDetails.Name, even when IsVerifier is set.
+                    // As in the approver list above, verifier entries show the verifier group and
+                    // name instead of EmployeeDetails.Name.
                     otNewItems.CancelApprovers.Add(new ApproverDetailsItem {
                         Status = LeaveHelper.ParseLeaveStatus(app.Status),
                         Level = $"{app.CurrStep}",
-                        Name = app.EmployeeDetails.Name
+                        Name = (app.IsVerifier ? app.VerifierGroupName + Environment.NewLine + app.VerifierDisplayName : app.EmployeeDetails.Name)
                     });
                 }
             }
@@ -190,7 +190,7 @@ namespace DaltaLio.Models.HR.Attendance {
 
             var mainStackLayout = new StackLayout {
                 HorizontalOptions = LayoutOptions.FillAndExpand,
-                Orientation = StackOrientation.Horizontal,
+                Orientation = StackOrientation.Vertical,
                 Spacing = 0
             };
 
@@ -343,8 +343,8 @@ namespace DaltaLio.Models.HR.Attendance {
             childGrid.Children.Add(totalWeeklyHourLabel2, 2, 4);
             childGrid.Children.Add(otHourLabel2, 2, 5);
 
-            // The borders and the grid are laid out side by side in a horizontal stack, not above
-            // and below each other.
+            // The borders and the grid are laid out in a vertical stack, so the lines sit above
+            // and below the grid.
             mainStackLayout.Children.Add(topBorder);
             mainStackLayout.Children.Add(childGrid);
             mainStackLayout.Children.Add(bottomBorder);
