@@ -133,9 +133,7 @@ namespace DaltaLio.Models.HR.Claim
             set
             {
                 _balance = value;
-                // The change is raised under the backing field name, so bindings to "Balance" are
-                // not notified by this setter.
-                OnPropertyChanged("_balance");
+                OnPropertyChanged(nameof(Balance));
             }
         }
 

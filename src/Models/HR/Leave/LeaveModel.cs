@@ -352,13 +352,13 @@ namespace DaltaLio.Models.HR.Leave
 
         /// <summary>
         /// Star width of the used part, the rest of 100; e.g. 30 gives 70. Zero width when progress
-        /// is 0 or 1.
+        /// is 100.
         /// </summary>
         public GridLength GradientUsedProgress
         {
             get
             {
-                if (BalanceProgress == 0 || BalanceProgress == 1)
+                if (BalanceProgress == 100)
                 {
                     return 0;
                 }

@@ -104,9 +104,9 @@ namespace DaltaLio.Models.HR.Leave
             set
             {
                 _balance = value;
-                // Raises the event under the field name rather than "Balance", so bindings to
-                // Balance are not refreshed by this.
-                OnPropertyChanged("_balance");
+                // Raises the event for Balance and for FormattedBalance, which is derived from it.
+                OnPropertyChanged(nameof(Balance));
+                OnPropertyChanged(nameof(FormattedBalance));
             }
         }
 
@@ -144,7 +144,7 @@ namespace DaltaLio.Models.HR.Leave
             get
             {
                 // A negative progress is not clamped here and would give a width above 100.
-                if (BalanceProgress == 0 || BalanceProgress == 1)
+                if (BalanceProgress == 100)
                 {
                     return 0;
                 }
