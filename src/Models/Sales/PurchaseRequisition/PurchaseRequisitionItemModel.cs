@@ -15,15 +15,15 @@ namespace DaltaLio.Models.Sales.PurchaseRequisition
         }
 
         /// <summary>
-        /// Copies the fields of a sales order line into a requisition line. The quantity is cast to
-        /// int, so any fraction is dropped (2.7 becomes 2). A missing currency falls back to the
+        /// Copies the fields of a sales order line into a requisition line. The quantity is copied
+        /// as is, fraction included. A missing currency falls back to the
         /// default.
         /// </summary>
         public PurchaseRequisitionItemModel(SalesOrderItemModel itemModel)
         {
             Id = itemModel.Id;
             ItemCode = itemModel.ItemCode;
-            Qty = (int)itemModel.Qty;
+            Qty = itemModel.Qty;
             UnitPrice = itemModel.UnitPrice;
             Currency = itemModel.Currency ?? DEFAULT_CURRENCY;
             LineComment = itemModel.LineComment;
