@@ -65,6 +65,10 @@ namespace DaltaLio.Models.Sales.Quotation
         public QuotationModel()
         {}
         public QuotationModel(QuotationModel model):base(model)
-        {}
+        {
+            _version = model._version;
+            _validUntil = model._validUntil;
+            _itemDate = model._itemDate;
+        }
     }
 }
