@@ -207,9 +207,8 @@ namespace DaltaLio.Models.Sales.SalesOrder
         {
             this.Id = itemModel.Id;
             this.ItemCode = itemModel.ItemCode;
-            // The int cast truncates fractions, so 2.5 becomes 2, and values outside the int range
-            // throw.
-            this.Qty = (int)itemModel.Qty;
+            // The quantity is copied as is, fractions included.
+            this.Qty = itemModel.Qty;
             this.UnitPrice = itemModel.UnitPrice;
             this.Currency = itemModel.Currency == null ? StringConstants.DEFAULT_CURRENCY : itemModel.Currency;
             this.LineComment = itemModel.LineComment;
@@ -238,7 +237,7 @@ namespace DaltaLio.Models.Sales.SalesOrder
         {
             this.Id = itemModel.Id;
             this.ItemCode = itemModel.ItemCode;
-            this.Qty = (int)itemModel.Qty;
+            this.Qty = itemModel.Qty;
             this.UnitPrice = itemModel.UnitPrice;
             this.Currency = itemModel.Currency == null ? StringConstants.DEFAULT_CURRENCY : itemModel.Currency;
             this.LineComment = itemModel.LineComment;
