@@ -162,8 +162,12 @@ namespace DaltaLio.Repository.General
 
             List<FilterModel> holder = new();
 
-            // Reads response.Data.Results with no checks, so a failed response with null Data
-            // throws here.
+            // A failed response with null Data yields an empty list.
+            if (response?.Data?.Results == null)
+            {
+                return holder;
+            }
+
             foreach (FolderResourceTypeModel type in response.Data.Results)
             {
                 holder.Add(new FilterModel()
