@@ -24,9 +24,14 @@ namespace DaltaLio.RestApiClient.HR
         public async Task<BaseResponse<PayoutModel>> GetPayoutBreakdown(DateTime payoutDate)
         {
             var response = await GetGenericAsync<BaseResponse<PayoutModel>>(GetPayoutURL + $"?month={payoutDate.Month}&year={payoutDate.Year}");
-            // When the response is null, the assignment below dereferences null and throws
-            // NullReferenceException; only a non-null failed response gets an empty PayoutModel.
-            if (response == null || !response.Success)
+            // A null response is returned as is; only a non-null failed response gets an empty
+            // PayoutModel.
+            if (response == null)
+            {
+                return response;
+            }
+
+            if (!response.Success)
             {
                 response.Data = new PayoutModel();
             }
