@@ -93,7 +93,7 @@ namespace DaltaLio.ViewModels.Common
 
         protected virtual async Task SubmitRequest(DetailActionEnum action)
         {
-            // The request task starts here, before SubmitRunner checks IsBusy.
+            if (IsBusy) return;
             await SubmitRunner(ProcessRequest(action));
         }
 

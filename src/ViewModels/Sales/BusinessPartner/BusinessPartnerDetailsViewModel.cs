@@ -92,6 +92,7 @@ namespace DaltaLio.ViewModels.Sales.BusinessPartner
 
         public async void OnDeleteApplication()
         {
+            if (IsBusy) return;
             await SubmitRunner(ProcessRequest(DetailActionEnum.DELETE), false);
         }
 

@@ -70,11 +70,13 @@ namespace DaltaLio.ViewModels.HR.Attendance.Approval
         {
             // SubmitRunner receives the running task; an exception from the repository skips
             // DeleteItem, so the row stays.
+            if (IsBusy) return;
             await SubmitRunner(ProcessRequest(DetailActionEnum.REJECT, approvalId, remarks), true);
         }
 
         public async void OnApproveApplicationCommand(string approvalId, string remarks)
         {
+            if (IsBusy) return;
             await SubmitRunner(ProcessRequest(DetailActionEnum.APPROVE, approvalId, remarks), true);
         }
 

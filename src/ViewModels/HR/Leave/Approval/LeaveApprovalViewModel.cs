@@ -45,11 +45,13 @@ namespace DaltaLio.ViewModels.HR.Leave.Approval
         /// </summary>
         public async void OnRejectApplicationCommand(string approvalId, string remarks)
         { 
+            if (IsBusy) return;
             await SubmitRunner(ProcessRequest(DetailActionEnum.REJECT, approvalId, remarks), true);
         }
 
         public async void OnApproveApplicationCommand(string approvalId, string remarks)
         {
+            if (IsBusy) return;
             await SubmitRunner(ProcessRequest(DetailActionEnum.APPROVE, approvalId, remarks), true);
         }
 

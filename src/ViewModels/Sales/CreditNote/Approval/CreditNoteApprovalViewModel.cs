@@ -43,11 +43,13 @@ namespace DaltaLio.ViewModels.Sales.CreditNote.Approval
 
         public async void OnRejectApplicationCommand(string approvalId, string remarks)
         {
+            if (IsBusy) return;
             await SubmitRunner(ProcessRequest(DetailActionEnum.REJECT, approvalId, remarks));
         }
 
         public async void OnApproveApplicationCommand(string approvalId, string remarks)
         {
+            if (IsBusy) return;
             await SubmitRunner(ProcessRequest(DetailActionEnum.APPROVE, approvalId, remarks));
         }
 

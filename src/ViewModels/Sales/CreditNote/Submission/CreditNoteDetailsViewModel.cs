@@ -142,8 +142,8 @@ namespace DaltaLio.ViewModels.Sales.CreditNote.Submission
         /// <summary>
         /// Cancelling goes through the same delete request as deleting.
         /// </summary>
-        public async void OnCancelApplication() => await SubmitRunner(ProcessRequest(DetailActionEnum.DELETE), false); 
-        public async void OnDeleteApplication() => await SubmitRunner(ProcessRequest(DetailActionEnum.DELETE), false); 
+        public async void OnCancelApplication() { if (IsBusy) return; await SubmitRunner(ProcessRequest(DetailActionEnum.DELETE), false); }
+        public async void OnDeleteApplication() { if (IsBusy) return; await SubmitRunner(ProcessRequest(DetailActionEnum.DELETE), false); }
         protected override async Task<string> ProcessRequest(DetailActionEnum action)
         {
             var _responseMessage = "";

@@ -44,11 +44,13 @@ namespace DaltaLio.ViewModels.Sales.DeliveryOrder.Approval
 
         public async void OnRejectApplicationCommand(string approvalId, string remarks)
         {
+            if (IsBusy) return;
             await SubmitRunner(ProcessRequest(DetailActionEnum.REJECT, approvalId, remarks), true);
         }
 
         public async void OnApproveApplicationCommand(string approvalId, string remarks)
         {
+            if (IsBusy) return;
             await SubmitRunner(ProcessRequest(DetailActionEnum.APPROVE, approvalId, remarks), true);
         }
 

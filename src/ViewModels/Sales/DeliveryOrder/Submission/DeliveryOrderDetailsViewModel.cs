@@ -153,11 +153,13 @@ namespace DaltaLio.ViewModels.Sales.DeliveryOrder.Submission
 
         public async void OnCancelApplication()
         {
+            if (IsBusy) return;
             await SubmitRunner(ProcessRequest(DetailActionEnum.DELETE), false);
         }
 
         public async void OnDeleteApplication()
         {
+            if (IsBusy) return;
             await SubmitRunner(ProcessRequest(DetailActionEnum.DELETE), false);
         }
 

@@ -39,10 +39,16 @@ namespace DaltaLio.ViewModels.Sales.Invoice.Approval
             => _invoiceRepository.GetOrderApprovals(GetQueryModel().GetQueryString(true));
 
         public async void OnRejectApplicationCommand(string approvalId, string remarks)
-            => await SubmitRunner(ProcessRequest(DetailActionEnum.REJECT, approvalId, remarks), true);
+        {
+            if (IsBusy) return;
+            await SubmitRunner(ProcessRequest(DetailActionEnum.REJECT, approvalId, remarks), true);
+        }
 
         public async void OnApproveApplicationCommand(string approvalId, string remarks)
-            => await SubmitRunner(ProcessRequest(DetailActionEnum.APPROVE, approvalId, remarks), true);
+        {
+            if (IsBusy) return;
+            await SubmitRunner(ProcessRequest(DetailActionEnum.APPROVE, approvalId, remarks), true);
+        }
 
         /// <summary>
         /// Each action removes the item only after the server call returns. If the call throws, the

@@ -158,11 +158,13 @@ namespace DaltaLio.ViewModels.Sales.Invoice.Submission
         /// </summary>
         public async void OnCancelApplication()
         {
+            if (IsBusy) return;
             await SubmitRunner(ProcessRequest(DetailActionEnum.DELETE), false);
         }        
         
         public async void OnDeleteApplication()
         {
+            if (IsBusy) return;
             await SubmitRunner(ProcessRequest(DetailActionEnum.DELETE), false);
         }
 

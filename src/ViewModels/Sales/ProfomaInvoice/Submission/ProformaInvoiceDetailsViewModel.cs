@@ -198,10 +198,12 @@ namespace DaltaLio.ViewModels.Sales.ProfomaInvoice.Submission
         /// </summary>
         public async void OnCancelApplication()
         {
+            if (IsBusy) return;
             await SubmitRunner(ProcessRequest(DetailActionEnum.DELETE), false);
         }
         public async void OnDeleteApplication()
         {
+            if (IsBusy) return;
             await SubmitRunner(ProcessRequest(DetailActionEnum.DELETE), false);
         }
 

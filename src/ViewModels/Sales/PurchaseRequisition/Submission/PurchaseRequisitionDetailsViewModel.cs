@@ -84,6 +84,7 @@ namespace DaltaLio.ViewModels.Sales.PurchaseRequisition.Submission
 
         public async void OnDeleteApplication()
         {
+            if (IsBusy) return;
             await SubmitRunner(ProcessRequest(DetailActionEnum.DELETE), false);
         }
 

@@ -48,6 +48,7 @@ namespace DaltaLio.ViewModels.Sales.Quotation.Approval
 
     public async void OnRejectApplicationCommand(string approvalId, string remarks)
     {
+      if (IsBusy) return;
       await SubmitRunner(ProcessRequest(DetailActionEnum.REJECT, approvalId, remarks), true);
     }
 
@@ -55,6 +56,7 @@ namespace DaltaLio.ViewModels.Sales.Quotation.Approval
 
     public async void OnApproveApplicationCommand(string approvalId, string remarks)
     {
+      if (IsBusy) return;
       await SubmitRunner(ProcessRequest(DetailActionEnum.APPROVE, approvalId, remarks), true);
     }
 

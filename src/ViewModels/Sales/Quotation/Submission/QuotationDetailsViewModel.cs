@@ -288,11 +288,13 @@ namespace DaltaLio.ViewModels.Sales.Quotation.Submission
 
         public async void OnDeleteApplication()
         {
+            if (IsBusy) return;
             await SubmitRunner(ProcessRequest(DetailActionEnum.DELETE), false);
         }
 
         public async void OnCheckDocStatus()
         {
+            if (IsBusy) return;
             await SubmitRunner(ProcessRequest(DetailActionEnum.CHECK_STATUS), false);
         }
 

@@ -57,11 +57,13 @@ namespace DaltaLio.ViewModels.Sales.SalesOrder.Approval
 
         public async void OnRejectApplicationCommand(string approvalId, string remarks)
         {
+            if (IsBusy) return;
             await SubmitRunner(ProcessRequest(DetailActionEnum.REJECT, approvalId, remarks), true);
         }      
         
         public async void OnApproveApplicationCommand(string approvalId, string remarks)
         {
+            if (IsBusy) return;
             await SubmitRunner(ProcessRequest(DetailActionEnum.APPROVE, approvalId, remarks), true);
         }        
         

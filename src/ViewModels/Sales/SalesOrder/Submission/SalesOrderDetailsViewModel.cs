@@ -202,11 +202,13 @@ namespace DaltaLio.ViewModels.Sales.SalesOrder.Submission
 		/// </summary>
 		public async void OnDeleteApplication()
 		{
+			if (IsBusy) return;
 			await SubmitRunner(ProcessRequest(DetailActionEnum.DELETE), false);
 		}
 
 		public async void OnCheckDocStatus()
 		{
+			if (IsBusy) return;
 			await SubmitRunner(ProcessRequest(DetailActionEnum.CHECK_STATUS));
 		}
 
