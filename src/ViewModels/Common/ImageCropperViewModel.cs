@@ -50,12 +50,12 @@ namespace DaltaLio.ViewModels.Common
                 var result = await cropper.Crop();
                 var cropped = result;
 
-                // The image source reads the same cropped stream that is copied into bytes below.
-                ResultPhotoSource = ImageSource.FromStream(() => cropped);
-
                 using var memoryStream = new MemoryStream();
                 cropped.CopyTo(memoryStream);
                 var image = memoryStream.ToArray();
+
+                // The image source reads a fresh stream over the bytes copied from the cropped stream.
+                ResultPhotoSource = ImageSource.FromStream(() => new MemoryStream(image));
 
                 // The subscriber receives the displayable source and a byte copy of the crop.
                 CroppedImageSaved.Invoke(ResultPhotoSource, image);
