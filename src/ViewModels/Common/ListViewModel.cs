@@ -210,6 +210,8 @@ namespace DaltaLio.ViewModels.Common
         /// </summary>
         public virtual void OnLoadItems()
         {
+            if (IsFetching) { return; }
+
             page = 1;
             OnLoadMoreItems();
         }

@@ -98,6 +98,7 @@ namespace DaltaLio.ViewModels.Sales
         private void OnLoadItems()
         {
             // Restarting at page 1 makes the next fetch clear the list before adding results.
+            if (this.IsFetching) return;
             page = 1;
             this.OnLoadMoreItems();
         }

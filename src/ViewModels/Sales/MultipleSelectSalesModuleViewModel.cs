@@ -162,6 +162,7 @@ namespace DaltaLio.ViewModels.Sales
         /// </summary>
         private void OnLoadItems()
         {
+            if (IsFetching) return;
             page = 1;
             totalPageCount = 1;
             OnLoadMoreItems();

@@ -285,6 +285,7 @@ namespace DaltaLio.ViewModels.Sales
         /// </summary>
         void OnLoadItems()
         {
+            if (this.IsFetching) return;
             this.page = 1;
             this.totalPageCount = 1;
 

@@ -64,6 +64,7 @@ namespace DaltaLio.ViewModels.General.Events
 
         private void OnLoadItems()
         {
+            if (IsFetching) return;
             page = 1;
             OnLoadMoreItems();
         }

@@ -219,6 +219,7 @@ namespace DaltaLio.ViewModels.General.Messages
         /// </summary>
         private void OnLoadItems()
         {
+            if (IsFetching) return;
             page = 1;
             OnLoadMoreItems();
         }

@@ -73,6 +73,7 @@ namespace DaltaLio.ViewModels.General.News
         private void OnLoadItems()
         {
             // Restarts paging so the next load replaces both lists instead of appending to them.
+            if (IsFetching) return;
             page = 1;
             OnLoadMoreItems();
         }

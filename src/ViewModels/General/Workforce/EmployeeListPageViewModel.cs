@@ -130,6 +130,7 @@ namespace DaltaLio.ViewModels.General.Workforce
         /// </summary>
         private void OnLoadItems()
         {
+            if (IsFetching) return;
             page = 1;
             OnLoadMoreItems();
         }

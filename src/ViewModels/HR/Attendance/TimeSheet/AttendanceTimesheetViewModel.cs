@@ -47,6 +47,7 @@ namespace DaltaLio.ViewModels.HR.Attendance.TimeSheet
 
         private void OnLoadItems()
         {
+            if (IsFetching) return;
             page = 1;
             OnLoadMoreItems();
         }

@@ -68,6 +68,7 @@ namespace DaltaLio.ViewModels.HR.Claim.Approval
 
         private void OnLoadItems()
         {
+            if (IsFetching) return;
             page = 1;
             OnLoadMoreItems();
         }

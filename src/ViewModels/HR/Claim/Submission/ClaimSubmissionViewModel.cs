@@ -59,6 +59,7 @@ namespace DaltaLio.ViewModels.HR.Claim.Submission
         private void OnLoadItems()
         {
             // Restarting at page 1 makes the next fetch clear the list before adding results.
+            if (IsFetching) return;
             page = 1;
             OnLoadMoreItems();
         }
