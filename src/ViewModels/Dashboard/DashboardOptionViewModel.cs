@@ -327,10 +327,6 @@ namespace DaltaLio.ViewModels.Dashboard
                 SetupMenuOptions();
                 return;
             }
-            if (IsFetching && IsRefreshing)
-            {
-                return;
-            }
             IsFetching = true;
 
             try
@@ -384,12 +380,13 @@ namespace DaltaLio.ViewModels.Dashboard
                 {
                     IndicatorModel = AllIndicators[AllIndicators.Count - 1];
                 }
-                // Never set back to true here, so once disabled it stays disabled on later loads.
+                // Set back to true when a later load returns enabled indicators.
                 IsClockedInEnabled = false;
             }
             else
             {
                 IndicatorModel = Indicators[0];
+                IsClockedInEnabled = true;
             }
             // 40 per enabled option plus 10 padding: 3 options give 130.
             ClockInOptionHeight = Constraint.Constant((Indicators.Count * 40) + 10);

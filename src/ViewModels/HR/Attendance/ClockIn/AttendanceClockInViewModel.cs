@@ -90,6 +90,7 @@ namespace DaltaLio.ViewModels.HR.Attendance.ClockIn
                 else
                 {
                     IndicatorModel = Indicators[0];
+                    IsClockedInEnabled = true;
                 }
 
                 // Other screens receive the full, unfiltered clock type list through this message.
