@@ -31,6 +31,7 @@ namespace DaltaLio.ViewModels.General.Calendar
         }
 
         private DateTime _dateTime = DateTime.Now;
+        private int _loadVersion;
 
         public CalendarEventViewModel()
         {
@@ -50,6 +51,7 @@ namespace DaltaLio.ViewModels.General.Calendar
             _dateTime = newDateTime;
             SelectedFilters = filters;
             page = 1;
+            _loadVersion++;
             IsBusy = true;
             await OnLoadMoreItems();
         }
@@ -65,11 +67,12 @@ namespace DaltaLio.ViewModels.General.Calendar
 
         private async Task OnLoadMoreItems()
         {
-            // If a fetch is already running, the call returns at once and that date or filter
-            // change is not loaded.
+            // If a fetch is already running, the call returns at once; a date or filter
+            // change made meanwhile is loaded once that fetch ends.
             if (IsFetching) return;
 
             IsFetching = true;
+            var loadVersion = _loadVersion;
             try
             {
                 if (page != 1 && page > totalPageCount)
@@ -79,6 +82,7 @@ namespace DaltaLio.ViewModels.General.Calendar
                 }
 
                 var calendarEventsResponse = await _calendarRepository.GetCalendarEventDays(GetQueryParams());
+                if (loadVersion != _loadVersion) return;
 
                 // Events from the earlier date are cleared only once the new first page has
                 // arrived.
@@ -97,8 +101,10 @@ namespace DaltaLio.ViewModels.General.Calendar
             finally
             {
                 IsFetching = false;
-                // IsBusy is cleared here, whether or not the first page loaded.
-                if (IsBusy) IsBusy = false;
+                // IsBusy is cleared here, whether or not the first page loaded, unless a newer
+                // selection still has to be loaded.
+                if (loadVersion != _loadVersion) await OnLoadMoreItems();
+                else if (IsBusy) IsBusy = false;
             }
         }
 
