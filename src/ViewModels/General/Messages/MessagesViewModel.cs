@@ -111,6 +111,7 @@ namespace DaltaLio.ViewModels.General.Messages
         public void ToggleItemSelection(MessagesModel messageModel)
         {
             messageModel.IsSelected = !messageModel.IsSelected;
+            if (!messageModel.IsSelected) SelectAll = false;
         }
 
         /// <summary>
@@ -143,8 +144,9 @@ namespace DaltaLio.ViewModels.General.Messages
 
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                SubmitActions(ResourceClient<object>.Error(ex.Message));
             }
         }
         public async void SetMultipleMessageArchive(ObservableCollection<MessagesModel> selectedMessages)
@@ -166,8 +168,9 @@ namespace DaltaLio.ViewModels.General.Messages
                     FinishSelection(result, true, true);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                SubmitActions(ResourceClient<object>.Error(ex.Message));
             }
         }
 
@@ -206,7 +209,11 @@ namespace DaltaLio.ViewModels.General.Messages
                         }
                     }
                 }
-                else IsRefreshing = true;
+                else
+                {
+                    SelectAll = false;
+                    IsRefreshing = true;
+                }
                 if (showConfirmation) SubmitActions(ResourceClient<object>.Success(messageResponse.Data, messageResponse.Message));
             }
             else SubmitActions(ResourceClient<object>.Error(messageResponse.Message));
