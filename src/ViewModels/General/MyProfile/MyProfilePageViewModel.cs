@@ -490,6 +490,8 @@ namespace DaltaLio.ViewModels.General.MyProfile
             }
             else
             {
+                if (ProfileModel == null)
+                    return;
                 SetupEditingData();
                 IsEditing = true;
                 EditButtonTitle = "Save";
