@@ -134,9 +134,8 @@ namespace DaltaLio.ViewModels.General.Workforce
                 .GroupBy(item => item.Name[0].ToString().ToUpperInvariant())
                 .Select(itemGroup => new Grouping<string, EmployeeDetailsModel>(itemGroup.Key, itemGroup));
 
-            // Assigns a new collection instead of clearing the old one, and raises no change
-            // notice through this setter.
-            Employees =  new ObservableCollection<Grouping<string, EmployeeDetailsModel>>();
+            // Clears the bound collection in place so the view is notified of the change.
+            Employees.Clear();
 
             Device.BeginInvokeOnMainThread(() =>
             {
