@@ -60,9 +60,8 @@ namespace DaltaLio.ViewModels.HR.Attendance.Approval
 
         public override async Task<PaginatedListResponse<AttendanceApprovalStatusModel>> GetItems()
         {
-            // Filters are rebuilt on every fetch, so all three request types are always queried
-            // regardless of earlier selection.
-            SetUpFilters();
+            // The filter page's choice arrives through OnFilterChange as SelectedStatusFilters.
+            if (SelectedStatusFilters.Count > 0) SelectedFilters = SelectedStatusFilters;
             return await _attendanceRepository.GetAttendanceApproval(GetQueryParams());
         }
 
