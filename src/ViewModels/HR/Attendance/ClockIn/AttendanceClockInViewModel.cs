@@ -172,12 +172,16 @@ namespace DaltaLio.ViewModels.HR.Attendance.ClockIn
         public async void ProcessRequest(string code)
         {
             if (IsBusy) return;
+            IsBusy = true;
             // Nothing is posted and no loading state is raised when location is off.
             var islocationEnabled = await LocationHelper.Instance.CheckIfLocationEnabled();
 
-            if (!islocationEnabled) return;
+            if (!islocationEnabled)
+            {
+                IsBusy = false;
+                return;
+            }
 
-            IsBusy = true;
             // SubmitActions must be assigned before submitting; it receives Loading, then either
             // Success or Error.
             SubmitActions(ResourceClient<object>.Loading());
