@@ -147,8 +147,8 @@ namespace DaltaLio.ViewModels.HR.Attendance.Create
             }
             try
             {
-                // Any failure here is swallowed, leaving the fresh request with today's date and
-                // empty text.
+                // Any failure here is reported as an error, leaving the fresh request with today's
+                // date and empty text.
                 var shiftResponse = await _attendanceRepository.GetShiftDetails(_applicationId);
                 var shiftModel = shiftResponse.Data;
                 // A new DTO replaces the bound one so the view sees a single property change for
@@ -169,6 +169,7 @@ namespace DaltaLio.ViewModels.HR.Attendance.Create
             }
             catch (Exception)
             {
+                GetDataActions(ResourceClient<object>.Error("Unable to retrieve details of the change shift draft."));
             }
         }
         #endregion
