@@ -144,6 +144,9 @@ namespace DaltaLio.ViewModels.HR.Attendance.Create
             }
 
             ShiftDate = ItemModelDto.ShiftDate;
+            var dayType = ShiftDayTypes.FirstOrDefault(c => Equals(c.Code, ItemModelDto.DayType));
+            if (dayType != null)
+                ShiftDayTypeModel = dayType;
             PreApproveHours = ItemModelDto.PreApproveOTHours;
             Reason = ItemModelDto.Reason;
             AdditionalComment = ItemModelDto.AdditionalComment;
