@@ -26,7 +26,15 @@ namespace DaltaLio.ViewModels.HR.Attendance.Create
 
         #region Public Properties
         public ObservableCollection<AttendanceShiftTypeModel> ShiftNameTypes { get; set; }
-        public ObservableCollection<OTChangeShiftItemModel> Requests { get; set; }
+        ObservableCollection<OTChangeShiftItemModel> _requests;
+        public ObservableCollection<OTChangeShiftItemModel> Requests
+        {
+            get => _requests;
+            set
+            {
+                SetProperty(ref _requests, value);
+            }
+        }
 
         bool _isDraft;
         public bool IsDraft
