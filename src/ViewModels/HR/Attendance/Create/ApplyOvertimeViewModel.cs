@@ -24,6 +24,7 @@ namespace DaltaLio.ViewModels.HR.Attendance.Create
         public ObservableCollection<AttendanceShiftTypeModel> ShiftNameTypes { get; set; }
         private readonly AttendanceRepository _attendanceRepository;
         private readonly string _applicationId;
+        private bool _detailsLoadFailed;
         public Action<ResourceClient<object>> SubmitActions;
         public Action<ResourceClient<object>> GetDataActions;
 
@@ -104,7 +105,7 @@ namespace DaltaLio.ViewModels.HR.Attendance.Create
             
             // Success is reported only when at least one shift type is present; after a failure
             // the error stays as the last state sent to the view.
-            if(ShiftNameTypes.Count > 0)
+            if(ShiftNameTypes.Count > 0 && !_detailsLoadFailed)
             {
                 GetDataActions.Invoke(ResourceClient<object>.Success(null));
             }            
@@ -112,6 +113,7 @@ namespace DaltaLio.ViewModels.HR.Attendance.Create
 
         private async Task GetOvertimeDetails()
         {
+            _detailsLoadFailed = false;
             if (_applicationId == null || _applicationId == "") return;            
             try
             {
@@ -127,7 +129,8 @@ namespace DaltaLio.ViewModels.HR.Attendance.Create
             }
             catch (Exception)
             {
-
+                _detailsLoadFailed = true;
+                GetDataActions.Invoke(ResourceClient<object>.Error("Unable to retrieve the overtime request details."));
             }
         }
 
