@@ -28,6 +28,7 @@ namespace DaltaLio.ViewModels.HR.Attendance.Create
         private readonly string _applicationId;
         private DateTime _applicationDate;
         private bool _isDraft;
+        private bool _detailsLoadFailed;
         private TimeSpan _totalTime;
         public Action<ResourceClient<object>> SubmitActions;
         public Action<ResourceClient<object>> GetDataActions;
@@ -216,7 +217,7 @@ namespace DaltaLio.ViewModels.HR.Attendance.Create
                 await GetProjectTimeSheetDetails();
             }
 
-            if (ProjectList.Count > 0)
+            if (ProjectList.Count > 0 && !_detailsLoadFailed)
             {
                 GetDataActions.Invoke(ResourceClient<object>.Success(null));
             }            
@@ -224,6 +225,7 @@ namespace DaltaLio.ViewModels.HR.Attendance.Create
 
         private async Task GetProjectTimeSheetDetails()
         {
+            _detailsLoadFailed = false;
             if (string.IsNullOrEmpty(_applicationId)) return;           
             try
             {
@@ -235,11 +237,11 @@ namespace DaltaLio.ViewModels.HR.Attendance.Create
                     {
                         data.GuId = Guid.NewGuid().ToString();
                         // _applicationId must be numeric here. Otherwise the conversion throws and
-                        // the outer catch silently discards all the details.
+                        // the outer catch reports an error instead of loading the details.
                         data.ProjectTimesheetId = Convert.ToInt32(_applicationId);
-                        // When the list is not empty, an item whose ProjectId is not in it makes
-                        // FirstOrDefault return null, and the whole load is dropped by the catch.
-                        data.ProjectName = (ProjectList.Count == 0) ? "" : ProjectList.FirstOrDefault(x => x.Id == data.ProjectId).Name;                       
+                        // When the list is not empty, an item whose ProjectId is not in it gets an
+                        // empty project name.
+                        data.ProjectName = (ProjectList.Count == 0) ? "" : ProjectList.FirstOrDefault(x => x.Id == data.ProjectId)?.Name ?? "";                       
                     }
                     Requests.AddRange(timesheetDetails.Items);
                 }                
@@ -249,7 +251,8 @@ namespace DaltaLio.ViewModels.HR.Attendance.Create
             }
             catch (Exception)
             {
-                
+                _detailsLoadFailed = true;
+                GetDataActions.Invoke(ResourceClient<object>.Error("Unable to retrieve time sheet details."));
             }
         }
 
