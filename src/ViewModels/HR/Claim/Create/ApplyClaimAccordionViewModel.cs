@@ -34,6 +34,7 @@ namespace DaltaLio.ViewModels.HR.Claim.Create
 
         private string _claimApplicationId = "";
         private string _tempClaimType = "";
+        private string _pendingBenefitCode = "";
         public Action<ResourceClient<object>> SubmitActions;
         public Action<ResourceClient<object>> GetDataActions;
         public Action<ResourceClient<object>> OnItemSourceChange;
@@ -512,6 +513,7 @@ namespace DaltaLio.ViewModels.HR.Claim.Create
             draftModel.TempAmount = DisburseType == "Advance" ? draftModel.BudgetAmount : draftModel.Amount;
 
             // Dropdown init
+            var draftClaimType = draftModel.ClaimType;
             var category = ClaimCategoryItems.Where(p => p.CategoryName.ToLower() == draftModel.ClaimCategoryName.ToLower()
                                                         || p.CategoryName.ToLower() == draftModel.ClaimCategory.ToLower()).FirstOrDefault();
             if (category != null)
@@ -524,7 +526,8 @@ namespace DaltaLio.ViewModels.HR.Claim.Create
             // When the draft's own claim type is not in the category's list, the type passed in
             // through the route is tried instead. If neither matches, no type is selected and
             // approvers and benefits are not fetched.
-            var claimType = ClaimTypeItems.Where(p => p.ClaimType.ToLower() == draftModel.ClaimType.ToLower()).FirstOrDefault();
+            _pendingBenefitCode = draftModel.PredefinedBenefitItem ?? "";
+            var claimType = ClaimTypeItems.Where(p => p.ClaimType.ToLower() == draftClaimType.ToLower()).FirstOrDefault();
             if (claimType != null)
             {
                 SelectedClaimType = claimType;
@@ -537,6 +540,7 @@ namespace DaltaLio.ViewModels.HR.Claim.Create
                     SelectedClaimType = tempclaimType;
                 }
             }
+            _pendingBenefitCode = "";
             if (draftModel.ClinicType != null && draftModel.ClinicType != "")
             {
                 var clinic = ClinicItems.Where(p => p.Code.ToLower() == draftModel.ClinicType.ToLower()).FirstOrDefault();
@@ -568,17 +572,6 @@ namespace DaltaLio.ViewModels.HR.Claim.Create
                 if (project != null)
                 {
                     SelectedProj = project;
-                }
-            }
-            // BenefitItems is filled by GetBenefitByClaimType, which is started but not awaited
-            // when the type is set above. This lookup can therefore run before the list is loaded
-            // and find nothing.
-            if (draftModel.PredefinedBenefitItem != null && draftModel.PredefinedBenefitItem != "")
-            {
-                var benefit = BenefitItems.Where(p => p.Code.ToLower() == draftModel.PredefinedBenefitItem.ToLower()).FirstOrDefault();
-                if (benefit != null)
-                {
-                    SelectedBenefit = benefit;
                 }
             }
         }
@@ -619,6 +612,8 @@ namespace DaltaLio.ViewModels.HR.Claim.Create
             {
                 return;
             }
+            var pendingBenefitCode = _pendingBenefitCode;
+            _pendingBenefitCode = "";
             try
             {
                 BenefitItems.Clear();
@@ -628,6 +623,15 @@ namespace DaltaLio.ViewModels.HR.Claim.Create
                 if (response != null && response.Data != null)
                 {
                     BenefitItems.AddRange(response.Data);
+                }
+
+                if (pendingBenefitCode != "")
+                {
+                    var benefit = BenefitItems.Where(p => p.Code.ToLower() == pendingBenefitCode.ToLower()).FirstOrDefault();
+                    if (benefit != null)
+                    {
+                        SelectedBenefit = benefit;
+                    }
                 }
 
                 // With no benefits for this type, amount entry is re-enabled even for
