@@ -155,9 +155,9 @@ namespace DaltaLio.ViewModels.HR.Claim.Create
             SubmitActions(ResourceClient<dynamic>.Loading());
             try
             {
-                // Any non-null id, even "", takes the update path here, unlike the delete path and
+                // Only a non-empty id takes the update path here, as in the delete path and
                 // IsDraft, which also treat "" as no id.
-                if (_claimApplicationId != null)
+                if (!string.IsNullOrEmpty(_claimApplicationId))
                 {
                     var response = await _claimRepository.SubmitClaimApplication(_claimApplicationId, requestDto: requestDto);
 
@@ -304,9 +304,9 @@ namespace DaltaLio.ViewModels.HR.Claim.Create
                     return false;
                 }
 
-                // Checks Amount, not the TempAmount that is sent. Amount equal to the maximum
+                // Checks the TempAmount that is sent. An amount equal to the maximum
                 // passes.
-                if (selectedClaimType.UseMaximumAmountPerSubmission && claimModelObj.Amount > selectedClaimType.MaximumAmountPerSubmission)
+                if (selectedClaimType.UseMaximumAmountPerSubmission && claimModelObj.TempAmount > selectedClaimType.MaximumAmountPerSubmission)
                 {
                     SubmitActions(ResourceClient<dynamic>.Error("Amount should not exceed " + selectedClaimType.MaximumAmountPerSubmission));
                     return false;
