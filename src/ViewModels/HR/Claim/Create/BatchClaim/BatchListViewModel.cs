@@ -21,6 +21,9 @@ namespace DaltaLio.ViewModels.HR.Claim.Create.BatchClaim
         public ICommand LoadItemsCommand { get; }
         public ICommand LoadMoreItemsCommand { get; }
 
+        // Set when a refresh is requested while another load is still running.
+        private bool refreshPending;
+
 
         private int _editingBatchModelIndex;
         public int EditingBatchModelIndex
@@ -53,6 +56,13 @@ namespace DaltaLio.ViewModels.HR.Claim.Create.BatchClaim
 
         private void OnLoadItems()
         {
+            // A refresh during a running load is started once that load finishes.
+            if (IsFetching)
+            {
+                refreshPending = true;
+                return;
+            }
+
             // Going back to page 1 makes the next load clear the list and start again.
             page = 1;
             OnLoadMoreItems();
@@ -83,6 +93,9 @@ namespace DaltaLio.ViewModels.HR.Claim.Create.BatchClaim
 
                 var response = await claimRepository.GetBatchList(GetQueryParams());
 
+                if (refreshPending)
+                    return;
+
                 if (page == 1)
                     BatchList.Clear();
 
@@ -101,7 +114,13 @@ namespace DaltaLio.ViewModels.HR.Claim.Create.BatchClaim
             finally
             {
                 IsFetching = false;
-                IsRefreshing = false;
+                if (refreshPending)
+                {
+                    refreshPending = false;
+                    OnLoadItems();
+                }
+                else
+                    IsRefreshing = false;
             }
         }
 
