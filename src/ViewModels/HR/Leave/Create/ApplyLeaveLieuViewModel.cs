@@ -179,15 +179,15 @@ namespace DaltaLio.ViewModels.HR.Leave.Create
             IsBusy = true;
             SubmitActions.Invoke(ResourceClient<object>.Loading());
 
-            // The attachment is read only when more than one file is listed, and then only the
-            // first file is sent.
-            if (FileItems.Count > 1)
-            {
-                byte[] fileStream = await FileItems[0].GetStream();
-                requestDto.Attachment = fileStream;
-            }
             try
             {
+                // The attachment is read when at least one file is listed, and then only the
+                // first file is sent.
+                if (FileItems.Count > 0)
+                {
+                    byte[] fileStream = await FileItems[0].GetStream();
+                    requestDto.Attachment = fileStream;
+                }
                 // A non-empty id means an existing draft is being edited or submitted; otherwise a
                 // new application is created.
                 if (_leaveApplicationId != null && _leaveApplicationId != "")
