@@ -48,6 +48,8 @@ namespace DaltaLio.ViewModels.HR.Leave.Create
         private string _draftIllness = "";
         private string _draftClinic = "";
         private string _leaveApplicationId = "";
+        private string _draftReason = "";
+        private int _durationRequestId;
 
         private string _reason = "";
         public string Reason
@@ -293,6 +295,7 @@ namespace DaltaLio.ViewModels.HR.Leave.Create
         /// </summary>
         private async void ComputeDurationTaken()
         {
+            var requestId = ++_durationRequestId;
             decimal duration = 0;
             if (LeaveEndDate >= LeaveStartDate)
             {
@@ -308,6 +311,9 @@ namespace DaltaLio.ViewModels.HR.Leave.Create
                     duration = (IsHalfDay ? 0.5m : 1) * ((LeaveEndDate - _leaveStartDate).Days + 1);
                 }
             }
+
+            if (requestId != _durationRequestId)
+                return;
 
             DurationTaken = duration;
         }
@@ -513,9 +519,10 @@ namespace DaltaLio.ViewModels.HR.Leave.Create
                 IsNotEmergencyLeave = true;
             }
 
-            // The first available reason is auto-selected, replacing any earlier choice.
+            // The saved draft reason is selected when present; otherwise the first available
+            // reason is auto-selected, replacing any earlier choice.
             if (LeaveReasons.Count > 0)
-                LeaveReason = LeaveReasons[0];
+                LeaveReason = LeaveReasons.FirstOrDefault(x => x.Name == _draftReason) ?? LeaveReasons[0];
 
             if (LeaveType != null)
             {
@@ -589,11 +596,11 @@ namespace DaltaLio.ViewModels.HR.Leave.Create
                 if (_leaveDetails.LeaveEndDate != null)
                     LeaveEndDate = (DateTime)_leaveDetails.LeaveEndDate;
 
+                _draftReason = _leaveDetails.Reason;
                 var leaveType = LeaveTypes.Where(x => x.LeaveType == _leaveDetails.LeaveType).FirstOrDefault();
                 if (leaveType != null)
                     LeaveType = leaveType;
 
-                // Matches only against reasons already in LeaveReasons when this line runs.
                 var leaveReason = LeaveReasons.Where(x => x.Name == _leaveDetails.Reason).FirstOrDefault();
                 if (leaveReason != null)
                     LeaveReason = leaveReason;
@@ -611,7 +618,7 @@ namespace DaltaLio.ViewModels.HR.Leave.Create
             }
             catch (Exception ex)
             {
-
+                GetDataActions(ResourceClient<object>.Error(ex.Message));
             }
         }
 
