@@ -98,8 +98,9 @@ namespace DaltaLio.ViewModels.HR.Leave
                 PaginatedListResponse<LeaveSummaryTypeModel> response = await _leaveRepository.GetLeaveSummary(GetQueryParams());
                 if (response == null) return;
 
-                // New items are added without clearing the collection, so each additional run of
-                // LoadItemsCommand appends another copy of the leave types.
+                // The collection is cleared before new items are added, so each run of
+                // LoadItemsCommand replaces the leave types.
+                LeaveTypes.Clear();
                 LeaveTypes.AddRange(response.Results.OrderBy(l => l.LeaveName).ToList());
 
                 // The screen opens on the leave type passed to the constructor and falls back to
