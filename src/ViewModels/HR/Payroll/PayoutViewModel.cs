@@ -201,15 +201,15 @@ namespace DaltaLio.ViewModels.HR.Payroll
             try
             {
                 var result = await payrollRepository.GetPayoutBreakdown(this.CurrentDate);
-                // On failure this may be null, which leaves the expand handlers facing a null
-                // model.
-                PayoutModel = result.Data;
+                // On failure the data may be null, so an empty model is used in its place.
+                PayoutModel = result.Data ?? new PayoutModel();
                 // The download button is shown only for a successful load of this month.
                 this.ShowDownloadButton = result.Success;
             }
             catch (Exception)
             {
                 this.ShowDownloadButton = false;
+                PayoutModel = new PayoutModel();
                 // something went wrong
             }
             finally
