@@ -124,6 +124,7 @@ namespace DaltaLio.ViewModels.HR.Payroll
             }
             catch (Exception)
             {
+                await Application.Current.MainPage.DisplayAlert("Error", "Unable to load the statutory breakdown. Please try again.", "OK");
             }
             finally
             {
