@@ -254,7 +254,11 @@ namespace DaltaLio.ViewModels.Sales.BusinessPartner.Create
                 if (!BusinessPartnerApplicationModel.DocDate.HasValue)
                     BusinessPartnerApplicationModel.DocDate = DateTime.Now;
             }
-            catch (Exception e) { }
+            catch (Exception e)
+            {
+                await Application.Current.MainPage.DisplayAlert("Error", e.Message, "OK");
+                throw;
+            }
         }
 
         /// <summary>
@@ -326,6 +330,11 @@ namespace DaltaLio.ViewModels.Sales.BusinessPartner.Create
         /// </summary>
         private async void ProcessApplication(bool isDraft)
         {
+            if (BusinessPartnerApplicationModel == null)
+            {
+                SubmitActions.Invoke(ResourceClient<object>.Error("The application could not be loaded."));
+                return;
+            }
             if (!RequiredFieldsNotEmpty())
             {
                 return;
