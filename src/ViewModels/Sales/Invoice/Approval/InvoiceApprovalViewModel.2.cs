@@ -121,8 +121,8 @@ namespace DaltaLio.ViewModels.Sales.Invoice.Approval
 
             // retrieving data with known condition
             IsLoading = true;
-            // Skip is whatever the last load left, so a filtered request may not start at the
-            // first row.
+            // A filtered request always starts from the first row.
+            Filter["Skip"] = 0.ToString();
             var orders = await new ApiService().GetInvoiceApproval(Filter);
             Items.Clear();
             Items.AddRange(orders.Items);
