@@ -125,6 +125,7 @@ namespace DaltaLio.ViewModels.Sales.PurchaseRequisition.Submission
         {
             // Page 1 marks a fresh load, so the list is cleared before the first results are
             // added.
+            if (IsFetching) { return; }
             page = 1;
             OnLoadMoreItems();
         }
