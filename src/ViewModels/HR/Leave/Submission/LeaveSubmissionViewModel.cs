@@ -32,13 +32,13 @@ namespace DaltaLio.ViewModels.HR.Leave.Submission
 
         /// <summary>
         /// action is passed on to the base OnEditItem. An empty list just takes the item as its
-        /// first entry.
+        /// first entry, unless the action is a delete (1).
         /// </summary>
         public void OnEditItem(LeaveModel leaveModel, int action = 0)
         {
             try
             {
-                if (Items.Count == 0)
+                if (Items.Count == 0 && action != 1)
                 {
                     Items.Add(leaveModel);
                     IsEmpty = false;

@@ -44,7 +44,7 @@ namespace DaltaLio.ViewModels.Sales.CreditNote.Submission
                 model.ItemDate = model.ItemDate ?? model.DocDate;
                 model.Status = model.Status;
 
-                if (Items.Count == 0)
+                if (Items.Count == 0 && action != 1)
                 {
                     Items.Add(model);
                     IsEmpty = false;
@@ -55,7 +55,7 @@ namespace DaltaLio.ViewModels.Sales.CreditNote.Submission
 
                     OnEditItem(model, matchingItem, action);
 
-                    if (matchingItem == null)
+                    if (matchingItem == null && action != 1)
                     {
                         var _newProduct = model;
                         Items.Insert(0, _newProduct);

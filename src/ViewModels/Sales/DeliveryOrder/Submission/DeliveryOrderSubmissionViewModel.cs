@@ -47,7 +47,7 @@ namespace DaltaLio.ViewModels.Sales.DeliveryOrder.Submission
                 model.Status = model.Status;
 
                 // An empty list takes the model directly and leaves the empty state.
-                if (Items.Count == 0)
+                if (Items.Count == 0 && action != 1)
                 {
                     Items.Add(model);
                     IsEmpty = false;
@@ -58,7 +58,7 @@ namespace DaltaLio.ViewModels.Sales.DeliveryOrder.Submission
                 OnEditItem(model, item, action);
 
                 // An order not already listed is put at the top, so new submissions show first.
-                if (item == null)
+                if (item == null && action != 1)
                 {
                     Items.Insert(0, model);
                     IsEmpty = Items.Count == 0;

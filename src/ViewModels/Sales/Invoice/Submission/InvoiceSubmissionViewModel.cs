@@ -46,7 +46,7 @@ namespace DaltaLio.ViewModels.Sales.Invoice.Submission
                 model.Status = model.Status;
 
                 // On an empty list the model is simply added and the base edit logic is skipped.
-                if (Items.Count == 0)
+                if (Items.Count == 0 && action != 1)
                 {
                     Items.Add(model);
                     IsEmpty = false;
@@ -58,7 +58,7 @@ namespace DaltaLio.ViewModels.Sales.Invoice.Submission
 
                 // An id not already listed is a new invoice, so it goes to the top rather than the
                 // end.
-                if (existingItem == null)
+                if (existingItem == null && action != 1)
                 {
                     Items.Insert(0, model);
                     IsEmpty = Items.Count == 0;

@@ -42,8 +42,8 @@ namespace DaltaLio.ViewModels.Sales.ProfomaInvoice.Submission
                 model.ItemDate = model.ItemDate ?? model.DocDate;
                 model.Status = model.Status;
                 
-                // In an empty list the model is added directly, whatever the action is.
-                if (Items.Count == 0)
+                // In an empty list the model is added directly, unless it is being deleted.
+                if (Items.Count == 0 && action != 1)
                 {
                     Items.Add(model);
                     this.IsEmpty = false;
@@ -55,7 +55,7 @@ namespace DaltaLio.ViewModels.Sales.ProfomaInvoice.Submission
                 
                 // A record that is not yet listed is inserted at the top after the base edit has
                 // run.
-                if (record == null)
+                if (record == null && action != 1)
                 {
                     var newModel = model;
                     Items.Insert(0, newModel);

@@ -56,7 +56,7 @@ namespace DaltaLio.ViewModels.Sales.Quotation.Submission
                 model.Status = model.Status;
                 // On an empty list the model is added directly and the base edit routine is
                 // skipped.
-                if (Items.Count == 0)
+                if (Items.Count == 0 && action != 1)
                 {
                     Items.Add(model);
                     IsEmpty = false;
@@ -64,7 +64,7 @@ namespace DaltaLio.ViewModels.Sales.Quotation.Submission
                 }
                 var exist = Items.FirstOrDefault(x => x.Id == model.Id);
                 OnEditItem(model, exist, action);
-                if (exist == null)
+                if (exist == null && action != 1)
                 {
                     var i = model;
                     // A quotation not already listed goes to the top of the list.

@@ -91,7 +91,7 @@ namespace DaltaLio.ViewModels.Sales.SalesOrder.Submission
 						Items[index] = salesOrderItem;
 					}
 				}
-				else
+				else if (action != 1)
 				{
 					var salesOrderItem = model;
 					salesOrderItem.SalesOrderDate = (model.DocDate == null) ? DateTime.Now : model.DocDate.Value;
