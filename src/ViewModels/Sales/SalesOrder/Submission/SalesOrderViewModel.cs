@@ -34,6 +34,12 @@ namespace DaltaLio.ViewModels.Sales.SalesOrder.Submission
             UpdateFilterBadge();
             // Only the newly selected child reloads now; other tabs reload when they become
             // selected, if flagged.
+            if (ChildViewModels[_selectedTab]._isForceReload)
+            {
+                ChildViewModels[_selectedTab].SearchString = SearchString;
+                ChildViewModels[_selectedTab].UpdateFilters(
+                    SalesPerson, SelectedStatusFilters, DocItemFilters);
+            }
             ChildViewModels[_selectedTab].OnReloadItems();
         }
 
