@@ -185,6 +185,9 @@ namespace DaltaLio.ViewModels.Sales.Transaction
                     PrePaymentPercent = (value / SalesTotalAmount) * 100;
                 }
 
+                var amountToPay = SalesTotalAmount - _prePaymentAmount;
+                TotalAmountToPay = amountToPay < 0 ? 0 : amountToPay;
+
                 _isEditingPrePaymentAmount = false;
             }
         }
