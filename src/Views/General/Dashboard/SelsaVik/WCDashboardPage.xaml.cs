@@ -39,7 +39,7 @@ namespace DaltaLio.Views.General.Dashboard.SelsaVik
         public CarouselView carousel;
 
         /// <summary>
-        /// y holds the sheet's TranslationY as read at the end of the last pan.
+        /// y holds the sheet's TranslationY at the lock position chosen at the end of the last pan.
         /// </summary>
         double x;
         double y;
@@ -308,7 +308,7 @@ namespace DaltaLio.Views.General.Dashboard.SelsaVik
                         }
 
                        
-                        y = bottomSheet.TranslationY;
+                        y = translationEnd;
 
                         if(y == 0)
                         {
