@@ -29,11 +29,12 @@ namespace Xamarin.Essentials
     public struct DisplayInfo
     {
         public double Width { get; set; }
+        public double Density { get; set; }
     }
 
     public static class DeviceDisplay
     {
-        public static DisplayInfo MainDisplayInfo => new DisplayInfo { Width = StandIn.DisplayWidth };
+        public static DisplayInfo MainDisplayInfo => new DisplayInfo { Width = StandIn.DisplayWidth, Density = StandIn.DisplayDensity };
     }
 
     public static class FileSystem

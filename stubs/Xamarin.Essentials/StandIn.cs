@@ -14,6 +14,7 @@ namespace Xamarin.Essentials
         public static Queue<string> PickedFiles { get; } = new Queue<string>();
         public static Queue<string> CameraPhotos { get; } = new Queue<string>();
         public static double DisplayWidth { get; set; } = 1080;
+        public static double DisplayDensity { get; set; } = 3;
 
         /// <summary>
         /// Permissions whose next request the person at the phone refuses.

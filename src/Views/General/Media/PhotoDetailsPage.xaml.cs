@@ -42,9 +42,9 @@ namespace DaltaLio.Views.General.Media
             // is pushed to the view model.
             if (DeviceDisplay.MainDisplayInfo.Width > 0 && ratio != 0)
             {
-                // Scale the display width by the photo's proportions. A 4000x3000 photo gives
-                // ratio 1.33, so a 1080-wide display yields a height of 810.
-                double height = DeviceDisplay.MainDisplayInfo.Width / ratio;
+                // Scale the display width, in layout units, by the photo's proportions. A 4000x3000 photo gives
+                // ratio 1.33, so a display 1080 pixels wide at density 3 yields a height of 270.
+                double height = DeviceDisplay.MainDisplayInfo.Width / DeviceDisplay.MainDisplayInfo.Density / ratio;
                 vm.BannerHeight = height;
             }
         }
