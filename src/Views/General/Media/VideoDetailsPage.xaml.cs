@@ -30,6 +30,12 @@ namespace DaltaLio.Views.General.Media
 
             this.CTABtns.SingleSecondaryBtn.Clicked += (sender, args) => OnShowDetailClicked(sender, args);
 
+            SubscribeExitFullscreen();
+        }
+
+        private void SubscribeExitFullscreen()
+        {
+            MessagingCenter.Unsubscribe<VideoFullscreen, TimeSpan>(this, "ExitFullscreen");
             // VideoFullscreen sends back its position on exit; this page seeks there and resumes,
             // and the flag is reset so the next rotation can push again.
             MessagingCenter.Subscribe<VideoFullscreen, TimeSpan>(this, "ExitFullscreen", (sender, arg) => 
@@ -38,6 +44,21 @@ namespace DaltaLio.Views.General.Media
                 videoElement.Position = arg;
                 videoElement.Play();
             });
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            SubscribeExitFullscreen();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            if (!isAlreadyFullscreen)
+            {
+                MessagingCenter.Unsubscribe<VideoFullscreen, TimeSpan>(this, "ExitFullscreen");
+            }
         }
 
         /// <summary>
