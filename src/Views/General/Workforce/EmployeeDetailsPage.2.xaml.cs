@@ -137,10 +137,6 @@ namespace DaltaLio.Views.General.Workforce
         /// </summary>
         void SetTabsUIWithFirstTab(Page page)
         {
-            // Replaces the photo with the default user image each time the tabs are set up.
-            profilePic.Source = "";
-            profilePic.Source = ImageSource.FromResource("DaltaLio.Images.ic_no_user.png");
-
             stack_personal.IsVisible = true;
             boxview_personal.SetAppThemeColor ( BackgroundColorProperty, (Color)App.Current.Resources["AccentColor"], (Color)App.Current.Resources["AccentColor"]);
             label_personal.SetAppThemeColor ( Label.TextColorProperty, (Color)App.Current.Resources["AccentColor"], (Color)App.Current.Resources["AccentColor"]);
@@ -161,9 +157,6 @@ namespace DaltaLio.Views.General.Workforce
         {
             var p = (StackLayout)sender;
             
-            profilePic.Source = "";
-            profilePic.Source = ImageSource.FromResource("DaltaLio.Images.ic_no_user.png");
-
             stack_personal.IsVisible = false;
             boxview_personal.SetAppThemeColor(BackgroundColorProperty, (Color)App.Current.Resources["ListBackgroundColor"], (Color)App.Current.Resources["ListBackgroundColor"]);
             label_personal.SetAppThemeColor(Label.TextColorProperty, (Color)App.Current.Resources["ListTitleColor"], (Color)App.Current.Resources["ListTitleColor"]);
