@@ -49,6 +49,18 @@ namespace DaltaLio.Views.HR.Attendance.Clockin
             base.OnAppearing();
         }
 
+        protected override void OnDisappearing()
+        {
+            if (timer != null)
+            {
+                timer.Stop();
+                timer.Elapsed -= TimerElapsed;
+                timer.Dispose();
+                timer = null;
+            }
+            base.OnDisappearing();
+        }
+
         private void SetTime()
         {
             clockDate.Text = $"{DateTime.Now:dd MMMM, yyyy}";
