@@ -55,6 +55,10 @@ namespace DaltaLio.Views.HR.Claim.Create.BatchClaim
 
         public void InitializeSubscriber(bool isFromAppearing = false)
         {
+            MessagingCenter.Unsubscribe<BaseViewModel>(this, "CreateClaimChanges");
+            MessagingCenter.Unsubscribe<BaseViewModel, List<ClaimModel>>(this, "CreateMultipleClaimChanges");
+            MessagingCenter.Unsubscribe<ApplyClaimViewModel, ClaimModel>(this, "UpdateClaimDetailChanges");
+            MessagingCenter.Unsubscribe<ApplyClaimViewModel, string>(this, "DeleteClaimDetailChanges");
             MessagingCenter.Subscribe<BaseViewModel>(this, "CreateClaimChanges", (sender) =>
             {
                 vm.OnLoadItem();
