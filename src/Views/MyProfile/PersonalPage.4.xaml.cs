@@ -156,7 +156,7 @@ namespace DaltaLio.Views.MyProfile
                         Password = Settings.CurrentUser.Password,
                         PersonalInformation = new ProfileModel.PersonalInformationDto
                         {
-                            HomeContactNumber = viemModel.EditingProfileModel.PersonalInformation?.HomeContactNumber
+                            HomeContactNumber = viemModel.EditingProfileModel?.PersonalInformation?.HomeContactNumber
                         }
                     };
 
@@ -169,25 +169,28 @@ namespace DaltaLio.Views.MyProfile
                     viemModel.UpdateProfileCommand = new Command(async () =>
                     {
                         LoadingHelper.ShowLoading("loading...");
-                        // The request body is serialized from EditingProfileModel as it stands
-                        // now, before the selections below are copied into it.
-                        var requestString = viemModel.EditingProfileModel.ConvertJSON().ToStringContent();
-                        var result = await WebHelper.PutAsync(ApiUrls.UpdateMyProfile, requestString);
-                        // The selections are copied into the model and edit mode is left only
-                        // after a successful response. On failure the page stays in edit mode with
-                        // the "Save" title, so the same command can be run again.
-                        if (result.isSuccessStatusCode)
-                        {
+                        // The selections are copied into EditingProfileModel before the request
+                        // body is serialized from it. A missing selection leaves its id as it is.
+                        if (viemModel.SelectedMaritalType != null)
                             viemModel.EditingProfileModel.PersonalInformation.MaritalStatusId =
                                 viemModel.SelectedMaritalType.ID;
-                            viemModel.EditingProfileModel.PersonalInformation.PassportNumber =
-                                viemModel.PassportNumber;
+                        viemModel.EditingProfileModel.PersonalInformation.PassportNumber =
+                            viemModel.PassportNumber;
+                        if (viemModel.SelectedCountryType != null)
                             viemModel.EditingProfileModel.PersonalInformation.CountryOfOriginId =
                                 viemModel.SelectedCountryType.ID;
+                        if (viemModel.SelectedDisablityType != null)
                             viemModel.EditingProfileModel.PersonalInformation.DisabilityId =
                                 viemModel.SelectedDisablityType.ID;
-                            viemModel.EditingProfileModel.PersonalInformation.HomeContactNumber =
-                                viemModel.HomeContactNumber;
+                        viemModel.EditingProfileModel.PersonalInformation.HomeContactNumber =
+                            viemModel.HomeContactNumber;
+                        var requestString = viemModel.EditingProfileModel.ConvertJSON().ToStringContent();
+                        var result = await WebHelper.PutAsync(ApiUrls.UpdateMyProfile, requestString);
+                        // Edit mode is left only after a successful response. On failure the page
+                        // stays in edit mode with the "Save" title, so the same command can be
+                        // run again.
+                        if (result.isSuccessStatusCode)
+                        {
                             // After this, ProfileModel and EditingProfileModel refer to the same
                             // saved model.
                             viemModel.ProfileModel = viemModel.EditingProfileModel;
@@ -255,7 +258,7 @@ namespace DaltaLio.Views.MyProfile
                         Password = Settings.CurrentUser.Password,
                         PersonalInformation = new ProfileModel.PersonalInformationDto
                         {
-                            HomeContactNumber = viemModel.EditingProfileModel.PersonalInformation?.HomeContactNumber
+                            HomeContactNumber = viemModel.EditingProfileModel?.PersonalInformation?.HomeContactNumber
                         }
                     };
 
@@ -265,20 +268,23 @@ namespace DaltaLio.Views.MyProfile
                     viemModel.UpdateProfileCommand = new Command(async () =>
                     {
                         LoadingHelper.ShowLoading("loading...");
+                        if (viemModel.SelectedMaritalType != null)
+                            viemModel.EditingProfileModel.PersonalInformation.MaritalStatusId =
+                                viemModel.SelectedMaritalType.ID;
+                        viemModel.EditingProfileModel.PersonalInformation.PassportNumber =
+                            viemModel.PassportNumber;
+                        if (viemModel.SelectedCountryType != null)
+                            viemModel.EditingProfileModel.PersonalInformation.CountryOfOriginId =
+                                viemModel.SelectedCountryType.ID;
+                        if (viemModel.SelectedDisablityType != null)
+                            viemModel.EditingProfileModel.PersonalInformation.DisabilityId =
+                                viemModel.SelectedDisablityType.ID;
+                        viemModel.EditingProfileModel.PersonalInformation.HomeContactNumber =
+                            viemModel.HomeContactNumber;
                         var requestString = viemModel.EditingProfileModel.ConvertJSON().ToStringContent();
                         var result = await WebHelper.PutAsync(ApiUrls.UpdateMyProfile, requestString);
                         if (result.isSuccessStatusCode)
                         {
-                            viemModel.EditingProfileModel.PersonalInformation.MaritalStatusId =
-                                viemModel.SelectedMaritalType.ID;
-                            viemModel.EditingProfileModel.PersonalInformation.PassportNumber =
-                                viemModel.PassportNumber;
-                            viemModel.EditingProfileModel.PersonalInformation.CountryOfOriginId =
-                                viemModel.SelectedCountryType.ID;
-                            viemModel.EditingProfileModel.PersonalInformation.DisabilityId =
-                                viemModel.SelectedDisablityType.ID;
-                            viemModel.EditingProfileModel.PersonalInformation.HomeContactNumber =
-                                viemModel.HomeContactNumber;
                             viemModel.ProfileModel = viemModel.EditingProfileModel;
 
                             viemModel.IsEditing = false;
