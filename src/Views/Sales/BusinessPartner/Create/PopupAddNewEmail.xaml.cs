@@ -29,9 +29,8 @@ namespace DaltaLio.Views.Sales.BusinessPartner.Create {
         }
 
         async void Save_Button_Pressed(object sender, EventArgs e) {
-            // Only the empty string is rejected. Whitespace-only text passes, and a null Text
-            // would also get past this check.
-            if (emailEntry.Text == "") {
+            // Null, empty and whitespace-only text are all rejected.
+            if (string.IsNullOrWhiteSpace(emailEntry.Text)) {
                 await DisplayAlert("New Email", "Please input an email.", "OK");
                 return;
             }
