@@ -55,9 +55,8 @@ namespace DaltaLio.Views.Sales.CreditNote.Submission
 
             MessagingCenter.Subscribe<ContentPage, SalesOrderMonthModel>(this, "UpdateMonthYearListing",
            async (sender, args) => {
-               // Only the month is compared, so a change that keeps the month but changes the year
-               // does not reload.
-               if (ViewModel.SalesOrderMonthModel.Month != args.Month)
+               // Both month and year are compared, so a change to either one reloads the list.
+               if (ViewModel.SalesOrderMonthModel.Month != args.Month || ViewModel.SalesOrderMonthModel.Year != args.Year)
                {
                    ViewModel.SalesOrderMonthModel = new SalesOrderMonthModel { Month = args.Month, Year = args.Year };
                    ViewModel.IsRefreshing = true;
