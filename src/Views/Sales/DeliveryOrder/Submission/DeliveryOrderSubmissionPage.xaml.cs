@@ -57,9 +57,8 @@ namespace DaltaLio.Views.Sales.DeliveryOrder.Submission
 
             MessagingCenter.Subscribe<ContentPage, SalesOrderMonthModel>(this, "UpdateMonthYearListing", async (sender, args) =>
             {
-                // Only a change of month is checked, so picking the same month in a different year
-                // keeps the current listing and does not reload.
-                if (ViewModel.SalesOrderMonthModel.Month != args.Month)
+                // A change of month or year replaces the current listing and reloads it.
+                if (ViewModel.SalesOrderMonthModel.Month != args.Month || ViewModel.SalesOrderMonthModel.Year != args.Year)
                 {
                     ViewModel.SalesOrderMonthModel = new SalesOrderMonthModel()
                     {
