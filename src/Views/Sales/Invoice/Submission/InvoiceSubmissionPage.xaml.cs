@@ -64,9 +64,9 @@ namespace DaltaLio.Views.Sales.Invoice.Submission
             });
             MessagingCenter.Subscribe<ContentPage, SalesOrderMonthModel>(this, "UpdateMonthYearListing", async (sender, args) =>
             {
-                // Only the month is compared, so picking the same month in a different year does
-                // not reload the list.
-                if (ViewModel.SelectedMonthYear.Month != args.Month)
+                // Both month and year are compared, so picking the same month in a different year
+                // also reloads the list.
+                if (ViewModel.SelectedMonthYear.Month != args.Month || ViewModel.SelectedMonthYear.Year != args.Year)
                 {
                     ViewModel.SelectedMonthYear = new DateTime(args.Year, args.Month, 1);
                     // Setting IsRefreshing is what triggers the reload for the newly chosen month.
