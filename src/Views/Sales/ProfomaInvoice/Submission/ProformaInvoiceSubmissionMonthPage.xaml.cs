@@ -74,14 +74,15 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            MessagingCenter.Unsubscribe<SearchWithCloseView>(this, "SearchFilterTappedNotif");
             // Clears the badge on leaving the page; OnAppearing restores it from the view model.
             SearchView.filterBadge.Text = string.Empty;
         }
 
         protected override bool OnBackButtonPressed()
         {
-            // These subscriptions end only on the back button, not on OnDisappearing, so they stay
-            // active while pages pushed from here are open.
+            // Apart from the filter tap, these subscriptions end only on the back button, not on
+            // OnDisappearing, so they stay active while pages pushed from here are open.
             MessagingCenter.Unsubscribe<SearchWithCloseView>(this, "SearchFilterTappedNotif");
             MessagingCenter.Unsubscribe<BaseViewModel, InvoiceModel>(this, "UpdateInvoiceDetailChanges");
             MessagingCenter.Unsubscribe<BaseViewModel, ProformaInvoiceModel>(this, "DeleteProformaInvoiceDetailChanges");
