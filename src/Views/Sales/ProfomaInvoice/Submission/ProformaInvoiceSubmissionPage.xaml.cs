@@ -65,9 +65,9 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
    });
    MessagingCenter.Subscribe<ContentPage, SalesOrderMonthModel>(this, "UpdateMonthYearListing", async (sender, args) =>
    {
-    // Only the month is compared, so picking the same month in another year does not trigger a
+    // Month and year are both compared, so picking the same month in another year triggers a
     // reload.
-    if (ViewModel.SelectedMonthYear.Month != args.Month)
+    if (ViewModel.SelectedMonthYear.Month != args.Month || ViewModel.SelectedMonthYear.Year != args.Year)
     {
      // Selected month is normalised to its first day; setting IsRefreshing starts the list reload.
      ViewModel.SelectedMonthYear = new DateTime(args.Year, args.Month, 1);
