@@ -76,7 +76,7 @@ namespace DaltaLio.Views.Sales.CreditNote.Submission
 
         async void NavigateToApprovalDetails(bool isForCancellation)
         {
-            await Navigation.PushAsync(new ApprovalProgressDetailPage(ViewModel.CreditNoteModel.ApprovalStatusList, false));
+            await Navigation.PushAsync(new ApprovalProgressDetailPage(isForCancellation ? ViewModel.CreditNoteModel.CancellationStatusList : ViewModel.CreditNoteModel.ApprovalStatusList, isForCancellation));
         }
 
         private async void MenuItemTapped(NavigationMenuModel menu)

@@ -59,7 +59,7 @@ namespace DaltaLio.Views.Sales.DeliveryOrder.Submission
 
         private async void NavigateToApprovalDetails(bool isForCancellation)
         {
-            await Navigation.PushAsync(new ApprovalProgressDetailPage(ViewModel.DeliveryOrderModel.ApprovalStatusList, false));
+            await Navigation.PushAsync(new ApprovalProgressDetailPage(isForCancellation ? ViewModel.DeliveryOrderModel.CancellationStatusList : ViewModel.DeliveryOrderModel.ApprovalStatusList, isForCancellation));
         }
     }
 }

@@ -69,8 +69,8 @@ namespace DaltaLio.Views.Sales.Invoice.Submission
 
         private async void NavigateToApprovalDetails(bool isForCancellation)
         {
-            var stack = new ApprovalProgressDetailPage(ViewModel.InvoiceModel.ApprovalStatusList,
-                false);
+            var stack = new ApprovalProgressDetailPage(isForCancellation ? ViewModel.InvoiceModel.CancellationStatusList : ViewModel.InvoiceModel.ApprovalStatusList,
+                isForCancellation);
             await Navigation.PushAsync(stack);
         }       
 

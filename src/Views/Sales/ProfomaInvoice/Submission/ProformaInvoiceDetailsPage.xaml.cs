@@ -64,7 +64,7 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
 
         private async void NavigateToApprovalDetails(bool isForCancellation)
         {
-            await Navigation.PushAsync(new Common.ApprovalProgressDetailPage(ViewModel.InvoiceModel.ApprovalStatusList, false));
+            await Navigation.PushAsync(new Common.ApprovalProgressDetailPage(isForCancellation ? ViewModel.InvoiceModel.CancellationStatusList : ViewModel.InvoiceModel.ApprovalStatusList, isForCancellation));
         }
     }
 }

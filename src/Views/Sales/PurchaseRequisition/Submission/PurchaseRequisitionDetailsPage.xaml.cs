@@ -72,7 +72,7 @@ namespace DaltaLio.Views.Sales.PurchaseRequisition.Submission
         }
         private async void NavigateToApprovalDetails(bool isForCancellation)
         {
-            await Navigation.PushAsync(new ApprovalProgressDetailPage(ViewModel.PurchaseRequisitionModel.ApprovalStatusList, false));
+            await Navigation.PushAsync(new ApprovalProgressDetailPage(isForCancellation ? ViewModel.PurchaseRequisitionModel.CancellationStatusList : ViewModel.PurchaseRequisitionModel.ApprovalStatusList, isForCancellation));
         }
         private async void MenuItemTapped(NavigationMenuModel menu)
         {

@@ -87,7 +87,7 @@ namespace DaltaLio.Views.Sales.Quotation.Submission
 
         private void NavigateToApprovalDetails(bool isForCancellation)
         {
-            Navigate(new ApprovalProgressDetailPage(ViewModel.QuotationModel.ApprovalStatusList, false));
+            Navigate(new ApprovalProgressDetailPage(isForCancellation ? ViewModel.QuotationModel.CancellationStatusList : ViewModel.QuotationModel.ApprovalStatusList, isForCancellation));
         }
     }
 }
