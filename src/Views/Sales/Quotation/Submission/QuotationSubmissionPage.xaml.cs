@@ -60,9 +60,9 @@ namespace DaltaLio.Views.Sales.Quotation.Submission
 
             MessagingCenter.Subscribe(this, "UpdateMonthYearListing", async (ContentPage sender, SalesOrderMonthModel args) =>
             {
-                // Only the month is compared, so a change to the same month in another year does
-                // not trigger a reload.
-                if (ViewModel.SalesOrderMonthModel.Month != args.Month)
+                // Both month and year are compared, so a change to the same month in another year
+                // also triggers a reload.
+                if (ViewModel.SalesOrderMonthModel.Month != args.Month || ViewModel.SalesOrderMonthModel.Year != args.Year)
                 {
                     // A new month model is assigned rather than changing the existing one in
                     // place.
