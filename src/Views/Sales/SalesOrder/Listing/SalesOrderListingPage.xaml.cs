@@ -50,6 +50,9 @@ namespace DaltaLio.Views.Sales.SalesOrder.Listing
 
             // The create, update and delete subscriptions are not removed in OnDisappearing, so
             // the list keeps reloading while other pages, such as the create page, are on top.
+            MessagingCenter.Unsubscribe<BaseViewModel, SalesOrderModel>(this, "CreateSOChanges");
+            MessagingCenter.Unsubscribe<BaseViewModel, SalesOrderModel>(this, "UpdateSODetailChanges");
+            MessagingCenter.Unsubscribe<BaseViewModel, SalesOrderModel>(this, "DeleteSODetailChanges");
             MessagingCenter.Subscribe<BaseViewModel, SalesOrderModel>(this, "CreateSOChanges", (sender, arg) =>
             {
                 ViewModel.OnLoadItems();
