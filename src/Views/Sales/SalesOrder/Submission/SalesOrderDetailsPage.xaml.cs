@@ -77,6 +77,9 @@ namespace DaltaLio.Views.Sales.SalesOrder.Submission
             // including no ClassId, picks Telephone2.
             var telephone = arg == "mobile" ? this.vm.SalesOrderModel.MobileNum : (arg == "tel1" ? this.vm.SalesOrderModel.Telephone1 : this.vm.SalesOrderModel.Telephone2);
 
+            if (string.IsNullOrEmpty(telephone))
+                return;
+
             // For example "+63 912" is dialled as "63 912".
             if (telephone.Contains("+"))
             {
@@ -114,7 +117,7 @@ namespace DaltaLio.Views.Sales.SalesOrder.Submission
 
         async void NavigateToApprovalDetails(bool isForCancellation)
         {
-            await Navigation.PushAsync(new ApprovalProgressDetailPage(vm.SalesOrderModel.ApprovalStatusList, isForCancellation: false));
+            await Navigation.PushAsync(new ApprovalProgressDetailPage(isForCancellation ? vm.SalesOrderModel.CancellationStatusList : vm.SalesOrderModel.ApprovalStatusList, isForCancellation: isForCancellation));
         }
         #endregion
 
