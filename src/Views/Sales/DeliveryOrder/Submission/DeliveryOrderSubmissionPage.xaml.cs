@@ -78,6 +78,7 @@ namespace DaltaLio.Views.Sales.DeliveryOrder.Submission
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            MessagingCenter.Unsubscribe<Controls.Search.SearchWithCloseView>(this, "SearchFilterTappedNotif");
 
             // The badge is cleared on leaving and filled again from FilterNotif in OnAppearing.
             SearchView.filterBadge.Text = "";
@@ -85,8 +86,8 @@ namespace DaltaLio.Views.Sales.DeliveryOrder.Submission
 
         protected override bool OnBackButtonPressed()
         {
-            // Subscriptions are removed only on the hardware back button, so leaving the page
-            // another way keeps the handlers attached.
+            // Apart from the filter tap, subscriptions are removed only on the hardware back
+            // button, so leaving the page another way keeps the handlers attached.
             MessagingCenter.Unsubscribe<Controls.Search.SearchWithCloseView>(this, "SearchFilterTappedNotif");
 
             MessagingCenter.Unsubscribe<BaseViewModel, DeliveryOrderModel>(this, "UpdateDODetailChanges");

@@ -79,6 +79,7 @@ namespace DaltaLio.Views.Sales.Invoice.Submission
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            MessagingCenter.Unsubscribe<SearchWithCloseView>(this, "SearchFilterTappedNotif");
             // The badge is cleared when the page is hidden and set again from FilterNotif in
             // OnAppearing.
             SearchView.filterBadge.Text = "";

@@ -80,6 +80,7 @@ namespace DaltaLio.Views.Sales.ProfomaInvoice.Submission
   protected override void OnDisappearing()
   {
    base.OnDisappearing();
+   MessagingCenter.Unsubscribe<SearchWithCloseView>(this, "SearchFilterTappedNotif");
    // Badge is cleared while hidden and restored from ViewModel.FilterNotif on the next appearance.
    SearchView.filterBadge.Text = "";
   }

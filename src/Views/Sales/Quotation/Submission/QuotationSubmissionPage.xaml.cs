@@ -83,14 +83,15 @@ namespace DaltaLio.Views.Sales.Quotation.Submission
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            MessagingCenter.Unsubscribe<SearchWithCloseView>(this, "SearchFilterTappedNotif");
             // The badge is cleared on leaving and set again from the view model in OnAppearing.
             SearchView.filterBadge.Text = "";
         }
 
         protected override bool OnBackButtonPressed()
         {
-            // Only back-button navigation removes these subscriptions; the create and month
-            // messages stay subscribed.
+            // Apart from the filter tap, only back-button navigation removes these subscriptions;
+            // the create and month messages stay subscribed.
             MessagingCenter.Unsubscribe<SearchWithCloseView>(this, "SearchFilterTappedNotif");
             MessagingCenter.Unsubscribe<BaseViewModel, QuotationModel>(this, "UpdateQuoDetailChanges");
             MessagingCenter.Unsubscribe<BaseViewModel, QuotationModel>(this, "DeleteQuoDetailChanges");

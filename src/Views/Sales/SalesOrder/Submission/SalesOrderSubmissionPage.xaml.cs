@@ -59,9 +59,8 @@ namespace DaltaLio.Views.Sales.SalesOrder.Submission
 
             MessagingCenter.Subscribe<ContentPage, SalesOrderMonthModel>(this, "UpdateMonthYearListing", async (sender, args) =>
             {
-                // Only the month is compared, so a change to the same month in another year does
-                // not reload the list.
-                if (ViewModel.SalesOrderMonthModel.Month != args.Month)
+                // Month and year are both compared, so a change to either reloads the list.
+                if (ViewModel.SalesOrderMonthModel.Month != args.Month || ViewModel.SalesOrderMonthModel.Year != args.Year)
                 {
                     ViewModel.SalesOrderMonthModel = new SalesOrderMonthModel() { Month = args.Month, Year = args.Year };
                     // Setting IsRefreshing triggers the list reload for the newly chosen month.
@@ -75,6 +74,7 @@ namespace DaltaLio.Views.Sales.SalesOrder.Submission
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            MessagingCenter.Unsubscribe<Controls.Search.SearchWithCloseView>(this, "SearchFilterTappedNotif");
             // Clears the badge while the page is hidden; OnAppearing sets it again from the view
             // model.
             SearchView.filterBadge.Text = "";
