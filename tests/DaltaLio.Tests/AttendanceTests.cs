@@ -349,6 +349,21 @@ namespace DaltaLio.Tests
         }
 
         [Fact]
+        public void ApproverFilterNarrowsTheListToTheChosenRequestTypes()
+        {
+            var (shift, overtime) = SubmittedBySam(repo => Shift(repo, false, 22), repo => Overtime(repo, false));
+            Assert.True(Phone.WaitFor(() => RowIndex<AttendanceApprovalStatusModel>(r => r.AttendanceDetails?.Id == overtime) >= 0), Phone.Describe());
+            Assert.True(Phone.Tap("ic_top_filter.png"));
+            Expect<DaltaLio.Views.Filter.ReusableFilterPage>();
+            See("Overtime Request");
+            Assert.True(Phone.TapItem(1));
+            Assert.True(Phone.Tap("OK"));
+            Expect<AttendanceApprovalListPage>();
+            Assert.True(Phone.WaitFor(() => RowIndex<AttendanceApprovalStatusModel>(r => r.AttendanceDetails?.Id == overtime) < 0
+                && RowIndex<AttendanceApprovalStatusModel>(r => r.AttendanceDetails?.Id == shift) >= 0), Phone.Describe());
+        }
+
+        [Fact]
         public void ApproverApprovesAndRejectsFromTheDetails()
         {
             var (approved, rejected) = SubmittedBySam(repo => Shift(repo, false, 21), repo => Timesheet(repo, false));
