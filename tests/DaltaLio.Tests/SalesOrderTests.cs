@@ -135,6 +135,26 @@ namespace DaltaLio.Tests
         }
 
         [Fact]
+        public void TheMonthlyTabKeepsTheSearchTypedOnTheWeeklyTab()
+        {
+            var month = DateTime.Today.ToString("MMMM yyyy");
+            OpenSales(Tile);
+            NewOrder("Acme Trading Sdn Bhd", "Lee Wei", ("S900", 4));
+            Phone.Answers.Enqueue("Cancel");
+            Assert.True(Phone.Tap("Save as Draft"));
+            Expect<SalesOrderOptionPage>();
+
+            Assert.True(Phone.Tap("SUBMISSION"));
+            Expect<SalesOrderListingPage>();
+            See(month);
+            Assert.True(Phone.Type("Search SO / Ref, BP Name / Code", "No such order"));
+            Assert.True(Phone.WaitFor(() => !Phone.Describe().Contains(month)), Phone.Describe());
+            Assert.True(Phone.Tap("Monthly"));
+            Phone.Settle();
+            Assert.DoesNotContain(month, Phone.Describe());
+        }
+
+        [Fact]
         public void OrderDetails()
         {
             OpenSales(Tile);
