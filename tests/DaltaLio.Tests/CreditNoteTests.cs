@@ -3,6 +3,7 @@ using DaltaLio.Models.Sales.CreditNote;
 using DaltaLio.Models.Sales.CreditNote.Create;
 using DaltaLio.Models.Sales.SalesOrder;
 using DaltaLio.ViewModels.Sales.CreditNote.Approval;
+using DaltaLio.Views.Common;
 using DaltaLio.Views.Sales.CreditNote;
 using DaltaLio.Views.Sales.CreditNote.Approval;
 using DaltaLio.Views.Sales.CreditNote.Create;
@@ -129,6 +130,20 @@ namespace DaltaLio.Tests
 
             Assert.DoesNotContain(Api("sam", "GET", "/creditnotes")["results"].AsArray(), d => d["Id"].ToString() == draft["Id"].ToString());
             Assert.True((bool)Api("sam", "GET", "/creditnotes/" + approved["Id"])["IsPendingCancellation"]);
+        }
+
+        [Fact]
+        public void TheCancellationChainOpensFromItsOwnStrip()
+        {
+            var doc = NewDoc("sam", "/creditnotes", false, ("B200", 1));
+            Decide("jordan", "creditnotes", doc);
+            Api("sam", "DELETE", "/creditnotes/" + doc["Id"]);
+            OpenSales(Tile, "sam", "sam123");
+            OpenSubmitted<CreditNoteModel>(doc);
+            Tap("View Details >#2");
+
+            Expect<ApprovalProgressDetailPage>();
+            See("Cancellation Process");
         }
 
         [Fact]
