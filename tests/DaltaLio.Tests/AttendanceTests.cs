@@ -176,8 +176,16 @@ namespace DaltaLio.Tests
             OpenAttendance("sam");
             Assert.True(Phone.Tap("Change Shift & Pre Approve OT"));
             Expect<ApplyOTChangeShiftPage>();
-            AddLine(first, 2, "2", "Stocktake");
+            AddLine(first, 2, "2", "Stock");
+            // An edited line replaces the list; the lines added after it still show.
+            Assert.True(Phone.Tap("btn_edit.png"));
+            Expect<ApplyOTChangeShiftRequest>();
+            Assert.True(Phone.Type("Reason", "Stocktake"));
+            Assert.True(Phone.Tap("Save"));
+            Expect<ApplyOTChangeShiftPage>();
             AddLine(second, -1, "1.5", "Month-end closing");
+            See("Stocktake");
+            See("Month-end closing");
             Phone.Answers.Enqueue("View Shifts");
             Assert.True(Phone.Tap("Submit"));
 
