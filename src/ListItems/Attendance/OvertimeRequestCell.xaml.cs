@@ -20,8 +20,8 @@ namespace DaltaLio.ListItems.Attendance
         /// </summary>
         private void Delete_Clicked(object sender, EventArgs e)
         {
-            var vTmp = sender as ImageButton;
-            MessagingCenter.Send(this, "DeleteOvertimeRequest", (vTmp.CommandParameter as OvertimeRequestModel).GuId);
+            var button = sender as ImageButton;
+            MessagingCenter.Send(this, "DeleteOvertimeRequest", (button.CommandParameter as OvertimeRequestModel).GuId);
         }
 
         /// <summary>
@@ -29,8 +29,8 @@ namespace DaltaLio.ListItems.Attendance
         /// </summary>
         private void Update_Clicked(object sender, EventArgs e)
         {
-            var vTmp = sender as ImageButton;
-            MessagingCenter.Send(this, "UpdateOvertimeRequest", vTmp.CommandParameter as OvertimeRequestModel);
+            var button = sender as ImageButton;
+            MessagingCenter.Send(this, "UpdateOvertimeRequest", button.CommandParameter as OvertimeRequestModel);
         }
     }
 }
