@@ -16,7 +16,7 @@ using Xunit;
 namespace DaltaLio.Tests
 {
     /// <summary>
-    /// Claims (jobs 57-66): batches, claim forms, submissions, approvals and the entitlement
+    /// Claims: batches, claim forms, submissions, approvals and the entitlement
     /// summary, each from the Claim menu as the person does it.
     /// </summary>
     public class ClaimTests : AppTest
