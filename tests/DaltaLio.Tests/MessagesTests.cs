@@ -124,6 +124,14 @@ namespace DaltaLio.Tests
             Phone.Back();
             Expect<DashboardPage>();
 
+            // A submitter's own leave opens as theirs to cancel, not as an approval.
+            var leave = ApprovalAttachmentTests.ServerCalls.ApplyLeave("morgan", ApprovalAttachmentTests.ServerCalls.FreeWeekday());
+            Tap(new NotificationRequest { NotificationId = 74, ReturningData = leave + "<!!>1" });
+            Expect<DaltaLio.Views.HR.Leave.Submission.LeaveDetailsPage>();
+            See("Cancel Leave");
+            Phone.Back();
+            Expect<DashboardPage>();
+
             var file = Path.Combine(PhoneHost.DataFolder, "payslip.pdf");
             File.WriteAllText(file, "%PDF-1.4");
             var mark = PhoneHost.Log;
