@@ -12,6 +12,7 @@ using DaltaLio.Views.HR.Claim.Submission;
 using Plugin.LocalNotification;
 using Xamarin.Forms;
 using Xunit;
+using static DaltaLio.Helpers.Enums.CustomerEnum;
 
 namespace DaltaLio.Tests
 {
@@ -132,6 +133,22 @@ namespace DaltaLio.Tests
         void SeeAlert(string text)
         {
             Assert.True(Phone.WaitFor(() => PhoneHost.Log.Skip(_logMark).Any(l => l.StartsWith("alert") && l.Contains(text))), string.Join("\n", PhoneHost.Log));
+        }
+
+        [Fact]
+        public void TheSingleClaimShortcutAppliesAClaimOfItsOwnAndMultipleGoesByABatch()
+        {
+            LogIn("sam", "sam123", CustomerEnumType.SELSAVIK);
+            Assert.True(Phone.Tap("Apply\nClaim"));
+            Expect<ApplyClaimCountPage>();
+            Assert.True(Phone.Tap("Single Claim"));
+            var fields = Expect<ApplyClaimPage>().FindByName<StackLayout>("ClaimFieldsView");
+            Assert.True(Phone.WaitFor(() => fields.Children.Count > 0));
+            Fill((ApplyClaimAccordionView)fields.Children[0], "Travel", "Parking and Toll", "37.40");
+            Assert.True(Phone.Tap("Submit"));
+            Expect<ApplyClaimCountPage>();
+            Assert.True(Phone.Tap("Multiple Claim"));
+            Expect<SelectBatchPage>();
         }
 
         [Fact]

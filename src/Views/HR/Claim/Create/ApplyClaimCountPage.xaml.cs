@@ -24,14 +24,14 @@ namespace DaltaLio.Views.HR.Claim.Create
 
             if (_canNavigate)
             {
-                // Cleared before the await, so taps that arrive while the batch page is still
+                // Cleared before the await, so taps that arrive while the chosen page is still
                 // being pushed are dropped.
                 _canNavigate = false;
 
                 if (((ClaimOptionModel)e.Item).OptionClassId == "Multiple")
                     await Navigation.PushAsync(new BatchClaim.SelectBatchPage());
                 else
-                    await Navigation.PushAsync(new BatchClaim.SelectBatchPage());
+                    await Navigation.PushAsync(new ApplyClaimPage(isMultipleClaim: false));
 
                 ((ListView)sender).SelectedItem = null;
                 // Set again only after the push finishes and the row is deselected, so the same

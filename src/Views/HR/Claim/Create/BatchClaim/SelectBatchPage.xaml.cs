@@ -81,7 +81,7 @@ namespace DaltaLio.Views.HR.Claim.Create.BatchClaim
                     vm.UpdateBatchItem(updatedBatchModel, false);
                 });
 
-                MessagingCenter.Subscribe<ApplyClaimViewModel, string>(this, "DeleteBatchDetailChanges", (sender, responseMessage) =>
+                MessagingCenter.Subscribe<ApplyBatchViewModel, string>(this, "DeleteBatchDetailChanges", (sender, responseMessage) =>
                 {
                     vm.UpdateBatchItem(null, true);
                 });
