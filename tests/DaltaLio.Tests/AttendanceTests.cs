@@ -222,6 +222,12 @@ namespace DaltaLio.Tests
             AddTimesheet(new TimeSpan(13, 0, 0), new TimeSpan(15, 45, 0), 0, "Workshop");
             See("5 hour(s)");
             See("15 minute(s)");
+            // Another date would drop the lines: cancelling that keeps both the date and the lines.
+            Phone.Answers.Enqueue("Cancel");
+            Assert.True(Phone.SetDate(0, DateTime.Today.AddDays(-2)));
+            Phone.Settle();
+            Assert.Contains("[date] " + DateTime.Today.ToString("yyyy-MM-dd"), Phone.Describe());
+            Assert.Contains("Site survey", Phone.Describe());
             Phone.Answers.Enqueue("View Details");
             Assert.True(Phone.Tap("Submit"));
 

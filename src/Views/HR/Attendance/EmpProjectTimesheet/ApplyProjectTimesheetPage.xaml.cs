@@ -98,15 +98,19 @@ namespace DaltaLio.Views.HR.Attendance.EmpProjectTimesheet
 
         private async void SetSelectedDate(DateTime data)
         {
-            if (vm.Requests.Count > 0)
+            if (vm.Requests.Count > 0 && data.Date != vm.ApplicationDate.Date)
             {
                var confirm = await DisplayAlert("Apply Employee Time Sheet", "Existing timesheet list would be deleted", "OK", "Cancel");
                 if (confirm)
                 {
                     vm.OnLoadItem();
+                    vm.ApplicationDate = data.Date;
+                    vm.Requests.Clear();
                 }
-                vm.ApplicationDate = data.Date;
-                vm.Requests.Clear();
+                else
+                {
+                    DateFilterView.ActionSelectedDate(vm.ApplicationDate);
+                }
             }
             else
             {
