@@ -6,6 +6,7 @@ using DaltaLio.CustomRenderer.CustomCalendar;
 using DaltaLio.Host;
 using DaltaLio.Models.Common;
 using DaltaLio.Models.General.Calendar;
+using DaltaLio.Models.General.Events;
 using DaltaLio.Repository.General;
 using DaltaLio.Views.Common;
 using DaltaLio.Views.General.Calendar;
@@ -209,6 +210,17 @@ namespace DaltaLio.Tests
             See("Online Event");
             See("What is new in the office seating range.");
             Assert.True(Phone.WaitFor(() => !page.FindByName<View>("Video").IsVisible, 30000));
+        }
+
+        [Fact]
+        public void AnEventThatCannotBeLoadedSaysWhy()
+        {
+            LogIn("alex", "alex123", CustomerEnumType.SELSAVIK);
+            var events = Open<EventsPage>("Events");
+            var mark = PhoneHost.Log;
+            // A row of an event the server no longer holds, opened as the list opens its rows.
+            MainThread.Invoke(() => events.Navigation.PushAsync(new EventsDetailPage(new EventsModel { Id = 999 })));
+            Assert.True(Phone.WaitFor(() => LogSince(mark).Any(l => l.StartsWith("alert Events: Event 999 was not found."))), string.Join("\n", LogSince(mark)));
         }
 
         [Fact]

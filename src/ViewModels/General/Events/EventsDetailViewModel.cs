@@ -53,13 +53,11 @@ namespace DaltaLio.ViewModels.General.Events
         public EventsDetailViewModel(int EventID)
         {
             BannerHeight = 280;
-            // EventId is set before the repository, command and FileItems exist, so that first
-            // load fails inside its catch and changes nothing; the page must load again through
-            // LoadItemsCommand.
-            EventId = EventID;
             eventsRepository = new EventsRepository();
             LoadItemsCommand = new MvvmHelpers.Commands.Command(OnLoadItems);
             FileItems = new ObservableCollection<AttachmentFile>();
+            // Set last, so the load it starts finds the repository and FileItems.
+            EventId = EventID;
         }
 
         private async void OnLoadItems()
@@ -74,12 +72,13 @@ namespace DaltaLio.ViewModels.General.Events
                 var response = await eventsRepository.GetEventDetails(EventId);
                 EventsModel = response.Data;
                 GetAttachment();
-                // The page receives the YouTube link through GetData, which must be set before any
-                // successful load.
+                // The page receives the YouTube link, or the error below, through GetData, which
+                // must be set before any load ends.
                 GetData(ResourceClient<object>.Success(EventsModel.YoutubeLink, ""));
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                GetData(ResourceClient<object>.Error(ex.Message));
             }
             finally
             {

@@ -24,11 +24,14 @@ namespace DaltaLio.Views.General.Events
             this.BindingContext = vm = new EventsDetailViewModel(_data.Id);
             vm.GetData += (result) =>
              {
-                 GetVideoContent(result);
+                 if (result.RequestStatus == RequestStatus.Error)
+                     DisplayAlert("Events", result.Message, "OK");
+                 else
+                     GetVideoContent(result);
              };
 
-            // Setting IsRefreshing starts the first load through the RefreshView's bound
-            // LoadItemsCommand, so no separate load call is made.
+            // The view model's constructor starts the first load; setting IsRefreshing shows the
+            // RefreshView's spinner until it ends.
             vm.IsRefreshing = true;
             AttachmentCount.NavigateToAttachmentList += () =>
             {
