@@ -108,6 +108,11 @@ namespace DaltaLio.Tests
             Tap("My Submission");
             Expect<InvoiceSubmissionMonthPage>();
             See("April 2024");
+            // The count found is summed over the months the search brings back, not the ones before it.
+            Assert.True(Phone.Type("Search INV / REF , BP Name / Code", "No such invoice"));
+            See("Opps! No records found");
+            Assert.Contains("0 RECORD(S) FOUND", Phone.Describe());
+            Assert.True(Phone.Tap("ic_close_1.png"));
             TapRow<SalesOrderMonthModel>(m => m.Year == 2024 && m.Month == 4);
 
             Expect<InvoiceSubmissionPage>();

@@ -123,6 +123,12 @@ namespace DaltaLio.ViewModels.Common
         }
 
         public virtual Task<PaginatedListResponse<T>> GetItems() => null;
+
+        /// <summary>
+        /// Runs once a fetched page is in Items, for subclasses that read the loaded rows.
+        /// </summary>
+        protected virtual void OnItemsLoaded() { }
+
         public virtual bool IsRefreshOnLoad() => true;
 
         public void OnFilterChange(DateTime? startDate, DateTime? endDate, ObservableCollection<FilterModel> statusArr = null)
@@ -255,6 +261,7 @@ namespace DaltaLio.ViewModels.Common
                 {
                     ItemCount = items.RecordCount;
                 }
+                OnItemsLoaded();
             }
             catch (Exception)
             {

@@ -71,9 +71,8 @@ namespace DaltaLio.ViewModels.Sales.BusinessPartner.Listing
             return _businessPartnerRepository.GetList(GetQueryOptions());
         }
 
-        public override void OnLoadMoreItems()
+        protected override void OnItemsLoaded()
         {
-            base.OnLoadMoreItems();
             _parentViewModel.PopulateResults();
         }
         public void OnEditItem(BusinessPartnerModel model, int action = 0)

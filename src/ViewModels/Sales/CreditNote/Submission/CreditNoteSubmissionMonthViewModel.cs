@@ -31,10 +31,8 @@ namespace DaltaLio.ViewModels.Sales.CreditNote.Submission
         /// The total counts credit notes across the loaded months, so it sums each month's
         /// RecordCount rather than counting rows.
         /// </summary>
-        public override void OnLoadMoreItems()
+        protected override void OnItemsLoaded()
         {
-            base.OnLoadMoreItems();
-
             var itemCount = 0;
             foreach (var item in Items)
             {

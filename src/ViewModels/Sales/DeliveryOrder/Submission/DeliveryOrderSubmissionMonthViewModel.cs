@@ -35,9 +35,8 @@ namespace DaltaLio.ViewModels.Sales.DeliveryOrder.Submission
         /// ItemCount is the total of RecordCount across the loaded months, for example months of 4
         /// and 6 records give 10, not the number of rows.
         /// </summary>
-        public override void OnLoadMoreItems()
+        protected override void OnItemsLoaded()
         {
-            base.OnLoadMoreItems();
             int itemCount = 0;
             foreach (var item in Items)
             {

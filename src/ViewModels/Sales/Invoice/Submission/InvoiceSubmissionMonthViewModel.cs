@@ -27,10 +27,8 @@ namespace DaltaLio.ViewModels.Sales.Invoice.Submission
         /// The total is the sum of RecordCount over every loaded month, not the number of month
         /// rows. Example: months with 3 and 5 invoices give 8.
         /// </summary>
-        public override void OnLoadMoreItems()
+        protected override void OnItemsLoaded()
         {
-            base.OnLoadMoreItems();
-
             // Calculate all items count from month in upper tabs
             int totalRecordCount = 0;
             foreach (SalesOrderMonthModel month in Items)

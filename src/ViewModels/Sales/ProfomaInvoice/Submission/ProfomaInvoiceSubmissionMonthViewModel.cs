@@ -27,11 +27,8 @@ namespace DaltaLio.ViewModels.Sales.ProfomaInvoice.Submission
             return _perfomaInvoiceRepository.GetInvoiceMonthSubmissions(GetQueryParams());
         }
 
-        public override void OnLoadMoreItems()
+        protected override void OnItemsLoaded()
         {
-            // The base load is not awaited. Items may still be the earlier page set when the total
-            // is summed here.
-            base.OnLoadMoreItems();
             var itemCount = 0;
             foreach (var item in Items)
             {

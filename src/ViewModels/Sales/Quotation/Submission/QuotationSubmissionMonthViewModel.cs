@@ -38,9 +38,8 @@ namespace DaltaLio.ViewModels.Sales.Quotation.Submission
             return _quotationRepository.GetQuotationMonthlySubmissions(GetQueryParams());
         }
 
-        public override void OnLoadMoreItems()
+        protected override void OnItemsLoaded()
         {
-            base.OnLoadMoreItems();
             if (Items.Count > 0)
             {
                 var lastItem = Items[Items.Count - 1];

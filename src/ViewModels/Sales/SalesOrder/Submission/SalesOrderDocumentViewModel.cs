@@ -73,10 +73,8 @@ namespace DaltaLio.ViewModels.Sales.SalesOrder.Submission
 			return this._salesOrderRepository.GetSalesOrderMonthlySubmissions(GetQueryParams());
 		}
 
-		public override void OnLoadMoreItems()
+		protected override void OnItemsLoaded()
         {
-			base.OnLoadMoreItems();
-
 			// ItemCount is the number of orders across all loaded months, e.g. months of 3 and 5
 			// give 8, not the count of month rows.
 			int recordCount = 0;

@@ -33,10 +33,8 @@ namespace DaltaLio.ViewModels.Sales.SalesOrder.Submission
 		{
 			return this._salesOrderRepository.GetSalesOrderMonthlySubmissions(GetQueryParams());
 		}
-		public override void OnLoadMoreItems()
+		protected override void OnItemsLoaded()
         {
-			base.OnLoadMoreItems();
-
 			// Totals orders over loaded months, e.g. 3 + 5 = 8, rather than counting month rows.
 			int recordCount = 0;
 			foreach (var monthModel in Items)
