@@ -4,7 +4,9 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text.Json.Nodes;
+using DaltaLio.CustomRenderer.Charts;
 using DaltaLio.Host;
+using DaltaLio.Models.Common;
 using DaltaLio.Views.Sales.CustomerAging;
 using DaltaLio.Views.Sales.Invoice.Submission;
 using DaltaLio.Views.Sales.KPI;
@@ -81,6 +83,25 @@ namespace DaltaLio.Tests
             // Both charts show the salesperson's own top entries, a zero figure as an empty bar.
             var topItem = Server("/kpi/dashboard?salesPerson=2")["TopItems"]["name"].ToString();
             Assert.True(Phone.WaitFor(() => Phone.Describe().Split("Top 5 Best Selling Items")[1].Contains("  " + topItem + "\n")), Phone.Describe());
+        }
+
+        [Fact]
+        public void AKpiChartDrawsWithNoFiguresAndWithAnIntervalOfAnyUnit()
+        {
+            Start();
+            MainThread.Invoke(() =>
+            {
+                Assert.DoesNotContain(new BarChartView { ChartSource = new ChartModel() }.FindByName<Grid>("chartGrid").Children.OfType<BoxView>(),
+                    b => b.HeightRequest == 8);
+                foreach (var interval in new[] { 3, 12 })
+                {
+                    var source = new ChartModel { Interval = interval };
+                    source.AddData(new ChartDataModel(interval, "One interval"));
+                    var bar = new BarChartView { ChartSource = source }.FindByName<Grid>("chartGrid").Children.OfType<BoxView>().Single(b => b.HeightRequest == 8);
+                    // One interval runs from the 0 tick to the next one, five columns on.
+                    Assert.Equal(5, Grid.GetColumnSpan(bar));
+                }
+            });
         }
 
         /// <summary>

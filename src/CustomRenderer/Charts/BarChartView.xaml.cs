@@ -104,7 +104,7 @@ namespace DaltaLio.CustomRenderer.Charts
                     // Grid column 0 is the 120-wide item-label column, so tick index column is
                     // drawn in grid column column + 1.
                     Grid.SetColumn(verticalLine, column + 1);
-                    Grid.SetRowSpan(verticalLine, totalRow);
+                    Grid.SetRowSpan(verticalLine, Math.Max(totalRow, 1));
                     chartGrid.Children.Add(verticalLine);
 
                     firstValue += ChartSource.Interval;
@@ -118,7 +118,7 @@ namespace DaltaLio.CustomRenderer.Charts
 
             // One Interval is split across SPACE_MULTIPLIER columns, matching the tick spacing in
             // DrawX.
-            int rowUnit = (int)(ChartSource.Interval / SPACE_MULTIPLIER);
+            double rowUnit = (double)ChartSource.Interval / SPACE_MULTIPLIER;
 
             foreach (ChartDataModel data in ChartSource.GetData())
             {
