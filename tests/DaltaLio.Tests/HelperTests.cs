@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using DaltaLio.Helpers;
 using DaltaLio.Helpers.Amount;
+using DaltaLio.Helpers.Query;
 using DaltaLio.Helpers.Sales;
 using Xunit;
 
@@ -34,6 +35,16 @@ namespace DaltaLio.Tests
             Assert.Equal(DateTime.Now.Month, start.Month);
             Assert.Equal(start.Month, end.Month);
             Assert.Equal(1, end.AddDays(1).Day);
+        }
+
+        [Fact]
+        public void ALocalQueryGroupsItsRowsBeforeSortingAndPaging()
+        {
+            var sql = new EntityQueryBuilder(new PageOptions(2, 10))
+                .Add(QueryFilter.SortBy("CardName")).Add(QueryFilter.GroupBy("CardCode")).Add(QueryFilter.Where("CardType = 'C'"))
+                .GetSqlQuery("Customer");
+
+            Assert.Equal("SELECT * FROM Customer WHERE CardType = 'C' GROUP BY CardCode ORDER BY CardName  LIMIT 10 OFFSET 10; ", sql);
         }
 
         class Version

@@ -4,8 +4,8 @@ using System.Linq;
 namespace DaltaLio.Helpers.Query
 {
     /// <summary>
-    /// Builds a paged SELECT for a local table from WHERE and ORDER BY filters, unless a full query
-    /// overrides it.
+    /// Builds a paged SELECT for a local table from WHERE, GROUP BY and ORDER BY filters, unless a
+    /// full query overrides it.
     /// </summary>
     public class EntityQueryBuilder
     {
@@ -53,6 +53,7 @@ namespace DaltaLio.Helpers.Query
             }
 
             var WHERE = "";
+            var GROUP_BY = "";
             var ORDER_BY = "";
             var SELECT = isSqlCount ? "COUNT(*)" : "*";
             var LIMIT_OFFSET = "";
@@ -68,6 +69,19 @@ namespace DaltaLio.Helpers.Query
                     // Conditions are joined with no separator, so each one after the first must
                     // start with its own connector such as " AND ".
                     WHERE += whereCondition.Expression;
+                }
+            }
+
+            //** group by condition
+            var groupConditions = Queries.Where(x => x.QueryType == 2);
+            foreach (var groupCondition in groupConditions)
+            {
+                if (groupCondition.Expression != null && groupCondition.Expression != "")
+                {
+                    if (GROUP_BY == "") GROUP_BY += "GROUP BY ";
+
+                    // Like the sort expressions, later ones must bring their own comma.
+                    GROUP_BY += groupCondition.Expression;
                 }
             }
 
@@ -89,7 +103,7 @@ namespace DaltaLio.Helpers.Query
             LIMIT_OFFSET = isSqlCount ? "" : " LIMIT " + PageOptions.PageSize + " OFFSET " + PageOptions.Offset;
 
             // PageOptions.All is not read here, so even AllData is limited to one page.
-            return "SELECT " + SELECT + " FROM " + entityName + " " + WHERE + " " + ORDER_BY + " " + LIMIT_OFFSET + "; ";
+            return "SELECT " + SELECT + " FROM " + entityName + " " + WHERE + " " + GROUP_BY + " " + ORDER_BY + " " + LIMIT_OFFSET + "; ";
         }
 
     } // end of class
