@@ -93,8 +93,8 @@ namespace DaltaLio.ViewModels.Main
                     // Modules is replaced with a new collection rather than updated in place, so
                     // anything still holding the old instance does not see the change.
                     Modules = new ObservableCollection<ModuleEnum>(res.Data.Modules);
-                    SetupX70Flyout();
                 }
+                SetupX70Flyout();
             }
             catch (Exception e)
             {

@@ -55,7 +55,7 @@ namespace DaltaLio.Models.HR.Leave
         /// </summary>
         public class LeaveLieuDetailsResponseDto : LeaveLieuApplicationRequestDto
         {
-            public DateTime EmployeeName { get; set; }
+            public string EmployeeName { get; set; }
             public DateTime ApplicationDate { get; set; }
             public byte[] ApprovalStatus { get; set; }
         }

@@ -94,17 +94,17 @@ namespace DaltaLio.ViewModels.HR.Leave.Submission
             IsBusy = true;
             SubmitActions(ResourceClient<object>.Loading());
 
-            // An attachment is sent only when there is more than one file item, and only the first
-            // one is streamed.
-            if (this.FileItems.Count > 1)
-            {
-                var imgSource = this.FileItems[0];
-                var stream = await imgSource.GetStream();
-                requestDto.Attachment = stream;
-            }
-
             try
             {
+                // An attachment is sent only when there is more than one file item, and only the
+                // first one is streamed.
+                if (this.FileItems.Count > 1)
+                {
+                    var imgSource = this.FileItems[0];
+                    var stream = await imgSource.GetStream();
+                    requestDto.Attachment = stream;
+                }
+
                 BaseResponse<LeaveLiueModel> response = await _leaveRepository.SubmitLeaveLieuApplication(LeaveModel.Id, requestDto);
                 MessagingCenter.Send<BaseViewModel, LeaveLiueModel>(this, "SubmitLeaveDetailChanges", response.Data);
                 SubmitActions(ResourceClient<object>.Success(response.Data, response.Message));
